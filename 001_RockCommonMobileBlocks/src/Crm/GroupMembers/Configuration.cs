@@ -1,0 +1,12 @@
+using Rock.Common.Mobile.ViewModel;
+
+namespace Rock.Common.Mobile.Blocks.Crm.GroupMembers
+{
+    /// <summary>
+    /// Contains information about what settings Rock NMI needs to know
+    /// in order to correctly initialize our block.
+    /// </summary>
+    public class Configuration
+    {
+    }
+}

@@ -1,0 +1,12 @@
+namespace IxroVo.UI.Views.CheckIn.Screens;
+
+/// <summary>
+/// Adds nothing to the base model; it carries only the previous command.
+/// </summary>
+internal class AbilityLevelSelectViewModel : CheckInScreenViewModel
+{
+    public AbilityLevelSelectViewModel()
+    {
+
+    }
+}

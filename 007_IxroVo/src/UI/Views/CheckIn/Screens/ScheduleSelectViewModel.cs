@@ -1,0 +1,11 @@
+using System.Runtime.CompilerServices;
+using IxroVo.Utilities;
+
+namespace IxroVo.UI.Views.CheckIn.Screens;
+
+/// <summary>
+/// Adds nothing to the base model; it carries only the previous command.
+/// </summary>
+internal class ScheduleSelectViewModel : CheckInScreenViewModel
+{
+}
