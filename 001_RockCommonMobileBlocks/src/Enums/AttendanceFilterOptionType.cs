@@ -1,0 +1,28 @@
+namespace Rock.Common.Mobile.Enums
+{
+    /// <summary>
+    /// How group members are filtered by their attendance.
+    /// </summary>
+    public enum AttendanceFilterOptionType
+    {
+        /// <summary>
+        /// No attendance filter.
+        /// </summary>
+        None = 0,
+
+        /// <summary>
+        /// Members who attended within the range.
+        /// </summary>
+        Attended = 1,
+
+        /// <summary>
+        /// Members who did not attend within the range.
+        /// </summary>
+        Absent = 2,
+
+        /// <summary>
+        /// Members who attended, and members with no attendance at all.
+        /// </summary>
+        AttendanceAndNone = 3
+    }
+}

@@ -1,0 +1,38 @@
+namespace Rock.Common.Mobile.Enums
+{
+    /// <summary>
+    /// The property a list of connection requests is sorted by.
+    /// </summary>
+    public enum ConnectionRequestViewModelSortProperty
+    {
+        /// <summary>
+        /// By the name of the person requesting, A to Z.
+        /// </summary>
+        Requestor = 0,
+
+        /// <summary>
+        /// By the name of the person requesting, Z to A.
+        /// </summary>
+        RequestorDesc = 1,
+
+        /// <summary>
+        /// By the date the request was added, oldest first.
+        /// </summary>
+        DateAdded = 2,
+
+        /// <summary>
+        /// By the date the request was added, newest first.
+        /// </summary>
+        DateAddedDesc = 3,
+
+        /// <summary>
+        /// By the date of the last activity, oldest first.
+        /// </summary>
+        LastActivityDate = 4,
+
+        /// <summary>
+        /// By the date of the last activity, newest first.
+        /// </summary>
+        LastActivityDateDesc = 5
+    }
+}
