@@ -14,9 +14,14 @@ namespace Rock.Common.Mobile
         public Guid AttributeGuid { get; set; }
 
         /// <summary>
-        /// The unique identifier of the attribute's field type.
+        /// The unique identifier of the field type, when the app knows it.
         /// </summary>
-        public Guid FieldTypeGuid { get; set; }
+        public Guid? FieldTypeGuid { get; set; }
+
+        /// <summary>
+        /// The class name of the field type on the server, used when there is no field type Guid.
+        /// </summary>
+        public string RockFieldType { get; set; }
 
         /// <summary>
         /// The key of the attribute.

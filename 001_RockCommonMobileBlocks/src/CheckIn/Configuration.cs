@@ -1,0 +1,9 @@
+namespace Rock.Common.Mobile.Blocks.CheckIn
+{
+    /// <summary>
+    /// SHELL
+    /// </summary>
+    public class Configuration
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Rock.Common.Mobile.Blocks.Cms.ContentCollection
+{
+    /// <summary>
+    /// SHELL
+    /// </summary>
+    public class SearchResultSourceBag
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Rock.Common.Mobile.Blocks.Cms.DailyChallengeEntry
+{
+    /// <summary>
+    /// SHELL
+    /// </summary>
+    public class Configuration
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Rock.Common.Mobile.Blocks.CollectionViewList
+{
+    /// <summary>
+    /// SHELL
+    /// </summary>
+    public class Configuration
+    {
+    }
+}

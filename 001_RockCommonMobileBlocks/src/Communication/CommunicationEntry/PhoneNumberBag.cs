@@ -1,0 +1,9 @@
+namespace Rock.Common.Mobile.Blocks.Communication.CommunicationEntry
+{
+    /// <summary>
+    /// SHELL
+    /// </summary>
+    public class PhoneNumberBag
+    {
+    }
+}

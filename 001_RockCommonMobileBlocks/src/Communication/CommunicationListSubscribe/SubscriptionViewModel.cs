@@ -1,0 +1,9 @@
+namespace Rock.Common.Mobile.Blocks.Communication.CommunicationListSubscribe
+{
+    /// <summary>
+    /// SHELL
+    /// </summary>
+    public class SubscriptionViewModel
+    {
+    }
+}

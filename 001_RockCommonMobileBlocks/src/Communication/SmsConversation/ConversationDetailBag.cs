@@ -1,0 +1,9 @@
+namespace Rock.Common.Mobile.Blocks.Communication.SmsConversation
+{
+    /// <summary>
+    /// SHELL
+    /// </summary>
+    public class ConversationDetailBag
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Rock.Common.Mobile.Blocks.Communication.SmsConversationList
+{
+    /// <summary>
+    /// SHELL
+    /// </summary>
+    public class PhoneNumberBag
+    {
+    }
+}

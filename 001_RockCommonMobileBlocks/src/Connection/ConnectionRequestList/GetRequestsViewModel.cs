@@ -1,0 +1,9 @@
+namespace Rock.Common.Mobile.Blocks.Connection.ConnectionRequestList
+{
+    /// <summary>
+    /// SHELL
+    /// </summary>
+    public class GetRequestsViewModel
+    {
+    }
+}

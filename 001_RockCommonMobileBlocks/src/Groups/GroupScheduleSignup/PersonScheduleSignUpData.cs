@@ -1,0 +1,9 @@
+namespace Rock.Common.Mobile.Blocks.Groups.GroupScheduleSignup
+{
+    /// <summary>
+    /// SHELL
+    /// </summary>
+    public class PersonScheduleSignUpData
+    {
+    }
+}

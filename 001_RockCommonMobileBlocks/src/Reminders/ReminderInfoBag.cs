@@ -1,0 +1,9 @@
+namespace Rock.Common.Mobile.Blocks.Reminders
+{
+    /// <summary>
+    /// SHELL
+    /// </summary>
+    public class ReminderInfoBag
+    {
+    }
+}

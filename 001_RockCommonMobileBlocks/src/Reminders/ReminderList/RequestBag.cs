@@ -1,0 +1,9 @@
+namespace Rock.Common.Mobile.Blocks.Reminders.ReminderList
+{
+    /// <summary>
+    /// SHELL
+    /// </summary>
+    public class RequestBag
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Rock.Common.Mobile.Security.Authentication
+{
+    /// <summary>
+    /// SHELL
+    /// </summary>
+    public class ExternalAuthenticationUserInfoBag
+    {
+    }
+}

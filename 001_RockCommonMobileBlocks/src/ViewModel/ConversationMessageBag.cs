@@ -1,0 +1,9 @@
+namespace Rock.Common.Mobile.ViewModel
+{
+    /// <summary>
+    /// SHELL
+    /// </summary>
+    public class ConversationMessageBag
+    {
+    }
+}
