@@ -6,8 +6,8 @@ namespace RockServer;
 
 /// <summary>
 /// Marks a static method <c>IResult Name( BlockActionContext context )</c> as the handler of
-/// one action of one block type. Handlers are found by this attribute; a new handler needs
-/// no other registration.
+/// one action of one block type (the action <c>*</c> takes the actions no other handler takes).
+/// Handlers are found by this attribute; a new handler needs no other registration.
 /// </summary>
 [AttributeUsage( AttributeTargets.Method, AllowMultiple = true )]
 public class BlockActionAttribute : Attribute
@@ -42,6 +42,11 @@ public class BlockActionContext
     /// Gets or sets the HTTP context of the request.
     /// </summary>
     public HttpContext Http { get; set; }
+
+    /// <summary>
+    /// Gets or sets the action name the app posted.
+    /// </summary>
+    public string Action { get; set; }
 
     /// <summary>
     /// Gets or sets the block of the package the action was posted to.
@@ -124,7 +129,7 @@ public static class BlockActions
 
             var blockTypeGuid = ( Guid? ) block["BlockTypeGuid"] ?? Guid.Empty;
 
-            if ( !Handlers.TryGetValue( KeyOf( blockTypeGuid, action ), out var handler ) )
+            if ( !Handlers.TryGetValue( KeyOf( blockTypeGuid, action ), out var handler ) && !Handlers.TryGetValue( KeyOf( blockTypeGuid, "*" ), out handler ) )
             {
                 return Error( 404, $"The block type {blockTypeGuid} has no action '{action}'." );
             }
@@ -133,6 +138,7 @@ public static class BlockActions
             {
                 Data = data,
                 Http = http,
+                Action = action,
                 Block = block,
                 Body = body,
                 PageParameters = pageParameters,

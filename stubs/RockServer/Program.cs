@@ -49,11 +49,19 @@ app.MapGet( "/api/mobile/GetLaunchPacket", ( HttpRequest request ) =>
     }
 } );
 
+// The blocks' server-side settings ("Settings": callbacks, page sizes, templates...) stay on the server.
 app.MapGet( PackagePath, () =>
 {
     lock ( data )
     {
-        return BlockActions.Json( data.BuildPackage() );
+        var package = data.BuildPackage();
+
+        foreach ( var block in package["Blocks"].AsArray() )
+        {
+            block.AsObject().Remove( "Settings" );
+        }
+
+        return BlockActions.Json( package );
     }
 } );
 
@@ -97,6 +105,40 @@ app.MapPost( "/api/Mobile/Login", async ( HttpContext http ) =>
         http.Response.Cookies.Append( ".ROCK", token );
 
         return BlockActions.Json( data.ToMobilePerson( person, token ) );
+    }
+} );
+
+// The profile photo upload: the raw body is the image; answers the new photo URL as a JSON string.
+app.MapPost( "/api/People/UpdatePersonProfilePhoto", async ( HttpRequest request, string filename, Guid personGuid ) =>
+{
+    using var body = new MemoryStream();
+    await request.Body.CopyToAsync( body );
+
+    lock ( data )
+    {
+        var person = data.FindPerson( "PersonGuid", personGuid.ToString() );
+
+        if ( person == null || data.FindPersonByToken( request.Cookies[".ROCK"] ) == null || body.Length == 0 )
+        {
+            return BlockActions.Error( 400, "The photo could not be saved." );
+        }
+
+        var photos = data.Table( "Photos" );
+        photos[personGuid.ToString()] = new JsonObject { ["FileName"] = filename, ["Data"] = Convert.ToBase64String( body.ToArray() ) };
+        person["PhotoUrl"] = $"{request.Scheme}://{request.Host}/photos/{personGuid}?v={DateTime.UtcNow.Ticks}";
+
+        return BlockActions.Json( person["PhotoUrl"].DeepClone() );
+    }
+} );
+
+app.MapGet( "/photos/{personGuid:guid}", ( Guid personGuid ) =>
+{
+    lock ( data )
+    {
+        var photo = data.Table( "Photos" )[personGuid.ToString()];
+        var type = ( ( string ) photo?["FileName"] )?.EndsWith( ".png", StringComparison.OrdinalIgnoreCase ) == true ? "image/png" : "image/jpeg";
+
+        return photo == null ? Results.NotFound() : Results.File( Convert.FromBase64String( ( string ) photo["Data"] ), type );
     }
 } );
 

@@ -11,9 +11,13 @@ namespace RockServer;
 public class RockData
 {
     /// <summary>
-    /// Keys of a seeded person that never leave the server.
+    /// Keys of a seeded person the app reads (a MobilePerson); the others never leave the server.
     /// </summary>
-    private static readonly string[] PrivatePersonKeys = { "Username", "Password", "ExternalKeys" };
+    private static readonly string[] MobilePersonKeys =
+    {
+        "PersonGuid", "PersonId", "IdKey", "AlternateId", "PersonAliasId", "PersonAliasGuid", "FirstName", "NickName", "LastName", "Gender",
+        "Email", "BirthDate", "HomeAddress", "HomePhone", "MobilePhone", "CampusGuid", "PhotoUrl", "SecurityGroupGuids", "PersonalizationSegmentGuids", "AttributeValues"
+    };
 
     private readonly JsonObject _seed;
 
@@ -45,6 +49,26 @@ public class RockData
     /// Gets the seeded people, with their usernames and passwords.
     /// </summary>
     public JsonArray People => _seed["People"].AsArray();
+
+    /// <summary>
+    /// Gets a top-level object of the data (seeded or made by the requests), creating it empty the first time.
+    /// </summary>
+    /// <param name="name">The name of the object.</param>
+    /// <returns>The object.</returns>
+    public JsonObject Table( string name )
+    {
+        return ( _seed[name] ??= new JsonObject() ).AsObject();
+    }
+
+    /// <summary>
+    /// Gets a list of the seed (e.g. Groups, Items, ContentItems), or an empty list.
+    /// </summary>
+    /// <param name="name">The name of the list.</param>
+    /// <returns>The objects of the list.</returns>
+    public IEnumerable<JsonObject> List( string name )
+    {
+        return ( _seed[name] as JsonArray ?? _seed["Package"][name] as JsonArray ?? new JsonArray() ).Select( i => i.AsObject() );
+    }
 
     /// <summary>
     /// Gets the interaction sessions posted by the app.
@@ -87,6 +111,35 @@ public class RockData
     }
 
     /// <summary>
+    /// Adds a new person with new ids and the given values.
+    /// </summary>
+    /// <param name="values">The values of the person (names, email, ...).</param>
+    /// <returns>The new person.</returns>
+    public JsonObject CreatePerson( JsonObject values )
+    {
+        var id = People.Max( p => ( int? ) p["PersonId"] ?? 0 ) + 1;
+        var person = new JsonObject
+        {
+            ["PersonGuid"] = Guid.NewGuid().ToString(),
+            ["PersonId"] = id,
+            ["PersonAliasId"] = id,
+            ["PersonAliasGuid"] = Guid.NewGuid().ToString(),
+            ["IdKey"] = $"p{id}",
+            ["Gender"] = "Unknown",
+            ["AttributeValues"] = new JsonObject()
+        };
+
+        foreach ( var pair in values )
+        {
+            person[pair.Key] = pair.Value?.DeepClone();
+        }
+
+        People.Add( person );
+
+        return person;
+    }
+
+    /// <summary>
     /// Signs a person in: creates an auth token for them.
     /// </summary>
     /// <param name="person">The person.</param>
@@ -104,15 +157,15 @@ public class RockData
     /// Builds the person as the app reads it (a MobilePerson) for a signed-in person.
     /// </summary>
     /// <param name="person">The seeded person.</param>
-    /// <param name="token">The auth token the person is signed in with.</param>
+    /// <param name="token">The auth token the person is signed in with, or null.</param>
     /// <returns>The person without its private keys, with its auth token.</returns>
     public JsonObject ToMobilePerson( JsonObject person, string token )
     {
-        var mobilePerson = person.DeepClone().AsObject();
+        var mobilePerson = new JsonObject();
 
-        foreach ( var key in PrivatePersonKeys )
+        foreach ( var key in MobilePersonKeys.Where( person.ContainsKey ) )
         {
-            mobilePerson.Remove( key );
+            mobilePerson[key] = person[key]?.DeepClone();
         }
 
         mobilePerson["SecurityGroupGuids"] ??= new JsonArray();
