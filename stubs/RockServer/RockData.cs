@@ -32,12 +32,37 @@ public class RockData
     private readonly Dictionary<string, Guid> _devices = new();
 
     /// <summary>
-    /// Initializes a new instance of the <see cref="RockData"/> class from a seed file.
+    /// Initializes a new instance of the <see cref="RockData"/> class from a seed file
+    /// and the other JSON files beside it, whose lists (top level and in "Package") are added to the seed's.
     /// </summary>
     /// <param name="path">The path of the seed JSON file.</param>
     public RockData( string path )
     {
         _seed = JsonNode.Parse( File.ReadAllText( path ) ).AsObject();
+        foreach ( var file in Directory.GetFiles( Path.GetDirectoryName( path ), "*.json" ).Where( f => f != path ).Order() )
+        {
+            var part = JsonNode.Parse( File.ReadAllText( file ) ).AsObject();
+            Merge( _seed, part );
+            Merge( _seed["Package"].AsObject(), part["Package"]?.AsObject() ?? new JsonObject() );
+        }
+    }
+
+    /// <summary>
+    /// Adds the lists of one part of the seed to the seed's lists of the same name.
+    /// </summary>
+    private static void Merge( JsonObject target, JsonObject part )
+    {
+        foreach ( var (name, value) in part.ToList() )
+        {
+            if ( value is JsonArray items )
+            {
+                var list = ( target[name] ??= new JsonArray() ).AsArray();
+                foreach ( var item in items.ToList() )
+                {
+                    list.Add( item.DeepClone() );
+                }
+            }
+        }
     }
 
     /// <summary>
