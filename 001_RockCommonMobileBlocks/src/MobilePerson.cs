@@ -102,12 +102,12 @@ namespace Rock.Common.Mobile
         /// <summary>
         /// The security groups the person belongs to.
         /// </summary>
-        public List<Guid> SecurityGroupGuids { get; set; }
+        public List<Guid> SecurityGroupGuids { get; set; } = new List<Guid>();
 
         /// <summary>
         /// The personalization segments the person belongs to.
         /// </summary>
-        public List<Guid> PersonalizationSegmentGuids { get; set; }
+        public List<Guid> PersonalizationSegmentGuids { get; set; } = new List<Guid>();
 
         /// <summary>
         /// The attribute values, by attribute key.

@@ -1,10 +1,15 @@
 namespace Rock.Common.Mobile
 {
     /// <summary>
-    /// A rule for formatting phone numbers: numbers matching the expression are reformatted.
+    /// A rule for formatting phone numbers of a country: numbers matching the expression are reformatted.
     /// </summary>
     public class MobilePhoneFormat
     {
+        /// <summary>
+        /// The country calling code the rule is for, e.g. "1".
+        /// </summary>
+        public string CountryCode { get; set; }
+
         /// <summary>
         /// The regular expression a number's digits must match.
         /// </summary>

@@ -23,6 +23,11 @@ namespace Rock.Common.Mobile.Enums
         /// <summary>
         /// Send by push notification.
         /// </summary>
-        PushNotification = 3
+        PushNotification = 3,
+
+        /// <summary>
+        /// The name the communication entry block uses for sending by text message.
+        /// </summary>
+        Sms = SMS
     }
 }

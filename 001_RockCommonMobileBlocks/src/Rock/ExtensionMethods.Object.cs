@@ -194,6 +194,17 @@ namespace Rock
         }
 
         /// <summary>
+        /// Determines whether the sequence is null or has no items.
+        /// </summary>
+        /// <typeparam name="T">The item type.</typeparam>
+        /// <param name="items">The sequence.</param>
+        /// <returns><c>true</c> if the sequence is null or empty.</returns>
+        public static bool IsNullOrEmpty<T>( this IEnumerable<T> items )
+        {
+            return items == null || !items.Any();
+        }
+
+        /// <summary>
         /// Determines whether the sequence has any items.
         /// </summary>
         /// <typeparam name="T">The item type.</typeparam>

@@ -154,6 +154,22 @@ namespace Rock
         }
 
         /// <summary>
+        /// Reads the string as a date and time with offset, or null when it is not one.
+        /// </summary>
+        /// <param name="str">The string.</param>
+        /// <returns>The date and time or null.</returns>
+        public static DateTimeOffset? AsDateTimeOffsetOrNull( this string str )
+        {
+            if ( DateTimeOffset.TryParse( str, CultureInfo.InvariantCulture, DateTimeStyles.None, out var value )
+                || DateTimeOffset.TryParse( str, out value ) )
+            {
+                return value;
+            }
+
+            return null;
+        }
+
+        /// <summary>
         /// Reads the string as a Guid, or <see cref="Guid.Empty"/> when it is not one.
         /// </summary>
         /// <param name="str">The string.</param>
@@ -229,6 +245,17 @@ namespace Rock
             var pattern = whitespace ? @"[\|,;\s]+" : @"[\|,;]+";
 
             return Regex.Split( str, pattern ).Where( s => s.Length > 0 ).ToArray();
+        }
+
+        /// <summary>
+        /// Splits the string on the delimiter, leaving out empty entries.
+        /// </summary>
+        /// <param name="str">The string.</param>
+        /// <param name="delimiter">The delimiter.</param>
+        /// <returns>The values.</returns>
+        public static string[] SplitDelimitedValues( this string str, string delimiter )
+        {
+            return str?.Split( delimiter, StringSplitOptions.RemoveEmptyEntries ) ?? new string[0];
         }
 
         /// <summary>

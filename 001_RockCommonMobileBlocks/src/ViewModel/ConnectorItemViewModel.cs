@@ -26,5 +26,15 @@ namespace Rock.Common.Mobile.ViewModel
         /// The URL of the connector's photo.
         /// </summary>
         public string PhotoUrl { get; set; }
+
+        /// <summary>
+        /// The campus the connector serves; null for every campus.
+        /// </summary>
+        public Guid? CampusGuid { get; set; }
+
+        /// <summary>
+        /// The connection type the connector serves; null for every type.
+        /// </summary>
+        public Guid? ConnectionTypeGuid { get; set; }
     }
 }

@@ -1,3 +1,5 @@
+using System;
+
 namespace Rock.Common.Mobile.ViewModel
 {
     /// <summary>
@@ -19,5 +21,10 @@ namespace Rock.Common.Mobile.ViewModel
         /// The category the item is grouped under.
         /// </summary>
         public string Category { get; set; }
+
+        /// <summary>
+        /// For a connection activity type, the connection type it belongs to; null when it belongs to every type.
+        /// </summary>
+        public Guid? ConnectionTypeGuid { get; set; }
     }
 }

@@ -1,9 +1,13 @@
 namespace Rock.Common.Mobile.Blocks.Cms.DailyChallengeEntry
 {
     /// <summary>
-    /// SHELL
+    /// The settings of the daily challenge entry block.
     /// </summary>
     public class Configuration
     {
+        /// <summary>
+        /// The Lava template that renders the challenge.
+        /// </summary>
+        public string Template { get; set; }
     }
 }

@@ -1,9 +1,13 @@
 namespace Rock.Common.Mobile.Blocks.Cms.StructuredContentView
 {
     /// <summary>
-    /// SHELL
+    /// The settings of the structured content view block.
     /// </summary>
     public class Configuration
     {
+        /// <summary>
+        /// The XAML shown when there is no document.
+        /// </summary>
+        public string DocumentNotFoundContent { get; set; }
     }
 }

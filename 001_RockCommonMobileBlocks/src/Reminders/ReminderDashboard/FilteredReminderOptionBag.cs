@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace Rock.Common.Mobile.Blocks.Reminders
+namespace Rock.Common.Mobile.Blocks.Reminders.ReminderDashboard
 {
     /// <summary>
     /// A preset filter of reminders shown as a card, such as those due today.
