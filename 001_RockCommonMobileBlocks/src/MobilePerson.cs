@@ -67,7 +67,7 @@ namespace Rock.Common.Mobile
         /// <summary>
         /// The birth date.
         /// </summary>
-        public DateTime? BirthDate { get; set; }
+        public DateTimeOffset? BirthDate { get; set; }
 
         /// <summary>
         /// The home address.

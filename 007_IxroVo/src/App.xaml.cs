@@ -35,6 +35,7 @@ using IxroVo.UI.Shells;
 using IxroVo.UI.Views;
 using IxroVo.Utilities;
 using IxroVo.ViewModels;
+using Authorization = IxroVo.Security.Authorization;
 
 namespace IxroVo
 {
@@ -365,7 +366,7 @@ namespace IxroVo
                 Content = tableLayout,
                 Title = "Tools",
                 Anchor = PopupPageAnchor.Center,
-                Animation = new UI.MoveAnimation()
+                Animation = new UI.Views.PopupPage.MoveAnimation()
             }
             .AddCssClass( "admin-interface" );
 

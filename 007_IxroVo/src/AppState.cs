@@ -29,7 +29,6 @@ using IxroVo.Models;
 using IxroVo.RestServices;
 using IxroVo.UI;
 using IxroVo.UI.Shells;
-using IxroVo.UI.Templates;
 using IxroVo.Utilities;
 using IxroVo.Utilities.Dynamic;
 using Rock.RealTime.Client;
@@ -1004,7 +1003,7 @@ namespace IxroVo
         /// </summary>
         /// <param name="reloadPreviousPage">if set to <c>true</c> the parent page will reload itself.</param>
         /// <returns></returns>
-        public async Task PopPageAsync( Page currentPage, bool reloadPreviousPage )
+        public async Task PopPageAsync( Page currentPage, bool reloadPreviousPage = false )
         {
             //
             // If we are currently in a cover sheet, ignore everything and always

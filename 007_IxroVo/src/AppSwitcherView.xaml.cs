@@ -1,14 +1,10 @@
 using System;
-using IxroVo.Network;
 using Microsoft.Maui.Controls.Xaml;
 using IxroVo.UI;
 using Microsoft.Maui.Graphics;
-using IxroVo.UI.Controls;
 using IxroVo.UI.Views;
 using Microsoft.Maui.Layouts;
 using Microsoft.Maui.Controls;
-using IxroVo.Navigation;
-using IxroVo.PlatformSpecific.Android;
 
 namespace IxroVo
 {

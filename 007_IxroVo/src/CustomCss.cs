@@ -423,7 +423,7 @@ namespace IxroVo
 
                 // When a shadow is active, it's added to the effects list.
                 // So check if we have a shadow, and if so, remove it, so we can add a new one.
-                var shadow = ( IxroVo.Cms.ShadowEffect ) media.Effects.FirstOrDefault( a => a is IxroVo.Cms.ShadowEffect );
+                var shadow = ( IxroVo.UI.ShadowEffect ) media.Effects.FirstOrDefault( a => a is IxroVo.UI.ShadowEffect );
 
                 if ( shadow != null )
                 {
@@ -433,7 +433,7 @@ namespace IxroVo
                 // Make sure both offonX and Y are valid before we create a shodow
                 if ( offsetX != null && offsetY != null )
                 {
-                    var effect = new IxroVo.Cms.ShadowEffect
+                    var effect = new IxroVo.UI.ShadowEffect
                     {
                         OffsetX = offsetX.Value,
                         OffsetY = offsetY.Value,
@@ -919,7 +919,7 @@ namespace IxroVo
                 if ( blurType != null )
                 {
                     // A new BlurEffect is added each time the value changes.
-                    element.Effects.Add( new IxroVo.Cms.BlurEffect() { BlurStyle = blurType.Value } );
+                    element.Effects.Add( new IxroVo.UI.BlurEffect() { BlurStyle = blurType.Value } );
                 }
             }
         }

@@ -5,17 +5,8 @@ using Microsoft.Maui.Controls.Xaml;
 
 namespace IxroVo
 {
-    [XamlCompilation( XamlCompilationOptions.Compile )]
     public partial class DefaultTemplates : ResourceDictionary
     {
-        /// <summary>
-        /// InitializeComponent loads the compiled XAML resources into this dictionary.
-        /// </summary>
-        public DefaultTemplates()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Builds the onboarding hello screen where the person enters a
         /// mobile number or email address to receive a login code.

@@ -3,14 +3,9 @@ using IxroVo.UI.Views;
 using System;
 using System.Collections.Generic;
 
-#if MAUI
 using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Xaml;
-#else
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
-#endif
 
 namespace IxroVo
 {

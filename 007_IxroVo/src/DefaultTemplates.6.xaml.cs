@@ -5,8 +5,6 @@ using global::Microsoft.Maui.Controls;
 using global::Microsoft.Maui.Controls.Xaml;
 
 namespace IxroVo {
-    [global::Microsoft.Maui.Controls.Xaml.XamlFilePathAttribute("DefaultTemplates.xaml")]
-    [global::Microsoft.Maui.Controls.Xaml.XamlCompilationAttribute(global::Microsoft.Maui.Controls.Xaml.XamlCompilationOptions.Compile)]
     public partial class DefaultTemplates : global::Microsoft.Maui.Controls.ResourceDictionary
     {
         private sealed partial class InterestsScreenTemplate

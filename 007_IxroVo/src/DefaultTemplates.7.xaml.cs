@@ -9,7 +9,6 @@ using IxroVo.UI.Views;
 
 namespace IxroVo
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DefaultTemplates : ResourceDictionary
     {
         /// <summary>

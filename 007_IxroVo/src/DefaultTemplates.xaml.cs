@@ -84,5 +84,49 @@ namespace IxroVo
 
             return overlay;
         }
+
+        /// <summary>
+        /// The pieces name their loaders in their own ways; each template above is built by its piece.
+        /// </summary>
+        private object CreateOnboardingHelloContent() => CreateOnboardingHelloTemplate();
+        private object CreateOnboardingCodeSentContent() => new eb().LoadDataTemplate();
+        private object CreateOnboardingNameContent() => new ec().LoadDataTemplate();
+        private object CreateOnboardingPersonalInformationContent() => LoadTemplate_PersonalInformationScreen();
+        private object CreateOnboardingContactInformationContent() => __Create().CreateContent();
+        private object CreateOnboardingInterestContent() => new ef { root = this, parentValues = new object[0] }.LoadDataTemplate();
+        private object CreateOnboardingNotificationsContent() => new NotificationsScreenTemplate().LoadDataTemplate();
+        private object CreateOnboardingCampusContent() => CreateOnboardingCampusView();
+        private object CreateGroupFinderNamedLocationRowContent() => new LocationItemTemplate().LoadDataTemplate();
+
+        /// <summary>
+        /// The create-login screen is the ControlTemplate in DefaultTemplates.xaml, read at run time
+        /// from the embedded resource IxroVo.DefaultTemplates.xaml.
+        /// </summary>
+        private object CreateOnboardingCreateLoginContent()
+        {
+            if ( !ContainsKey( "StoryDeckPage.CreateLoginView.Standard" ) )
+            {
+                using var reader = new StreamReader( typeof( DefaultTemplates ).Assembly.GetManifestResourceStream( "IxroVo.DefaultTemplates.xaml" ) );
+                Microsoft.Maui.Controls.Xaml.Extensions.LoadFromXaml( this, reader.ReadToEnd() );
+            }
+
+            return ( ( ControlTemplate ) this["StoryDeckPage.CreateLoginView.Standard"] ).CreateContent();
+        }
+
+        private sealed partial class ef
+        {
+            internal object[] parentValues;
+            internal DefaultTemplates root;
+            internal Microsoft.Maui.Controls.Internals.NameScope _scope0, _scope1, _scope2, _scope3, _scope4, _scope5, _scope6, _scope7, _scope8, _scope9, _scope10, _scope11,
+                _scope12, _scope13, _scope14, _scope15, _scope16, _scope17, _scope18, _scope19, _scope20, _scope21, _scope22;
+
+            internal sealed partial class eg
+            {
+                /// <summary>
+                /// Each topic area row is the interest item of DefaultTemplates.6.
+                /// </summary>
+                internal object LoadDataTemplate() => new InterestsScreenTemplate.InterestItemTemplate().LoadDataTemplate();
+            }
+        }
     }
 }

@@ -25,7 +25,7 @@ namespace IxroVo {
         /// <param name="s">The string to evaluate.</param>
         /// <param name="mergeFields">Lava merge fields.</param>
         /// <returns></returns>
-        public static string ResolveMergeFields( this string s, IDictionary<string, object> mergeFields = null, FluidParserFactory parserFactory = null ) {
+        public static string ResolveMergeFields( this string s, IDictionary<string, object> mergeFields = null, FluidParser parserFactory = null ) {
             try {
                 // Any parse or render error is caught and its message comes back as the result.
                 // The caller gets text in every case and can't tell an error from real output.
@@ -73,7 +73,7 @@ namespace IxroVo {
 
             // This is set after the merge fields are stored, and it controls which members of
             // those objects a template can read.
-            templateContext.MemberAccessStrategy = RockMemberAccessStrategy.Default;
+            templateContext.Options.MemberAccessStrategy = RockMemberAccessStrategy.Default;
 
             return rockFluidTemplate.Render( templateContext );
         }

@@ -5,21 +5,25 @@ using System.Runtime;
 using System.Text;
 using System.Threading.Tasks;
 using System.Xml;
-
+#if ANDROID
 using Android.App;
 using Android.Content.PM;
 using Android.Runtime;
 
 using Microsoft.Maui.Controls.Compatibility.Platform.Android;
+#endif
 using Microsoft.Maui.Controls.Hosting;
 using Microsoft.Maui.Controls.Xaml;
 using Microsoft.Maui.Hosting;
 using Microsoft.Maui.LifecycleEvents;
 
+#if ANDROID
 using ExoPlayer = Google.Android.Exoplayer2;
 
 using Rock.Common.Mobile.Fluid.Tags;
+#endif
 using IxroVo.Cms;
+#if ANDROID
 using IxroVo.Droid.Media;
 using Android.Content;
 using Android.Graphics;
@@ -28,6 +32,7 @@ using Android.Views;
 using Application = Android.App.Application;
 using IxroVo.Droid;
 using Android.Media;
+#endif
 using Microsoft.Identity.Client;
 
 namespace IxroVo
@@ -42,7 +47,7 @@ namespace IxroVo
         /// <param name="xaml">The XAML content to be processed.</param>
         /// <param name="tagName">The tag name of the outer tag to wrap the XAML with.</param>
         /// <returns>A string that represents the previous XAML wrapped in a tag.</returns>
-        public static string WrapOuterXamlContent( this string xaml, string tagName )
+        public static string WrapOuterXamlContent( this string xaml, string tagName = "ContentView" )
         {
             if ( xaml.IsNullOrWhiteSpace() )
             {
@@ -283,6 +288,7 @@ namespace IxroVo
 		}
 	}
 
+#if ANDROID
     [Application]
     public class MainApplication : Microsoft.Maui.MauiApplication
     {
@@ -792,4 +798,5 @@ namespace IxroVo
 
 		#endregion
 	}
+#endif
 }

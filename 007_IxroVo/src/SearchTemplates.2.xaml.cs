@@ -136,4 +136,61 @@ public partial class SearchTemplates : ResourceDictionary
         };
         Add("GroupSearchResultItem", groupSearchResultItem);
     }
+
+    /// <summary>
+    /// What InitializeComponent hands each loader: the name scopes, this dictionary and the
+    /// template's parents. Each loader builds its template with the piece that holds it.
+    /// </summary>
+    private class TemplateLoader
+    {
+        internal NameScope _scope0, _scope1, _scope2, _scope3, _scope4, _scope5, _scope6, _scope7, _scope8, _scope9, _scope10, _scope11,
+            _scope12, _scope13, _scope14, _scope15, _scope16, _scope17, _scope18, _scope19, _scope20, _scope21, _scope22, _scope23,
+            _scope24, _scope25, _scope26, _scope27, _scope28, _scope29, _scope30, _scope31, _scope32, _scope33, _scope34;
+        internal SearchTemplates root;
+        internal object[] parentValues;
+    }
+
+    private sealed class PersonSearchResultItemTemplateHeaderLoader : TemplateLoader
+    {
+        internal object LoadDataTemplate() => LoadPersonResultTemplate();
+    }
+
+    private sealed class PersonSearchResultItemTemplateDetailLoader : TemplateLoader
+    {
+        internal object LoadDataTemplate() => root.LoadPersonDetailsTemplate();
+    }
+
+    private sealed class PersonSearchResultItemNoDividerLoader : TemplateLoader
+    {
+        internal object LoadDataTemplate() => root.LoadPersonSearchResultItem();
+    }
+
+    private sealed class PersonSearchResultItemWithDividerLoader : TemplateLoader
+    {
+        internal object LoadDataTemplate() => root.LoadPersonSearchResultItemWithDivider();
+    }
+
+    private sealed class GroupSearchResultItemTemplateLoader : TemplateLoader
+    {
+        internal object LoadDataTemplate() => root.LoadGroupResultTemplate();
+    }
+
+    private sealed class GroupSearchResultItemNoDividerLoader : TemplateLoader
+    {
+        internal object LoadDataTemplate() => root.CreateGroupSearchResultCell();
+    }
+
+    private sealed class GroupSearchResultItemWithDividerLoader : TemplateLoader
+    {
+        internal object LoadDataTemplate() => new fk { _scope0 = _scope0, _scope23 = _scope23, parentValues = parentValues }.LoadDataTemplate();
+    }
+
+    private sealed partial class fk : TemplateLoader
+    {
+    }
+
+    /// <summary>
+    /// The icons of a result row are the highlight icon of SearchTemplates.5.
+    /// </summary>
+    private static object LoadDataViewIconTemplate() => LoadHighlightIconTemplate();
 }

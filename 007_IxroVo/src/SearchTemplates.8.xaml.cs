@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using Microsoft.Maui.Controls.Shapes;
-using IxroVo.UI.Extensions;
 
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Xaml;
@@ -10,54 +9,8 @@ using IxroVo.UI.Behaviors;
 
 namespace IxroVo
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SearchTemplates : ResourceDictionary
     {
-        public SearchTemplates()
-        {
-            // Do not change this line. This makes sure that we build our XAML components before we configure them.
-            InitializeComponent();
-        }
-
-        /// <summary>
-        /// Creates the icon shown for a search result. The icon takes the
-        /// item's highlight color when the item asks to be highlighted.
-        /// </summary>
-        private Cms.Icon CreateHighlightIcon()
-        {
-            var icon = new Cms.Icon();
-
-            icon.SetBinding( Cms.Icon.IconClassProperty, new Binding( "IconCssClass" ) );
-            icon.StyleClass = new List<string> { "text-interface-strong" };
-            icon.SetValue( Label.VerticalTextAlignmentProperty, TextAlignment.Center );
-
-            // The trigger compares against the string "True", so it relies on the binding
-            // converting the bound HighlightIcon value to that text; any other value leaves the
-            // default text color.
-            var highlightTrigger = new DataTrigger( typeof( Cms.Icon ) )
-            {
-                Binding = new Binding( "HighlightIcon" ),
-                Value = "True"
-            };
-
-            // The setter's value is itself a binding, so the highlight color follows each item's
-            // HighlightColor rather than being fixed when the style is built.
-            highlightTrigger.Setters.Add( new Setter
-            {
-                Property = Label.TextColorProperty,
-                Value = new Binding( "HighlightColor" )
-            } );
-
-            // The trigger is attached through a style because icon.Style replaces any earlier
-            // style on the icon.
-            var style = new Style( typeof( Cms.Icon ) );
-            style.Triggers.Add( highlightTrigger );
-
-            icon.Style = style;
-
-            return icon;
-        }
-
         /// <summary>
         /// Creates the cell that displays a single group search result.
         /// </summary>

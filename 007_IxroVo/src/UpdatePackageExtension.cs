@@ -5,7 +5,6 @@ using System.Linq;
 using Rock.Common.Mobile;
 using Rock.Common.Mobile.Enums;
 using IxroVo.Models;
-using IxroVo.Rendering;
 
 namespace IxroVo
 {

@@ -222,16 +222,16 @@ namespace IxroVo
         {
             // Platforms other than Android and iOS get no platform class, but every device gets
             // either phone or tablet.
-            if ( AppState.Current.DeviceData.DevicePlatform == Common.Mobile.Enums.DevicePlatform.Android )
+            if ( AppState.Current.DeviceData.DevicePlatform == Rock.Common.Mobile.Enums.DevicePlatform.Android )
             {
                 navigableElement.AddCssClass( "android" );
             }
-            else if ( AppState.Current.DeviceData.DevicePlatform == Common.Mobile.Enums.DevicePlatform.iOS )
+            else if ( AppState.Current.DeviceData.DevicePlatform == Rock.Common.Mobile.Enums.DevicePlatform.iOS )
             {
                 navigableElement.AddCssClass( "ios" );
             }
 
-            if ( AppState.Current.DeviceData.DeviceType == Common.Mobile.Enums.DeviceType.Phone )
+            if ( AppState.Current.DeviceData.DeviceType == Rock.Common.Mobile.Enums.DeviceType.Phone )
             {
                 navigableElement.AddCssClass( "phone" );
             }

@@ -10,7 +10,6 @@ using IdentityModel.OidcClient.Results;
 using Microsoft.Extensions.DependencyInjection;
 
 using Rock.Common.Mobile.Enums;
-using Rock.Common.Mobile.Maui.Authentication;
 using Rock.Common.Mobile.Security.Authentication;
 using Rock.Enums;
 

@@ -5,9 +5,9 @@ using System.Threading.Tasks;
 using Microsoft.Identity.Client;
 
 using IxroVo.Security;
+using Rock.Common.Mobile.Enums;
 #if ANDROID
 using IBrowser = IdentityModel.OidcClient.Browser.IBrowser;
-using Rock.Common.Mobile.Enums;
 using Rock.Common.Mobile.Maui.Authentication;
 using Android.Service.Autofill;
 #endif
@@ -52,7 +52,9 @@ namespace IxroVo.Authentication
             authenticationClient = PublicClientApplicationBuilder.Create( clientId )
                 .WithTenantId( tenantId )
                 .WithRedirectUri( $"{currentPlatform.BundleIdOrPackageName.ToLower()}://entra/callback" )
+#if ANDROID
                 .WithParentActivityOrWindow( () => Microsoft.Maui.ApplicationModel.Platform.CurrentActivity )
+#endif
                 .Build();
         }
 

@@ -701,7 +701,7 @@ namespace IxroVo.Blocks
         /// </summary>
         private async Task PerformLegacyLoginAsync()
         {
-            var request = new RestRequest( "Mobile/Login", Method.Post );
+            var request = new RestRequest( "Mobile/Login", Method.POST );
 
             request.AddParameter( "Username", value: Username.Text );
             request.AddParameter( "Password", value: Password.Text );

@@ -330,7 +330,7 @@ public class RegisterAccount : BlockBase
     /// direct RegisterUser calls.
     /// </summary>
     /// <param name="account">The account.</param>
-    private async Task PerformLegacyRegisterUserAsync( Common.Mobile.Blocks.RegisterAccount.AccountData account )
+    private async Task PerformLegacyRegisterUserAsync( Rock.Common.Mobile.Blocks.RegisterAccount.AccountData account )
     {
         var response = await ExecuteBlockActionAsync( "RegisterUser", new Dictionary<string, object>
         {
@@ -352,7 +352,7 @@ public class RegisterAccount : BlockBase
         loginRequest.AddParameter( "Password", account.Password );
         loginRequest.AddParameter( "Persisted", true );
 
-        var loginResponse = await ApiClient.ExecuteAsync<Common.Mobile.MobilePerson>( loginRequest );
+        var loginResponse = await ApiClient.ExecuteAsync<Rock.Common.Mobile.MobilePerson>( loginRequest );
 
         if ( loginResponse.IsSuccessful )
         {
@@ -380,7 +380,7 @@ public class RegisterAccount : BlockBase
     /// Performs Rock 13 compatible user registration. This uses a dedicated REST call.
     /// </summary>
     /// <param name="account">The account.</param>
-    private async Task PerformRockV13RegisterUserAsync( Common.Mobile.Blocks.RegisterAccount.AccountData account )
+    private async Task PerformRockV13RegisterUserAsync( Rock.Common.Mobile.Blocks.RegisterAccount.AccountData account )
     {
         // supportsLogin tells the server this client can sign the user in from the response, which
         // is why the result carries a Person.
@@ -454,7 +454,7 @@ public class RegisterAccount : BlockBase
 
             // Hidden fields are still read here: controls are always created, so an unshown email
             // or phone is sent with whatever the control holds.
-            var account = new Common.Mobile.Blocks.RegisterAccount.AccountData
+            var account = new Rock.Common.Mobile.Blocks.RegisterAccount.AccountData
             {
                 Username = Username.Text,
                 Password = Password.Text,
@@ -542,12 +542,12 @@ public class RegisterAccount : BlockBase
 
     private class RegisterUserResult
     {
-        public Common.Mobile.MobilePerson Person { get; set; }
+        public Rock.Common.Mobile.MobilePerson Person { get; set; }
     }
 
     private class MobileLoginResult
     {
-        public Common.Mobile.MobilePerson Person { get; set; }
+        public Rock.Common.Mobile.MobilePerson Person { get; set; }
     }
 
     #endregion

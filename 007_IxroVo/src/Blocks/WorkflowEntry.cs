@@ -11,7 +11,6 @@ using Microsoft.Maui.Controls.Xaml;
 using Rock.Common.Mobile;
 using Rock.Common.Mobile.Blocks.WorkflowEntry;
 using Rock.Common.Mobile.Enums;
-using IxroVo.Api;
 using IxroVo.Cms;
 using IxroVo.Enums;
 using IxroVo.FieldTypes;
@@ -19,6 +18,7 @@ using IxroVo.UI;
 using IxroVo.UI.Views;
 using IxroVo.UI.Views.WorkflowEntry;
 using IxroVo.Utilities;
+using IconButton = IxroVo.UI.Views.IconButton;
 
 namespace IxroVo.Blocks
 {

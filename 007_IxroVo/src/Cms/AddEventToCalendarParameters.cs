@@ -6,8 +6,6 @@ using Humanizer;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Xaml;
 
-using IxroVo.PageEvents;
-
 namespace IxroVo.Cms
 {
     /// <summary>

@@ -11,7 +11,6 @@ using IxroVo.UI;
 using IxroVo.UI.Views;
 using IxroVo.Utilities;
 using IxroVo.Utilities.Dynamic;
-using IxroVo.Utilities.Extensions;
 
 namespace IxroVo.Cms
 {

@@ -7,7 +7,6 @@ using Microsoft.Maui.Controls.Xaml;
 using IxroVo.FieldTypes;
 using IxroVo.UI;
 using IxroVo.Utilities;
-using IxroVo.Utilities.Extensions;
 
 namespace IxroVo.Cms
 {

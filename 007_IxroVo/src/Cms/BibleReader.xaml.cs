@@ -11,7 +11,6 @@ using Microsoft.Maui.Dispatching;
 using Microsoft.Maui.Graphics;
 using org.velvovik.Bible.Common;
 using org.velvovik.Bible.Common.Rest;
-using IxroVo.ControlHelpers;
 using IxroVo.Models;
 using IxroVo.RestServices;
 using IxroVo.UI;
@@ -489,8 +488,8 @@ namespace IxroVo.Cms
                             RenderBeginLine( segment );
                             break;
 
-                        case VerseSegmentType.Block:
-                        case VerseSegmentType.BlockQuote:
+                        case VerseSegmentType.BeginBlock:
+                        case VerseSegmentType.EndBlock:
                             RenderBlock( segment );
                             break;
                     }

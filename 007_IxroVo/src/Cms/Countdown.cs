@@ -2,8 +2,6 @@ using System;
 
 using Microsoft.Maui.Dispatching;
 
-using IxroVo.Cms.XF;
-
 namespace IxroVo.Cms
 {
     /// <summary>
@@ -285,6 +283,16 @@ namespace IxroVo.Cms
         private string SetFieldValue( int value )
         {
             return ( value >= 10 ) ? value.ToString() : "0" + value.ToString();
+        }
+
+        /// <summary>
+        /// Gives the unit name, short when AbbreviateLabels is set, with an "s" unless the value is 1.
+        /// </summary>
+        private string SetFieldLabel( CountdownUnit unit, int value )
+        {
+            var label = unitLabels[( int ) unit, AbbreviateLabels ? 1 : 0];
+
+            return value == 1 ? label : label + "s";
         }
 
         /// <summary>

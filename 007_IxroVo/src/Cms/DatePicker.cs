@@ -115,7 +115,7 @@ namespace IxroVo.Cms
             // today's date still counts as a choice. Comparing the "d" strings compares only the
             // day.
             if ( propertyName == DateProperty.PropertyName
-                || ( propertyName == IsFocusedProperty.PropertyName && !IsFocused && Date.ToString( "d" ) == System.DateTime.Now.ToString( "d" ) ) )
+                || ( propertyName == IsFocusedProperty.PropertyName && !IsFocused && Date?.ToString( "d" ) == System.DateTime.Now.ToString( "d" ) ) )
             {
                 SelectedDate = Date;
             }

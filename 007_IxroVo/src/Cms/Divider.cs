@@ -1,7 +1,5 @@
 using Microsoft.Maui.Controls;
 
-using IxroVo.Cms.XF;
-
 namespace IxroVo.Cms
 {
     /// <summary>

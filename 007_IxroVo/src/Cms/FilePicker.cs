@@ -11,7 +11,6 @@ using Newtonsoft.Json.Linq;
 using RestSharp;
 using IxroVo.Commands;
 using IxroVo.UI;
-using IxroVo.UI.Controls;
 using IxroVo.UI.Views;
 using IxroVo.Utilities;
 using static Rock.ExtensionMethods;

@@ -4,6 +4,7 @@ using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 
 using IxroVo.Fonts;
+using Font = Microsoft.Maui.Font;
 
 namespace IxroVo.Cms;
 

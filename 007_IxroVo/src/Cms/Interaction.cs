@@ -116,7 +116,7 @@ namespace IxroVo.Cms
 
             // This is the last property being rendered since the XAML describes content
             // before all the properties. So trigger the reporting of the data once.
-            if ( propertyName == nameof( Renderer ) )
+            if ( propertyName == nameof( Handler ) )
             {
                 // Runs off the UI thread so saving does not block rendering; the renderer can
                 // change more than once, which the posted flag guards against.

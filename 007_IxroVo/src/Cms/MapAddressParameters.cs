@@ -3,8 +3,6 @@ using System;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Xaml;
 
-using IxroVo.Utility;
-
 namespace IxroVo.Cms
 {
     #region Parameter Classes

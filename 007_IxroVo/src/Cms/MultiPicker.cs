@@ -7,7 +7,6 @@ using FluentValidation.Results;
 using IxroVo.Cms;
 using IxroVo.Commands;
 using IxroVo.UI;
-using IxroVo.UI.Cms;
 using IxroVo.UI.Views;
 using IxroVo.Utilities;
 

@@ -370,7 +370,7 @@ namespace IxroVo.Cms
             searchView.AutoDismiss = true;
 
             await this.GetXamPage()
-                .ShowCoverSheetAsync( searchView, new IxroVo.UI.ShowCoverSheetParameters
+                .ShowCoverSheetAsync( searchView, new IxroVo.Cms.ShowCoverSheetParameters
                 {
                     SheetTitle = "Select Person"
                 } );

@@ -8,7 +8,9 @@ using Microsoft.Maui.Graphics;
 
 using IxroVo.Blocks;
 using IxroVo.Commands;
+#if ANDROID
 using IxroVo.Droid.Handlers;
+#endif
 using IxroVo.ExtensionMethods;
 
 namespace IxroVo.Cms
@@ -89,7 +91,9 @@ namespace IxroVo.Cms
 
             // Runs only once a custom bar will be set, so pages that keep the stock bar keep its
             // default inset.
+#if ANDROID
             ToolbarHandler.RemoveDefaultInset();
+#endif
 
             var titleView = GetPositionedTitleBar( leftContent, centerContent, rightContent, isRootPage )
                 .AddCssClass( "navigation-title-bar" );

@@ -221,7 +221,7 @@ namespace IxroVo.Cms
             // If the person is not authorized to view this page then
             // check if there is a login page to show, otherwise just
             // display a warning about not being authorized.
-            if ( !LocalPage.AuthorizationRules.IsAuthorized() )
+            if ( !Security.Authorization.IsAuthorized( LocalPage.AuthorizationRules ) )
             {
                 var setting = LocalSettingService.GetCurrentSettings();
 
@@ -236,7 +236,7 @@ namespace IxroVo.Cms
                 {
                     DisplayNotificationBox( new NotificationBox
                     {
-                        NotificationType = Enums.Controls.NotificationType.Error,
+                        NotificationType = NotificationType.Error,
                         Text = "You are not authorized to view this page."
                     } );
                 }

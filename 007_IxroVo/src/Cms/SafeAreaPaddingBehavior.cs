@@ -1,12 +1,16 @@
 using System;
 using System.Linq;
+#if ANDROID
 using Android.Views;
+#endif
 using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Compatibility;
 using Microsoft.Maui.Platform;
+#if ANDROID
 using IxroVo.Droid;
 using AApplyWindowInsetsListener = Android.Views.View.IOnApplyWindowInsetsListener;
+#endif
 using View = Microsoft.Maui.Controls.View;
 
 namespace IxroVo.Cms
@@ -17,15 +21,19 @@ namespace IxroVo.Cms
     /// </summary>
     public class SafeAreaPaddingBehavior : Behavior<View>
     {
+#if ANDROID
         private View _virtualView;
         private SafeAreaEdge _edges;
 
         protected Android.Views.View PlatformView
             => _virtualView?.Handler?.PlatformView as Android.Views.View ?? throw new InvalidOperationException("Platform view is not available.");
+#endif
 
         public SafeAreaEdge Edges { get; set; } = SafeAreaEdge.All;
 
+#if ANDROID
         private ApplyWindowInsetsListener _windowInsetsListener;
+#endif
 
         public SafeAreaPaddingBehavior()
         { 
@@ -35,6 +43,7 @@ namespace IxroVo.Cms
         {
             Edges = edges;
         }
+#if ANDROID
 
         private void AttachedTo( View view )
         {
@@ -213,5 +222,6 @@ namespace IxroVo.Cms
             DetachedFrom( bindable );
             base.OnDetachingFrom( bindable );
         }
+#endif
     }
 }

@@ -8,6 +8,7 @@ using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
 
 using Plugin.Maui.SegmentedControl;
+using ValueChangedEventArgs = Plugin.Maui.SegmentedControl.ValueChangedEventArgs;
 
 namespace IxroVo.Cms
 {
@@ -43,7 +44,7 @@ namespace IxroVo.Cms
                     // gives the hex default, and a value that will not parse as a color gives
                     // DodgerBlue. The creator runs once per instance, so later palette changes do
                     // not reach an existing picker.
-                    return AppState.Current.ColorPalette.GetValueOrDefault( "app-primary", "#0078D4" ).AsColorOrDefault( Colors.DodgerBlue );
+                    return AppState.Current.ColorPalette.GetValueOrDefault( "app-primary", "#0078D4" ).AsColorOrDefault( Colors.DodgerBlue.ToHex() );
                 } );
 
         /// <summary>

@@ -10,7 +10,6 @@ using static CommunityToolkit.Maui.Markup.GridRowsColumns;
 
 using IxroVo.ExtensionMethods;
 using IxroVo.UI;
-using IxroVo.UI.Extensions;
 using IxroVo.UI.Views;
 using IxroVo.Utilities;
 

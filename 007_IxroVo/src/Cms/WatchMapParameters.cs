@@ -2,7 +2,6 @@ using System.ComponentModel;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Xaml;
 using IxroVo.Commands;
-using IxroVo.Interactions;
 using IxroVo.Utilities;
 
 namespace IxroVo.Cms;

@@ -15,7 +15,7 @@ using IxroVo.Models;
 using IxroVo.Security;
 using IxroVo.UI;
 using IxroVo.Utilities;
-using IxroVo.Utilities.Extensions;
+using DeviceType = Rock.Common.Mobile.Enums.DeviceType;
 using MForms = Microsoft.Maui.Controls;
 
 namespace IxroVo.Cms;

@@ -22,7 +22,7 @@ namespace IxroVo.Commands
         /// Initializes a new instance of the <see cref="AddEventToCalendarCommand"/> class.
         /// </summary>
         /// <param name="originatingPage"></param>
-        public AddEventToCalendarCommand( Page originatingPage )
+        public AddEventToCalendarCommand( Page originatingPage = null )
         {
             // This may be null; execution then falls back to the application's main page.
             OriginatingPage = originatingPage;

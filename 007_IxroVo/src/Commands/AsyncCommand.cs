@@ -150,7 +150,7 @@ namespace IxroVo.Commands
         /// Executes the command.
         /// </summary>
         /// <param name="parameter">Command parameter</param>
-        public async Task ExecuteAsync( object parameter )
+        public async Task ExecuteAsync( object parameter = null )
         {
             // The check and the busy flag are set under one lock, so two callers cannot both pass
             // CanExecute before either one marks the command busy.

@@ -24,7 +24,7 @@ namespace IxroVo.Commands
         /// Initializes a new instance of the <see cref="EnablePushNotificationsCommand"/> class.
         /// </summary>
         /// <param name="currentPage"></param>
-        public EnablePushNotificationsCommand( Page currentPage )
+        public EnablePushNotificationsCommand( Page currentPage = null )
         {
             OriginatingPage = currentPage;
         }

@@ -2,6 +2,8 @@ using System.Threading.Tasks;
 
 using Microsoft.Maui.Controls;
 
+using IxroVo.ExtensionMethods;
+
 namespace IxroVo.Commands
 {
     /// <summary>

@@ -1,5 +1,4 @@
 using IxroVo.Cms;
-using IxroVo.Diagnostics;
 using IxroVo.Utilities;
 
 namespace IxroVo.Commands
@@ -14,7 +13,7 @@ namespace IxroVo.Commands
         public Page OriginatingPage { get; private set; }
 
         /// <param name="currentPage"></param>
-        public LogoutCommand( Page currentPage )
+        public LogoutCommand( Page currentPage = null )
         {
             OriginatingPage = currentPage;
         }

@@ -30,10 +30,10 @@ namespace IxroVo.Commands
         protected override async Task ExecuteCommandAsync( object parameter )
         {
             // Only a URL that yields a page guid is handled; any other string is ignored.
-            if ( parameter is string url && url.ExplodePageUrl().PageGuid != null )
+            if ( parameter is string url && url.ExplodePageUrl().pageGuid != null )
             {
                 var exploded = url.ExplodePageUrl();
-                await AppState.Current.NavigateToPage( OriginatingPage, exploded.PageGuid.Value, Mode, exploded.Parameters );
+                await AppState.Current.NavigateToPage( OriginatingPage, exploded.pageGuid.Value, Mode, exploded.parms );
             }
             else if ( parameter is Guid pageGuid )
             {

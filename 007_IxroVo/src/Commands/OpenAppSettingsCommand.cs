@@ -1,5 +1,4 @@
 using IxroVo;
-using Rock.Net;
 
 namespace IxroVo.Commands
 {

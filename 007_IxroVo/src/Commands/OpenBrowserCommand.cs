@@ -1,7 +1,6 @@
 using System.Net;
 using System.Web;
 
-using Rock.Enums.Cms;
 using IxroVo.Cms;
 using IxroVo.RestServices;
 

@@ -15,7 +15,7 @@ namespace IxroVo.Commands
         /// </summary>
         public Page OriginatingPage { get; private set; }
 
-        public PopPageCommand( Page originatingPage )
+        public PopPageCommand( Page originatingPage = null )
         {
             OriginatingPage = originatingPage;
         }

@@ -13,7 +13,7 @@ namespace IxroVo.Commands
         /// Instantiates a new instance of the <see cref="ReloadPageCommand"/> class. 
         /// </summary>
         /// <param name="page"></param>
-        public ReloadPageCommand( Page page )
+        public ReloadPageCommand( Page page = null )
         {
             _pageToReload = page as RockPage;
         }

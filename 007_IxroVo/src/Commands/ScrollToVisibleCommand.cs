@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using Microsoft.Maui.Controls;
 
 using IxroVo.Cms;
+using ScrollView = Microsoft.Maui.Controls.ScrollView;
 
 namespace IxroVo.Commands
 {

@@ -2,7 +2,6 @@ using Microsoft.Maui.ApplicationModel.Communication;
 
 using IxroVo.Cms;
 using IxroVo.Utilities;
-using Rock.Net;
 
 namespace IxroVo.Commands
 {

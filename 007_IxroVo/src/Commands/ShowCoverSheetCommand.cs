@@ -25,7 +25,7 @@ namespace IxroVo.Commands
         /// Initializes a new instance of the <see cref="ShowCoverSheetCommand"/> class.
         /// </summary>
         /// <param name="originatingPage">The originating page.</param>
-        public ShowCoverSheetCommand( Page originatingPage )
+        public ShowCoverSheetCommand( Page originatingPage = null )
         {
             _originatingPage = originatingPage;
         }

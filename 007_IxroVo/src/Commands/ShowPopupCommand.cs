@@ -27,7 +27,7 @@ namespace IxroVo.Commands
         /// Initializes a new instance of the <see cref="ShowPopupCommand"/> class.
         /// </summary>
         /// <param name="page">The page.</param>
-        public ShowPopupCommand( Page? page )
+        public ShowPopupCommand( Page? page = null )
         {
             OriginatingPage = page;
         }

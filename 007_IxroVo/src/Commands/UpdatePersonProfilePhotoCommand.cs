@@ -34,7 +34,7 @@ namespace IxroVo.Commands
         /// Initializes a new instance of the <see cref="UpdatePersonProfilePhotoCommand"/> class.
         /// </summary>
         /// <param name="originatingPage">The originating page.</param>
-        public UpdatePersonProfilePhotoCommand( Page originatingPage )
+        public UpdatePersonProfilePhotoCommand( Page originatingPage = null )
         {
             OriginatingPage = originatingPage;
         }

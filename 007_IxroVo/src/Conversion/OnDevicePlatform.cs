@@ -3,6 +3,7 @@ using System;
 using X = Microsoft.Maui.Controls.Xaml;
 
 using Rock.Common.Mobile.Enums;
+using DevicePlatform = Rock.Common.Mobile.Enums.DevicePlatform;
 
 namespace IxroVo.Conversion
 {

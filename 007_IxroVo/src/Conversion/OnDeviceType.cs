@@ -3,6 +3,7 @@ using System;
 using X = Microsoft.Maui.Controls.Xaml;
 
 using Rock.Common.Mobile.Enums;
+using DeviceType = Rock.Common.Mobile.Enums.DeviceType;
 
 namespace IxroVo.Conversion
 {

@@ -1,3 +1,4 @@
+#if ANDROID
 using System.Linq;
 using AndroidX.AppCompat.Widget;
 
@@ -277,3 +278,4 @@ namespace IxroVo.ExtensionMethods
         }
     }
 }
+#endif

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using IxroVo.Cms;
 using IxroVo.UI;
 using IxroVo.Utilities;
+using Picker = IxroVo.Cms.Picker;
 
 namespace IxroVo.FieldTypes
 {

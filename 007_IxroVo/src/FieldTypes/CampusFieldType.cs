@@ -7,6 +7,7 @@ using IxroVo.Cms;
 using IxroVo.Models;
 using IxroVo.UI;
 using IxroVo.Utilities;
+using Picker = IxroVo.Cms.Picker;
 
 namespace IxroVo.FieldTypes
 {
@@ -93,7 +94,7 @@ namespace IxroVo.FieldTypes
         /// <returns>The control to be rendered for filtering this field type.</returns>
         public override IRockField GetFilterView( Dictionary<string, string> configurationValues )
         {
-            var checkBoxList = new CheckBoxList();
+            var checkBoxList = new SwitchList();
 
             // A missing values key is passed on as null, so the result depends on
             // GetConfiguredListValues handling it.
@@ -119,7 +120,7 @@ namespace IxroVo.FieldTypes
         /// <returns>A encoded string value that will be passed to <see cref="FieldType.SetFilterEditValue(IxroVo.UI.IRockField, Dictionary{string, string}, List{string})" />.</returns>
         public override List<string> GetFilterEditValue( IRockField field, Dictionary<string, string> configurationValues )
         {
-            if ( field is CheckBoxList checkBoxList )
+            if ( field is SwitchList checkBoxList )
             {
                 // The selected values go out as one delimited string, which SetFilterEditValue
                 // splits again.
@@ -138,7 +139,7 @@ namespace IxroVo.FieldTypes
         /// <param name="values">The encoded string values, as returned by <see cref="FieldType.GetFilterEditValue(IxroVo.UI.IRockField, Dictionary{string, string})" />.</param>
         public override void SetFilterEditValue( IRockField field, Dictionary<string, string> configurationValues, List<string> values )
         {
-            if ( field is CheckBoxList checkBoxList && values != null && values.Count >= 1 )
+            if ( field is SwitchList checkBoxList && values != null && values.Count >= 1 )
             {
                 // The split drops empty entries, so an empty string selects nothing.
                 checkBoxList.SelectedValues = values[0].SplitDelimitedValues( true );

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using IxroVo.Cms;
 using IxroVo.UI;
 using IxroVo.Utilities;
+using DatePicker = IxroVo.Cms.DatePicker;
 
 namespace IxroVo.FieldTypes
 {

@@ -4,6 +4,7 @@ using System.Linq;
 using IxroVo.Cms;
 using IxroVo.UI;
 using IxroVo.Utilities;
+using Picker = IxroVo.Cms.Picker;
 
 namespace IxroVo.FieldTypes
 {

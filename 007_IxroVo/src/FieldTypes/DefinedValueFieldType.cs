@@ -6,6 +6,7 @@ using Rock.Common.Mobile.ViewModel;
 using IxroVo.Cms;
 using IxroVo.UI;
 using IxroVo.Utilities;
+using Picker = IxroVo.Cms.Picker;
 
 namespace IxroVo.FieldTypes
 {

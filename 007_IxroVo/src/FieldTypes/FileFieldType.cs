@@ -7,8 +7,8 @@ using Newtonsoft.Json.Linq;
 using Rock.Common.Mobile.ViewModel;
 using IxroVo.Cms;
 using IxroVo.UI;
-using IxroVo.UI.Controls;
 using IxroVo.Utilities;
+using FilePicker = IxroVo.Cms.FilePicker;
 
 namespace IxroVo.FieldTypes
 {

@@ -7,7 +7,6 @@ using Newtonsoft.Json.Linq;
 using Rock.Common.Mobile.ViewModel;
 using IxroVo.Cms;
 using IxroVo.UI;
-using IxroVo.UI.Controls;
 using IxroVo.Utilities;
 
 namespace IxroVo.FieldTypes {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Rock.Common.Mobile.ViewModel;
 using IxroVo.Cms;
 using IxroVo.UI;
-using IxroVo.UI.Controls;
 using IxroVo.Utilities;
 
 namespace IxroVo.FieldTypes

@@ -37,7 +37,7 @@ namespace IxroVo.FieldTypes
             }
             else
             {
-                var checkBoxList = new CheckBoxList();
+                var checkBoxList = new SwitchList();
                 foreach ( var listItemBag in GetConfiguredListValues( configurationValues.GetValueOrNull( MultiSelectFieldType.ConfigurationKeys.Values.ToString() ) ) )
                 {
                     checkBoxList.Options.Add( new Parameter { Value = listItemBag.Value, Name = listItemBag.Text } );
@@ -58,7 +58,7 @@ namespace IxroVo.FieldTypes
                     picker.SelectedValues = value.Split( new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries ).ToList();
                 }
             }
-            else if ( field is CheckBoxList checkBoxList )
+            else if ( field is SwitchList checkBoxList )
             {
                 if ( value != null )
                 {
@@ -75,7 +75,7 @@ namespace IxroVo.FieldTypes
             {
                 return string.Join( ",", multiPicker.SelectedValues );
             }
-            else if ( field is CheckBoxList checkBoxList )
+            else if ( field is SwitchList checkBoxList )
             {
                 return string.Join( ",", checkBoxList.SelectedValues );
             }
@@ -142,11 +142,11 @@ namespace IxroVo.FieldTypes
                 return;
             }
 
-            if ( field is CheckBoxList checkBoxList )
+            if ( field is SwitchList checkBoxList )
             {
                 checkBoxList.PropertyChanged += ( s, e ) =>
                 {
-                    if ( e.PropertyName == nameof( CheckBoxList.SelectedValues ) )
+                    if ( e.PropertyName == nameof( SwitchList.SelectedValues ) )
                     {
                         callback.Invoke();
                     }

@@ -1,6 +1,5 @@
 using System.Linq;
 
-using Rock.Common.Mobile.Common;
 using IxroVo.Cms;
 using IxroVo.UI;
 using IxroVo.Utilities;

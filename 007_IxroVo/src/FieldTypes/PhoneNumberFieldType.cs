@@ -1,4 +1,3 @@
-using Rock.Common.Mobile.Common;
 using IxroVo.Cms;
 using IxroVo.UI;
 using IxroVo.Utilities;

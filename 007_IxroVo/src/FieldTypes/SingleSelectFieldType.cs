@@ -1,6 +1,7 @@
 using IxroVo.Cms;
 using IxroVo.UI;
 using IxroVo.Utilities;
+using Picker = IxroVo.Cms.Picker;
 
 namespace IxroVo.FieldTypes
 {
@@ -59,7 +60,7 @@ namespace IxroVo.FieldTypes
         /// </summary>
         public override IRockField GetFilterView( Dictionary<string, string> configurationValues )
         {
-            var checkBoxList = new CheckBoxList();
+            var checkBoxList = new SwitchList();
 
             foreach ( var listItemBag in GetConfiguredListValues( configurationValues.GetValueOrNull( SingleSelectFieldType.ConfigurationKeys.Values.ToString() ) ) )
             {
@@ -71,7 +72,7 @@ namespace IxroVo.FieldTypes
 
         public override List<string> GetFilterEditValue( IRockField field, Dictionary<string, string> configurationValues )
         {
-            if ( !( field is CheckBoxList checkBoxList ) )
+            if ( !( field is SwitchList checkBoxList ) )
             {
                 // A field of another type still returns two entries, so callers that read index 1
                 // do not go out of range.
@@ -87,7 +88,7 @@ namespace IxroVo.FieldTypes
 
         public override void SetFilterEditValue( IRockField field, Dictionary<string, string> configurationValues, List<string> values )
         {
-            if ( field is CheckBoxList checkBoxList )
+            if ( field is SwitchList checkBoxList )
             {
                 if ( values != null && values.Count >= 2 )
                 {

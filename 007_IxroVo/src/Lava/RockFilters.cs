@@ -6,10 +6,8 @@ using Fluid.Ast;
 using Fluid.Values;
 using Microsoft.Maui.Controls;
 using Rock.Common.Mobile;
-using Rock.Extensions;
 using Rock.Lava.Fluid;
 using IxroVo.Enums;
-using IxroVo.Maui.Controls;
 using IxroVo.Models;
 using IxroVo.RestServices;
 using IxroVo.Utilities;
@@ -42,12 +40,12 @@ namespace IxroVo.Lava
                 colorScheme = ColorScheme.Dark;
             }
 
-            return FluidValue.Create( RockColor.CalculateColorPair(inputColor, colorScheme) );
+            return FluidValue.Create( RockColor.CalculateColorPair(inputColor, colorScheme), context.Options );
         }
 
         public static FluidValue XamlWrap( FluidValue input, FilterArguments arguments, TemplateContext context )
         {
-            return FluidValue.Create( $"<![CDATA[{input.ToStringValue()}]]>" );
+            return FluidValue.Create( $"<![CDATA[{input.ToStringValue()}]]>", context.Options );
         }
 
         /// <summary>
@@ -67,7 +65,7 @@ namespace IxroVo.Lava
 
             if ( AppState.Current.CurrentPerson == null )
             {
-                return FluidValue.Create( value );
+                return FluidValue.Create( value, context.Options );
             }
 
             DateTimeOffset? expireDateTime = null;
@@ -102,18 +100,18 @@ namespace IxroVo.Lava
             // With empty input, the filter outputs the bare token.
             if ( value.IsNullOrWhiteSpace() )
             {
-                return FluidValue.Create( token );
+                return FluidValue.Create( token, context.Options );
             }
 
             // The token is appended as a further query parameter if the URL already has one. For
             // example, "a?x=1" becomes "a?x=1&rckipid=T" and "a" becomes "a?rckipid=T".
             if ( value.Contains( "?" ) )
             {
-                return FluidValue.Create( $"{value}&rckipid={token}" );
+                return FluidValue.Create( $"{value}&rckipid={token}", context.Options );
             }
             else
             {
-                return FluidValue.Create( $"{value}?rckipid={token}" );
+                return FluidValue.Create( $"{value}?rckipid={token}", context.Options );
             }
         }
 
@@ -132,7 +130,7 @@ namespace IxroVo.Lava
                 var dateTimeOffsetValue = ( DateTimeOffset ) dateValue;
 
                 // Change the offset of the date without changing the hour/minute/etc
-                return FluidValue.Create( dateTimeOffsetValue.ToOffset( organizationTimeZoneInfo.GetUtcOffset( dateTimeOffsetValue ) ) );
+                return FluidValue.Create( dateTimeOffsetValue.ToOffset( organizationTimeZoneInfo.GetUtcOffset( dateTimeOffsetValue ) ), context.Options );
             }
             else if ( dateValue is DateTime )
             {
@@ -153,7 +151,7 @@ namespace IxroVo.Lava
 
                 // The kind is marked Unspecified so later conversions do not reapply a local or
                 // UTC offset.
-                return FluidValue.Create( DateTime.SpecifyKind( dateTimeValue.Add( timeSpanToChange ), DateTimeKind.Unspecified ) );
+                return FluidValue.Create( DateTime.SpecifyKind( dateTimeValue.Add( timeSpanToChange ), DateTimeKind.Unspecified ), context.Options );
             }
             else
             {
@@ -193,7 +191,7 @@ namespace IxroVo.Lava
 
             if (string.IsNullOrWhiteSpace(format))
             {
-                return FluidValue.Create(value.ToString());
+                return FluidValue.Create(value.ToString(), context.Options);
             }
 
             // A single character would be read as a .NET standard format. The leading space makes
@@ -211,15 +209,15 @@ namespace IxroVo.Lava
                 // "sd" and "st" are shortcuts for short date and short time.
                 if ( format == "sd" )
                 {
-                    return FluidValue.Create( dateValue.ToString( "d" ) );
+                    return FluidValue.Create( dateValue.ToString( "d" ), context.Options );
                 }
                 else if ( format == "st" )
                 {
-                    return FluidValue.Create( dateValue.ToString( "t" ) );
+                    return FluidValue.Create( dateValue.ToString( "t" ), context.Options );
                 }
                 else
                 {
-                    return FluidValue.Create( dateValue.ToString( format ).Trim() );
+                    return FluidValue.Create( dateValue.ToString( format ).Trim(), context.Options );
                 }
             }
 
@@ -237,19 +235,19 @@ namespace IxroVo.Lava
             // A value that cannot be read as a date is output as text instead of raising an error.
             if ( !dateTimeValue.HasValue )
             {
-                return FluidValue.Create( value.ToString().Trim() );
+                return FluidValue.Create( value.ToString().Trim(), context.Options );
             }
             else if ( format == "sd" )
             {
-                return FluidValue.Create( dateTimeValue.Value.ToShortDateString() );
+                return FluidValue.Create( dateTimeValue.Value.ToShortDateString(), context.Options );
             }
             else if ( format == "st" )
             {
-                return FluidValue.Create( dateTimeValue.Value.ToShortTimeString() );
+                return FluidValue.Create( dateTimeValue.Value.ToShortTimeString(), context.Options );
             }
             else
             {
-                return FluidValue.Create( dateTimeValue.Value.ToString( format ).Trim() );
+                return FluidValue.Create( dateTimeValue.Value.ToString( format ).Trim(), context.Options );
             }
         }
     }

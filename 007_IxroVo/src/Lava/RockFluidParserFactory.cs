@@ -3,7 +3,6 @@ using Fluid;
 using Fluid.Ast;
 using Fluid.Filters;
 using Fluid.Parser;
-using Fluid.Tags;
 using Fluid.Values;
 using Rock.Lava.Fluid;
 using IxroVo.Models;
@@ -14,7 +13,7 @@ namespace IxroVo.Lava
     /// A custom Fluid parser factory that will use our "RockFluidParser" with support
     /// for custom tags.
     /// </summary>
-    public class RockFluidParserFactory : FluidParserFactory
+    public class RockFluidParserFactory : FluidParser
     {
         /// <summary>
         /// Built lazily and reset when AppState initializes, because the setappvalue tag is bound
@@ -40,7 +39,8 @@ namespace IxroVo.Lava
 
         static RockFluidParserFactory()
         {
-            Microsoft.Maui.Controls.MessagingCenter.Subscribe<AppState>( _subscriptionObject, "Initialized", ( model ) =>
+            // MAUI 10 made MessagingCenter internal; CommunityToolkit.Mvvm's messenger carries the same message.
+            CommunityToolkit.Mvvm.Messaging.WeakReferenceMessenger.Default.Register<object, AppState, string>( _subscriptionObject, "Initialized", ( recipient, model ) =>
             {
                 // When AppState is initialized force a reget of the _default
                 _default = null;
@@ -59,6 +59,14 @@ namespace IxroVo.Lava
             parserFactory.RegisterTag( "setappvalue", new SetDictionaryModelValue( AppState.Current.AppValues ) );
 
             return parserFactory;
+        }
+
+        /// <summary>
+        /// Registers a tag that takes a list of arguments, such as <c>{% setappvalue 'Key', value %}</c>.
+        /// </summary>
+        public void RegisterTag( string name, SetDictionaryModelValue tag )
+        {
+            RegisterParserTag( name, ArgumentsList, ( arguments, writer, encoder, context ) => tag.WriteToAsync( writer, encoder, context, arguments ) );
         }
     }
 }

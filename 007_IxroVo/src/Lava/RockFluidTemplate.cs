@@ -3,9 +3,11 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.Encodings.Web;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Fluid;
 using Fluid.Ast;
+using Fluid.Parser;
 using Rock.Lava.Fluid;
 
 namespace IxroVo.Lava
@@ -24,11 +26,11 @@ namespace IxroVo.Lava
         {
             FluidEngine.Initialize();
 
-            TemplateContext.GlobalFilters.AddFilter( "PersonImpersonationToken", RockFilters.PersonImpersonationToken );
-            TemplateContext.GlobalFilters.AddFilter( "XamlWrap", RockFilters.XamlWrap );
-            TemplateContext.GlobalFilters.AddFilter( "ToOrganizationTime", RockFilters.ToOrganizationTime );
-            TemplateContext.GlobalFilters.AddFilter( "Date", RockFilters.Date );
-            TemplateContext.GlobalFilters.AddFilter( "CalculateColorPair", RockFilters.CalculateColorPair );
+            TemplateOptions.Default.Filters.AddFilter( "PersonImpersonationToken", ( i, a, c ) => RockFilters.PersonImpersonationToken( i, a, c ) );
+            TemplateOptions.Default.Filters.AddFilter( "XamlWrap", ( i, a, c ) => RockFilters.XamlWrap( i, a, c ) );
+            TemplateOptions.Default.Filters.AddFilter( "ToOrganizationTime", ( i, a, c ) => RockFilters.ToOrganizationTime( i, a, c ) );
+            TemplateOptions.Default.Filters.AddFilter( "Date", ( i, a, c ) => RockFilters.Date( i, a, c ) );
+            TemplateOptions.Default.Filters.AddFilter( "CalculateColorPair", ( i, a, c ) => RockFilters.CalculateColorPair( i, a, c ) );
         }
 
         public static RockFluidTemplate ParseTemplate( string template )
@@ -66,11 +68,18 @@ namespace IxroVo.Lava
         {
             var parserFactory = ParserFactory ?? RockFluidParserFactory.Default;
 
-            var success = parserFactory.CreateParser().TryParse( template, stripEmptyLines, out var result, out errors );
+            // Fluid 2 has no stripEmptyLines: a line holding only tags loses its indent and line break.
+            if ( stripEmptyLines )
+            {
+                template = Regex.Replace( template, @"^[ \t]*((?:\{%.*?%\}[ \t]*)+)\r?\n", "$1", RegexOptions.Multiline );
+            }
+
+            var success = parserFactory.TryParse( template, out var result, out var error );
+            errors = new[] { error };
 
             if ( success )
             {
-                Statements = result;
+                Statements = ( ( FluidTemplate ) result ).Statements.ToList();
                 return true;
             }
 
@@ -82,21 +91,15 @@ namespace IxroVo.Lava
 
         public async ValueTask RenderAsync( TextWriter writer, TextEncoder encoder, TemplateContext context )
         {
-            // Included and nested templates use the same parser factory, so they get the same
-            // custom tags.
-            context.ParserFactory = ParserFactory ?? RockFluidParserFactory.Default;
-            context.TemplateFactory = () => new RockFluidTemplate()
-            {
-                ParserFactory = ParserFactory
-            };
-
+            // Included templates are parsed by the parser that parsed the include, so they get the
+            // same custom tags.
             foreach ( var statement in Statements )
             {
                 await statement.WriteToAsync( writer, encoder, context );
             }
         }
 
-        public IFluidParserFactory ParserFactory { get; set; }
+        public FluidParser ParserFactory { get; set; }
 
         public List<Statement> Statements { get; set; } = new List<Statement>();
     }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Fluid;
@@ -12,9 +13,9 @@ namespace IxroVo.Lava
     /// Falls back from Fluid's default access rules to the LavaSafe and LavaTypeSafe attributes.
     /// Each accessor it resolves is registered so later lookups are cached.
     /// </summary>
-    public class RockMemberAccessStrategy : IMemberAccessStrategy
+    public class RockMemberAccessStrategy : MemberAccessStrategy
     {
-        private readonly IMemberAccessStrategy _parent = new MemberAccessStrategy();
+        private readonly MemberAccessStrategy _parent = new DefaultMemberAccessStrategy();
 
         private static RockMemberAccessStrategy _default = null;
 
@@ -42,7 +43,7 @@ namespace IxroVo.Lava
         public MemberNameStrategy MemberNameStrategy { get => _parent.MemberNameStrategy; set => _parent.MemberNameStrategy = value; }
         public bool IgnoreCasing { get => _parent.IgnoreCasing; set => _parent.IgnoreCasing = value; }
 
-        public IMemberAccessor GetAccessor( Type type, string name )
+        public override IMemberAccessor GetAccessor( Type type, string name )
         {
             // Attempt to get a Fluid accessor first.
             var accessor = _parent.GetAccessor( type, name );
@@ -97,7 +98,13 @@ namespace IxroVo.Lava
 
         public void Register( Type type, string name, IMemberAccessor getter )
         {
-            _parent.Register( type, name, getter );
+            Register( type, new[] { new KeyValuePair<string, IMemberAccessor>( name, getter ) } );
+        }
+
+        /// <inheritdoc/>
+        public override void Register( Type type, IEnumerable<KeyValuePair<string, IMemberAccessor>> accessors )
+        {
+            _parent.Register( type, accessors );
         }
     }
 }

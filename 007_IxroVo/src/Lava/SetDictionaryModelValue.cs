@@ -1,12 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Text.Encodings.Web;
 using System.Threading.Tasks;
 using Fluid;
 using Fluid.Ast;
-using Fluid.Tags;
 using Fluid.Values;
-using Rock.Extensions;
 using Rock.Lava.Fluid;
 using IxroVo.Utilities.Dynamic;
 
@@ -19,7 +18,7 @@ namespace IxroVo.Lava
     /// Fluid has a limitation that it cannot assign values inside a partial template.
     /// https://github.com/sebastienros/fluid/issues/348
     /// </remarks>
-    public class SetDictionaryModelValue : ArgumentsTag
+    public class SetDictionaryModelValue
     {
         /// <summary>
         /// Shared dictionary that the tag writes into, so values set in a partial remain visible
@@ -32,10 +31,10 @@ namespace IxroVo.Lava
             _userValues = userValues;
         }
 
-        public async override ValueTask<Completion> WriteToAsync( TextWriter writer, TextEncoder encoder, TemplateContext context, FilterArgument[] arguments )
+        public async ValueTask<Completion> WriteToAsync( TextWriter writer, TextEncoder encoder, TemplateContext context, IReadOnlyList<FilterArgument> arguments )
         {
             // Expects a key and then a value. Any further arguments are ignored.
-            if ( arguments.Length < 2 )
+            if ( arguments.Count < 2 )
             {
                 throw new Exception( "Not enough arguments provided to setuservalue tag" );
             }

@@ -14,6 +14,7 @@ using IxroVo.Models;
 using IxroVo.Utilities;
 
 using RestSharp;
+using Parameter = RestSharp.Parameter;
 using RestSharp.Serialization;
 using RestSharp.Serializers;
 

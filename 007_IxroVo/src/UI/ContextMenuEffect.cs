@@ -1,6 +1,8 @@
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 
+using IxroVo.Cms;
+
 namespace IxroVo.UI;
 
 /// <summary>

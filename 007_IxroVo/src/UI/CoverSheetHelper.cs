@@ -42,7 +42,7 @@ public static class CoverSheetHelper
     /// <param name="waitUntilDismiss">If true, this method will block on the user dismissing the cover sheet.</param>
     /// <param name="pushUnsafely">If true, the cover sheet will be pushed onto the stack even if one is already open.</param>
     /// <exception cref="ArgumentNullException">If some required parameter is not given</exception>
-    public static async Task ShowCoverSheetAsync(Page originatingPage, ContentPage page, IxroVo.Cms.ShowCoverSheetParameters parameters, bool waitUntilDismiss = false, bool pushUnsafely = false)
+    public static async Task ShowCoverSheetAsync(this Page originatingPage, ContentPage page, IxroVo.Cms.ShowCoverSheetParameters parameters = null, bool waitUntilDismiss = false, bool pushUnsafely = false)
     {
         if (originatingPage == null)
             throw new ArgumentNullException(nameof(originatingPage));
@@ -201,7 +201,7 @@ public static class CoverSheetHelper
     /// <param name="waitUntilDismiss">If true, this method will block on the user dismissing the cover sheet.</param>
     /// <param name="pushUnsafely">If true, the cover sheet will be pushed onto the stack even if one is already open.</param>
     /// <exception cref="ArgumentNullException">If some required parameter is not given</exception>
-    public static async Task ShowCoverSheetAsync(Page originatingPage, View view, ShowCoverSheetParameters parameters, bool waitUntilDismiss = false, bool pushUnsafely = false)
+    public static async Task ShowCoverSheetAsync(this Page originatingPage, View view, ShowCoverSheetParameters parameters = null, bool waitUntilDismiss = false, bool pushUnsafely = false)
     {
         // Wraps the view in a plain page so it goes through the same path as page sheets; it is
         // not a RockPage, so no reload or button discovery happens.
@@ -220,7 +220,7 @@ public static class CoverSheetHelper
     /// <param name="parameters">The parameters used to configure the cover sheet.</param>
     /// <param name="waitUntilDismiss">If true, this method will block on the user dismissing the cover sheet.</param>
     /// <param name="pushUnsafely">If true, the cover sheet will be pushed onto the stack even if one is already open.</param>
-    public static async Task ShowCoverSheetAsync(Page originatingPage, Guid pageGuid, ShowCoverSheetParameters parameters, bool waitUntilDismiss = false, bool pushUnsafely = false)
+    public static async Task ShowCoverSheetAsync(this Page originatingPage, Guid pageGuid, ShowCoverSheetParameters parameters = null, bool waitUntilDismiss = false, bool pushUnsafely = false)
     {
         // The result is used without a null check, so an unknown guid fails here.
         var localPage = LocalPageService.Get(pageGuid);
@@ -250,7 +250,7 @@ public static class CoverSheetHelper
     /// Walks up from the element's parent to the first page carrying the cover-sheet class and pops
     /// the top modal. If no such ancestor exists, nothing happens.
     /// </summary>
-    public static async Task DismissClosestCoverSheetAsync(Microsoft.Maui.Controls.Element element)
+    public static async Task DismissClosestCoverSheetAsync(this Microsoft.Maui.Controls.Element element)
     {
         var current = element.Parent;
 

@@ -1,7 +1,6 @@
 using Microsoft.Maui.Controls;
 
 using IxroVo.Utilities;
-using IxroVo.Utilities.Extensions;
 
 namespace IxroVo.UI;
 

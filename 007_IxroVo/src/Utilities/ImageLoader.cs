@@ -18,7 +18,6 @@ using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
 
-using Rock.Common.Extensions;
 using IxroVo.Cache;
 
 namespace IxroVo.Utilities

@@ -3,8 +3,6 @@ using System.Linq;
 using Microsoft.Maui;
 
 using Rock.Common.Mobile.ViewModel;
-using IxroVo.StateStorage;
-using IxroVo.Theme;
 
 namespace IxroVo.Utilities
 {

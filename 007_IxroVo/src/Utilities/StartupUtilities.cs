@@ -123,7 +123,7 @@ namespace IxroVo.Utilities
             // Missing settings and a VersionId of 0 both mean no usable version was ever stored.
             if ( ( appSettings?.VersionId ?? 0 ) == 0 )
             {
-                startupError = RockError.GetMessageFromErrorCode( Mobile.Constants.RockErrorCode.NoServerResponse );
+                startupError = RockError.GetMessageFromErrorCode( IxroVo.Constants.RockErrorCode.NoServerResponse );
                 // Only the success path waits for the warmups to finish.
                 return;
             }

@@ -9,7 +9,7 @@ namespace IxroVo.Utilities
     /// Property values are stored in a dictionary keyed by the calling property's name, instead of
     /// in BindableProperty fields.
     /// </summary>
-    internal class ViewModelBindableObject : BindableObject
+    public class ViewModelBindableObject : BindableObject
     {
         /// <summary>
         /// The per-instance values of our properties.

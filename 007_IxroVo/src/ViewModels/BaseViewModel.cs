@@ -440,7 +440,7 @@ namespace IxroVo.ViewModels
         /// Gets the lava parser factory.
         /// </summary>
         /// <returns>FluidParserFactory.</returns>
-        public virtual FluidParserFactory GetLavaParserFactory()
+        public virtual RockFluidParserFactory GetLavaParserFactory()
         {
             return RockFluidParserFactory.GetFactory();
         }

@@ -1,7 +1,7 @@
 using System.Collections.ObjectModel;
 
 using Rock.Common.Mobile.Blocks.CollectionViewList;
-using IxroVo.Blocks.CollectionViewList;
+using DataItem = IxroVo.Blocks.CollectionViewList.DataItem;
 using IxroVo.Utilities;
 
 namespace IxroVo.ViewModels

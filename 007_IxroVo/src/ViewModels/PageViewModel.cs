@@ -158,7 +158,7 @@ public class PageViewModel : BaseViewModel
     }
 
     /// <inheritdoc/>
-    public override global::Fluid.FluidParserFactory GetLavaParserFactory()
+    public override RockFluidParserFactory GetLavaParserFactory()
     {
         var factory = base.GetLavaParserFactory();
         // Registers the setpagevalue tag against this page's own PageValues, so values written by

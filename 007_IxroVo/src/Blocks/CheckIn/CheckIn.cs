@@ -10,7 +10,6 @@ using IxroVo.Cms;
 using IxroVo.UI.Views.CheckIn;
 using IxroVo.Utilities.CheckIn;
 using IxroVo.ViewModels;
-using IxroVo.ViewModels.CheckIn;
 using Rock.ViewModels.Blocks.CheckIn;
 using Rock.ViewModels.Utility;
 

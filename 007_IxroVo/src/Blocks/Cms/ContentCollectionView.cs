@@ -21,9 +21,11 @@ using IxroVo.RestServices;
 using IxroVo.Utilities;
 using IxroVo.Utilities.Dynamic;
 using IxroVo.UI;
-using IxroVo.UI.CommonCells;
 using IxroVo.UI.Views;
 using IxroVo.ViewModels;
+using DevicePlatform = Microsoft.Maui.Devices.DevicePlatform;
+using ItemsView = Microsoft.Maui.Controls.ItemsView;
+using ScrollView = IxroVo.Cms.ScrollView;
 
 namespace IxroVo.Blocks.Cms
 {
@@ -31,7 +33,7 @@ namespace IxroVo.Blocks.Cms
     /// Displays a view that allows the user to search for and filter content.
     /// </summary>
     [BlockTypeGuid("CC387575-3530-4CD6-97E0-1F449DCA1869")]
-    public class ContentCollectionView : BlockBase<Common.Mobile.Blocks.Cms.ContentCollection.Configuration, ViewModels.BlockViewModel<Common.Mobile.Blocks.Cms.ContentCollection.Configuration>>
+    public class ContentCollectionView : BlockBase<Rock.Common.Mobile.Blocks.Cms.ContentCollection.Configuration, ViewModels.BlockViewModel<Rock.Common.Mobile.Blocks.Cms.ContentCollection.Configuration>>
     {
         #region Properties
 

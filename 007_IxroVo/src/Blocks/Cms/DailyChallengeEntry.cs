@@ -479,7 +479,7 @@ namespace IxroVo.Blocks.Cms
                     return new ValueTask<FluidValue>( NilValue.Instance );
                 }
 
-                return new ValueTask<FluidValue>( FluidValue.Create( val ) );
+                return new ValueTask<FluidValue>( FluidValue.Create( val, context.Options ) );
             }
 
             /// <inheritdoc/>
@@ -492,14 +492,14 @@ namespace IxroVo.Blocks.Cms
                     return NilValue.Instance;
                 }
 
-                return FluidValue.Create( val );
+                return FluidValue.Create( val, context.Options );
             }
 
             /// <inheritdoc/>
             public override bool ToBooleanValue() => true;
 
             /// <inheritdoc/>
-            public override double ToNumberValue() => 0;
+            public override decimal ToNumberValue() => 0;
 
             /// <inheritdoc/>
             public override void WriteTo( TextWriter writer, TextEncoder encoder, System.Globalization.CultureInfo cultureInfo )
@@ -531,7 +531,7 @@ namespace IxroVo.Blocks.Cms
             }
 
             /// <inheritdoc/>
-            public override IEnumerable<FluidValue> Enumerate()
+            public override IEnumerable<FluidValue> Enumerate( TemplateContext context )
             {
                 // Each entry is returned as a [key, value] pair, the shape Liquid uses when
                 // looping over a hash.
@@ -541,8 +541,8 @@ namespace IxroVo.Blocks.Cms
 
                     yield return new ArrayValue( new[]
                     {
-                        FluidValue.Create( key ),
-                        FluidValue.Create( val )
+                        FluidValue.Create( key, context.Options ),
+                        FluidValue.Create( val, context.Options )
                     } );
                 }
             }

@@ -6,18 +6,19 @@ using IxroVo;
 using IxroVo.Commands;
 using IxroVo.Cms;
 using IxroVo.ExtensionMethods;
-using IxroVo.Navigation;
 using IxroVo.UI;
 using IxroVo.UI.Behaviors;
 using IxroVo.UI.Views;
 using IxroVo.Utilities;
-using IxroVo.Utilities.CssStyles;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
+using ActivityIndicator = Microsoft.Maui.Controls.ActivityIndicator;
+using FilePicker = IxroVo.Cms.FilePicker;
+using ItemsView = Microsoft.Maui.Controls.ItemsView;
 
 namespace IxroVo.Blocks.Communication
 {

@@ -13,10 +13,10 @@ using IxroVo.Commands;
 using IxroVo.ExtensionMethods;
 using IxroVo.UI.Views;
 using IxroVo.Utilities;
-using IxroVo.ViewModels.Communication;
 
 using CheckBox = IxroVo.Cms.CheckBox;
 using CommunicationType = Rock.Common.Mobile.Enums.CommunicationType;
+using Configuration = Rock.Common.Mobile.Blocks.Communication.CommunicationListSubscribe.Configuration;
 
 namespace IxroVo.Blocks.Communication
 {

@@ -7,6 +7,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using RestSharp;
+using Parameter = RestSharp.Parameter;
 using Rock.Common.Mobile.Blocks.Communication.SmsConversation;
 using Rock.Common.Mobile.Blocks.Content;
 using Rock.Common.Mobile.ViewModel;
@@ -19,6 +20,10 @@ using IxroVo.UI.Effects;
 using IxroVo.UI.Views;
 using IxroVo.Utilities;
 using Rock.RealTime.Client;
+using FilePicker = Microsoft.Maui.Storage.FilePicker;
+using Image = IxroVo.Cms.Image;
+using Configuration = Rock.Common.Mobile.Blocks.Communication.SmsConversation.Configuration;
+using ViewCell = IxroVo.Cms.ViewCell;
 
 #if __ANDROID__
 #pragma warning disable CA1416
@@ -28,6 +33,8 @@ using Rock.RealTime.Client;
 
 namespace IxroVo.Blocks.Communication
 {
+    using Cms = IxroVo.Cms;
+
     /// <summary>
     /// The SMS conversation.
     /// </summary>
@@ -653,7 +660,7 @@ namespace IxroVo.Blocks.Communication
                 }
 
                 _viewModel.IsReconnecting = true;
-                AbortAnimation( "ReconnectingHeightAnimation" );
+                this.AbortAnimation( "ReconnectingHeightAnimation" );
 
                 if ( _reconnectingRowDefinition != null )
                 {
@@ -718,7 +725,7 @@ namespace IxroVo.Blocks.Communication
                         _topic = topic;
 
                         _viewModel.IsReconnecting = false;
-                        AbortAnimation( "ReconnectingHeightAnimation" );
+                        this.AbortAnimation( "ReconnectingHeightAnimation" );
 
                         if ( _reconnectingRowDefinition != null )
                         {
@@ -762,7 +769,7 @@ namespace IxroVo.Blocks.Communication
                 {
                     var visibleItems = PlatformUtils.Current.GetListViewVisibleItems( _messagesListView );
                     var previousFirstItem = visibleItems.HasValue
-                        ? _viewModel.Messages[visibleItems.Value.firstItemIndex]
+                        ? _viewModel.Messages[visibleItems.Value.Start]
                         : null;
 
                     var newMessages = response.Data
@@ -810,7 +817,7 @@ namespace IxroVo.Blocks.Communication
                 {
                     var indexes = PlatformUtils.Current.GetListViewVisibleItems( _messagesListView );
 
-                    shouldScroll = indexes?.lastItemIndex == ( _viewModel.Messages.Count - 1 );
+                    shouldScroll = indexes?.End == ( _viewModel.Messages.Count - 1 );
                 }
 
                 _viewModel.Messages.Add( message );
@@ -973,7 +980,7 @@ namespace IxroVo.Blocks.Communication
             }
             else if ( _snippetRowDefinition.Height.Value != 275 )
             {
-                AbortAnimation( "SnippetHeightAnimation" );
+                this.AbortAnimation( "SnippetHeightAnimation" );
 
                 var heightAnimation = new Animation( ( double v ) => _snippetRowDefinition.Height = v,
                     _snippetRowDefinition.Height.Value,
@@ -997,7 +1004,7 @@ namespace IxroVo.Blocks.Communication
             }
             else if ( _snippetRowDefinition.Height.Value != 0 )
             {
-                AbortAnimation( "SnippetHeightAnimation" );
+                this.AbortAnimation( "SnippetHeightAnimation" );
 
                 var heightAnimation = new Animation( ( double v ) => _snippetRowDefinition.Height = v,
                     _snippetRowDefinition.Height.Value,
@@ -1366,7 +1373,7 @@ namespace IxroVo.Blocks.Communication
                  */
                 HideSnippetPanel();
 
-                AbortAnimation( "KeyboardMarginAnimation" );
+                this.AbortAnimation( "KeyboardMarginAnimation" );
 
                 var heightAnimation = new Animation( ( double v ) => Content.Margin = new Thickness( 0, 0, 0, v ),
                     Content.Margin.Bottom,
@@ -1399,7 +1406,7 @@ namespace IxroVo.Blocks.Communication
                 return;
             }
 
-            AbortAnimation( "KeyboardMarginAnimation" );
+            this.AbortAnimation( "KeyboardMarginAnimation" );
 
             var heightAnimation = new Animation( ( double v ) => Content.Margin = new Thickness( 0, 0, 0, v ),
                 Content.Margin.Bottom,

@@ -25,6 +25,8 @@ using Rock.RealTime.Client;
 
 namespace IxroVo.Blocks.Communication
 {
+    using Cms = IxroVo.Cms;
+
     [BlockTypeGuid( "E16DC868-101F-4944-BE6C-29D858D9821D" )]
     public class SmsConversationList : ContentBase<Rock.Common.Mobile.Blocks.Communication.SmsConversationList.Configuration, Rock.Common.Mobile.Blocks.Content.CallbackResponse>
         , IAttachedListener
@@ -992,7 +994,7 @@ namespace IxroVo.Blocks.Communication
                 ["PersonGuid"] = personGuid.ToString()
             };
 
-            await AppState.Current.NavigateToPage( this.GetXamPage(), ViewModel.ConfigurationValues.ConversationPageGuid.Value, NavigateMode.Push, aggregateParams, suppressLoadingIndicator: false );
+            await AppState.Current.NavigateToPage( this.GetXamPage(), ViewModel.ConfigurationValues.ConversationPageGuid.Value, NavigateMode.Push, aggregateParams );
         }
 
         /// <summary>

@@ -24,6 +24,7 @@ using IxroVo.UI.Effects;
 using IxroVo.Utilities;
 using IxroVo.Utilities.Dynamic;
 using IxroVo.ViewModels.Connection;
+using ScrollView = IxroVo.Cms.ScrollView;
 
 using DatePicker = IxroVo.Cms.DatePicker;
 using Picker = IxroVo.Cms.Picker;

@@ -14,6 +14,7 @@ using IxroVo.Utilities;
 using IxroVo.ViewModels;
 using IxroVo.UI;
 using IxroVo.UI.Views;
+using IconButton = IxroVo.UI.Views.IconButton;
 
 using static IxroVo.Blocks.Connection.ConnectionOpportunityList;
 

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Threading.Tasks;
 
-using CommunityToolkit.Maui.Layouts;
 using CommunityToolkit.Maui.Markup;
 
 using Microsoft.Maui;
@@ -16,18 +15,19 @@ using Rock.Common.Mobile.Enums;
 using Rock.Common.Mobile.ViewModel;
 using IxroVo.Cms;
 using IxroVo.Commands;
-using IxroVo.Common;
 using IxroVo.RestServices;
 using IxroVo.UI;
 using IxroVo.UI.Views;
 using IxroVo.Utilities;
+
+using IconButton = IxroVo.Cms.IconButton;
 
 namespace IxroVo.Blocks.Connection
 {
     /// <summary>
     /// The Connection Request Detail block for the Mobile Shell.
     /// </summary>
-    public partial class ConnectionRequestDetail : BlockBase<Common.Mobile.Blocks.Connection.ConnectionRequestDetail.Configuration, ViewModels.Connection.ConnectionRequestDetailViewModel>
+    public partial class ConnectionRequestDetail : BlockBase<Rock.Common.Mobile.Blocks.Connection.ConnectionRequestDetail.Configuration, ViewModels.Connection.ConnectionRequestDetailViewModel>
     {
         #region Methods
 
@@ -220,6 +220,8 @@ namespace IxroVo.Blocks.Connection
             connectorPicker.SetBinding( IxroVo.Cms.Picker.SelectedValueProperty, nameof( viewModel.NewConnectorValue ) );
 
             container.Fields.Add( connectorPicker );
+            _transferViewModel = viewModel;
+            _transferConnectorPicker = connectorPicker;
 
             var noteField = new IxroVo.Cms.TextEditor
             {
@@ -294,6 +296,40 @@ namespace IxroVo.Blocks.Connection
             if ( !actionResult.IsSuccess )
             {
                 await ToastHelper.ShowToastAsync( "There was an error trying to transfer the request.", ToastHelper.ToastDuration.Short );
+            }
+        }
+
+        /// <summary>
+        /// The transfer sheet that is open, whose connector picker follows its opportunity and campus.
+        /// </summary>
+        private ConnectionRequestTransferViewModel _transferViewModel;
+
+        private IxroVo.Cms.Picker _transferConnectorPicker;
+
+        /// <summary>
+        /// Fills the transfer sheet's connector picker with the connectors of the selected
+        /// opportunity and campus.
+        /// </summary>
+        private async Task RefreshConnectorsForTransferAsync()
+        {
+            var opportunity = _transferViewModel?.SelectedOpportunity;
+
+            if ( opportunity == null )
+            {
+                return;
+            }
+
+            var connectors = await GetConnectorsAsync( opportunity.OpportunityGuid, _transferViewModel.SelectedCampusGuid );
+
+            _transferConnectorPicker.Items.Clear();
+
+            foreach ( var connector in connectors ?? new List<ListItemViewModel>() )
+            {
+                _transferConnectorPicker.Items.Add( new PickerItem
+                {
+                    Text = connector.Text,
+                    Value = connector.Value
+                } );
             }
         }
 
@@ -488,7 +524,7 @@ namespace IxroVo.Blocks.Connection
         /// <summary>
         /// Gets the request details view.
         /// </summary>
-        private View GetRequestDetailsView( Common.Mobile.Blocks.Connection.ConnectionRequestDetail.RequestViewModel requestViewModel )
+        private View GetRequestDetailsView( Rock.Common.Mobile.Blocks.Connection.ConnectionRequestDetail.RequestViewModel requestViewModel )
         {
             var grid = new Grid
             {
@@ -604,7 +640,7 @@ namespace IxroVo.Blocks.Connection
         /// <summary>
         /// Gets the request detail attributes view.
         /// </summary>
-        private View GetRequestDetailAttributesView( Common.Mobile.Blocks.Connection.ConnectionRequestDetail.RequestViewModel requestViewModel )
+        private View GetRequestDetailAttributesView( Rock.Common.Mobile.Blocks.Connection.ConnectionRequestDetail.RequestViewModel requestViewModel )
         {
             // Null is returned when there are no attributes. When attributes exist but all are
             // blank, an empty container is still returned.
@@ -635,7 +671,7 @@ namespace IxroVo.Blocks.Connection
         /// <summary>
         /// Gets the request detail workflows view.
         /// </summary>
-        private View GetRequestWorkflowsView( Common.Mobile.Blocks.Connection.ConnectionRequestDetail.RequestViewModel requestViewModel )
+        private View GetRequestWorkflowsView( Rock.Common.Mobile.Blocks.Connection.ConnectionRequestDetail.RequestViewModel requestViewModel )
         {
             // This returns null rather than an empty layout when there are no workflow types, so
             // callers must handle null.

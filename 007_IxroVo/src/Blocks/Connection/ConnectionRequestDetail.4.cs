@@ -30,7 +30,7 @@ namespace IxroVo.Blocks.Connection
     /// <summary>
     /// A block used to manage an individual person's connection request details including updating the request status and other related information.
     /// </summary>
-    public partial class ConnectionRequestDetail : BlockBase<Common.Mobile.Blocks.Connection.ConnectionRequestDetail.Configuration, ConnectionRequestDetailViewModel>
+    public partial class ConnectionRequestDetail : BlockBase<Rock.Common.Mobile.Blocks.Connection.ConnectionRequestDetail.Configuration, ConnectionRequestDetailViewModel>
     {
         #region Command Methods
 
@@ -46,7 +46,7 @@ namespace IxroVo.Blocks.Connection
 
             var parameters = GetDefaultParameters();
             parameters.Add( "manualRequirements", manualRequirements );
-            var actionResult = await InvokeBlockActionAsync<Common.Mobile.Blocks.Connection.ConnectionRequestDetail.RequestViewModel>( "MarkRequestConnected", parameters );
+            var actionResult = await InvokeBlockActionAsync<Rock.Common.Mobile.Blocks.Connection.ConnectionRequestDetail.RequestViewModel>( "MarkRequestConnected", parameters );
 
             // A successful call that returns no request is treated as a failure too, because
             // ConfigureViewContent below needs the updated request to redraw the screen.

@@ -121,9 +121,9 @@ namespace IxroVo.Blocks.Connection
                 } );
 
                 var title = readOnly ? "View Activity" : ( activityGuid.HasValue ? "Edit Activity" : "Add Activity" );
-                await Mobile.UI.CoverSheetHelper.ShowCoverSheetAsync( this.GetXamPage(),
+                await IxroVo.UI.CoverSheetHelper.ShowCoverSheetAsync( this.GetXamPage(),
                     detailView,
-                    new Mobile.Cms.ShowCoverSheetParameters
+                    new IxroVo.Cms.ShowCoverSheetParameters
                     {
                         SheetTitle = title,
                         PrimaryActionButton = new Microsoft.Maui.Controls.Button
@@ -137,6 +137,16 @@ namespace IxroVo.Blocks.Connection
                         }
                     } );
             }
+        }
+
+        /// <summary>
+        /// Shows the activity sheet: a new activity when activityGuid is null, otherwise the
+        /// existing one, read-only when asked. The sheet takes its title from that mode, so
+        /// title is not used.
+        /// </summary>
+        private Task ShowActivityDetailAsync( Guid? activityGuid, bool readOnly, string title = "" )
+        {
+            return CreateOrEditActivityAsync( activityGuid, readOnly );
         }
     }
 }

@@ -11,15 +11,13 @@ using Rock.Common.Mobile.Enums;
 using IxroVo.Cms;
 using IxroVo.UI;
 using IxroVo.UI.Views;
-using IxroVo.Utility;
-using Accordion = IxroVo.Cms.Accordion;
 
 namespace IxroVo.Blocks.Connection
 {
     /// <summary>
     /// Displays the details of the selected connection request.
     /// </summary>
-    public partial class ConnectionRequestDetail : BlockBase<Configuration, IxroVo.ViewModels.Connection.ConnectionRequestDetailViewModel>
+    public partial class ConnectionRequestDetail : BlockBase<Rock.Common.Mobile.Blocks.Connection.ConnectionRequestDetail.Configuration, IxroVo.ViewModels.Connection.ConnectionRequestDetailViewModel>
     {
         #region Edit View
 
@@ -56,7 +54,7 @@ namespace IxroVo.Blocks.Connection
                     // Clearing the field map here empties the member values that GetValues and
                     // GetFieldsToValidate read. Otherwise fields from the previous group or role
                     // would still be saved or validated.
-                    _memberAttributeFields = new Dictionary<Common.Mobile.ViewModel.ClientEditableAttributeValueViewModel, IRockField>();
+                    _memberAttributeFields = new Dictionary<Rock.Common.Mobile.ViewModel.ClientEditableAttributeValueViewModel, IRockField>();
                     _placementGroupMemberAttributesContainerView.Content = new ContentView();
                     OnValidationFieldsChanged();
                     return;
@@ -70,7 +68,7 @@ namespace IxroVo.Blocks.Connection
                 {
                     // Fetch the member attributes for this group/role.
                     memberAttributes = await _getMemberAttributesCallback?.Invoke( groupGuid.Value, roleGuid.Value )
-                        ?? new List<KeyValuePair<Common.Mobile.ViewModel.ClientEditableAttributeValueViewModel, string>>();
+                        ?? new List<KeyValuePair<Rock.Common.Mobile.ViewModel.ClientEditableAttributeValueViewModel, string>>();
 
                     // Cache the result (even if empty).
                     _cachedMemberAttributes.Add( cacheKey, memberAttributes );
@@ -81,7 +79,7 @@ namespace IxroVo.Blocks.Connection
 
                 // Values were read from the old fields just above, before this map is replaced.
                 // Reading them after would always give an empty set and lose what the user typed.
-                _memberAttributeFields = new Dictionary<Common.Mobile.ViewModel.ClientEditableAttributeValueViewModel, IRockField>();
+                _memberAttributeFields = new Dictionary<Rock.Common.Mobile.ViewModel.ClientEditableAttributeValueViewModel, IRockField>();
 
                 // If no attributes, show empty content.
                 if ( !memberAttributes.Any() )

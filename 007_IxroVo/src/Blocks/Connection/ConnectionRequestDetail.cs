@@ -19,23 +19,18 @@ using RestSharp;
 
 using Rock.Common.Mobile.Blocks.Connection.ConnectionRequestDetail;
 using Rock.Common.Mobile.Enums;
-using Rock.Common.Mobile.Leaders;
 using Rock.Common.Mobile.ViewModel;
 using IxroVo.Cms;
 using IxroVo.Commands;
-using IxroVo.Controls;
-using IxroVo.Navigation;
 using IxroVo.RestServices;
-using IxroVo.UI.Cells;
 using IxroVo.UI.Views;
 using IxroVo.ViewModels.Connection;
 using static Microsoft.Maui.Controls.StackLayout;
 
-using Button = IxroVo.Cms.Button;
 using ContentView = Microsoft.Maui.Controls.ContentView;
 using Entry = Microsoft.Maui.Controls.Entry;
 using Grid = Microsoft.Maui.Controls.Grid;
-using GroupMemberRequirement = IxroVo.UI.Views.GroupMemberRequirement;
+using IconButton = IxroVo.Cms.IconButton;
 using Label = Microsoft.Maui.Controls.Label;
 using Menu = IxroVo.Cms.Menu;
 using ScrollView = Microsoft.Maui.Controls.ScrollView;
@@ -625,7 +620,7 @@ namespace IxroVo.Blocks.Connection
         {
             // The SF Symbol name applies only on iOS, and other platforms show the action without
             // a system icon.
-            var isIos = DeviceInfo.Platform == DevicePlatform.iOS;
+            var isIos = DeviceInfo.Platform == Microsoft.Maui.Devices.DevicePlatform.iOS;
 
             return new Menu()
             {

@@ -16,10 +16,12 @@ using IxroVo.ViewModels.Connection;
 
 namespace IxroVo.Blocks.Connection
 {
+    using Cms = IxroVo.Cms;
+
     /// <summary>
     /// Block for showing connection request details.
     /// </summary>
-    public partial class ConnectionRequestDetail : BlockBase<Common.Mobile.Blocks.Connection.ConnectionRequestDetail.Configuration, ConnectionRequestDetailViewModel>
+    public partial class ConnectionRequestDetail : BlockBase<Rock.Common.Mobile.Blocks.Connection.ConnectionRequestDetail.Configuration, ConnectionRequestDetailViewModel>
     {
         #region Classes
 

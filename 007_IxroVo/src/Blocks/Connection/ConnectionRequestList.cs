@@ -9,12 +9,14 @@ using CommunityToolkit.Maui.Markup;
 using Rock.Common.Mobile.Blocks.Connection;
 using Rock.Common.Mobile.Enums;
 using IxroVo.Cms;
-using IxroVo.CodeGeneration;
 using IxroVo.Commands;
 using IxroVo.UI;
 using IxroVo.UI.Views;
 using IxroVo.Utilities;
 using IxroVo.ViewModels;
+using DevicePlatform = Microsoft.Maui.Devices.DevicePlatform;
+using IconButton = IxroVo.UI.Views.IconButton;
+using ScrollView = IxroVo.Cms.ScrollView;
 using GetRequestsViewModel = Rock.Common.Mobile.Blocks.Connection.ConnectionRequestList.GetRequestsViewModel;
 using GetConnectionRequestsFilterViewModel = Rock.Common.Mobile.Blocks.Connection.ConnectionRequestList.GetConnectionRequestsFilterViewModel;
 
@@ -153,7 +155,7 @@ namespace IxroVo.Blocks.Connection
             {
                 Content = new NotificationBox
                 {
-                    NotificationType = Cms.NotificationType.Warning,
+                    NotificationType = IxroVo.Cms.NotificationType.Warning,
                     Text = result.ErrorMessage ?? "Could not display a list of connection requests."
                 };
 
@@ -311,7 +313,7 @@ namespace IxroVo.Blocks.Connection
 
             fieldContainer.Fields.Add( singleSelectList );
 
-            await CoverSheetHelper.ShowCoverSheetAsync( GetXamPage(), sheetContent, new ShowCoverSheetParameters
+            await CoverSheetHelper.ShowCoverSheetAsync( this.GetXamPage(), sheetContent, new ShowCoverSheetParameters
             {
                 SheetTitle = "Sort"
             }, false, true );
@@ -448,7 +450,7 @@ namespace IxroVo.Blocks.Connection
             {
                 // A failure here shows an alert and leaves the cleared list empty, with _nextPage
                 // still at 0.
-                await GetXamPage().DisplayAlert( "Error", result.ErrorMessage ?? "Could not display a list of connection requests.", "OK" );
+                await this.GetXamPage().DisplayAlert( "Error", result.ErrorMessage ?? "Could not display a list of connection requests.", "OK" );
                 return;
             }
 
@@ -471,7 +473,7 @@ namespace IxroVo.Blocks.Connection
             // Setup the current filter settings.
             filterPage.SetFilter( _filter );
 
-            await CoverSheetHelper.ShowCoverSheetAsync( GetXamPage(), filterPage, new ShowCoverSheetParameters
+            await CoverSheetHelper.ShowCoverSheetAsync( this.GetXamPage(), filterPage, new ShowCoverSheetParameters
             {
                 SheetTitle = filterPage.Title,
                 PrimaryActionButton = new Button
@@ -542,7 +544,7 @@ namespace IxroVo.Blocks.Connection
 
             if ( !result.IsSuccess || result.Data is null )
             {
-                await GetXamPage().DisplayAlert( "Error", result.ErrorMessage ?? "Could not display a list of connection requests.", "OK" );
+                await this.GetXamPage().DisplayAlert( "Error", result.ErrorMessage ?? "Could not display a list of connection requests.", "OK" );
                 return;
             }
 

@@ -8,7 +8,6 @@ using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 
 using Rock.Common.Mobile.Blocks.Core.AttributeValues;
-using Rock.Common.Mobile.Fields;
 using IxroVo;
 using IxroVo.Blocks;
 using IxroVo.Blocks.Core;
@@ -23,7 +22,7 @@ using IxroVo.Utilities;
 namespace IxroVo.Blocks.Core
 {
     [BlockTypeGuid( "DF110543-C295-4DD9-B06E-82640AC63610" )]
-    public class AttributeValues : BlockBase<Common.Mobile.Blocks.Core.AttributeValues.Configuration, ViewModels.Core.AttributeValuesViewModel>
+    public class AttributeValues : BlockBase<Rock.Common.Mobile.Blocks.Core.AttributeValues.Configuration, ViewModels.Core.AttributeValuesViewModel>
     {
         /// <summary>
         /// Keyed by category name; must be cleared before ConfigureContent runs again, or Add
@@ -48,7 +47,7 @@ namespace IxroVo.Blocks.Core
         {
             var parameters = new Dictionary<string, object>();
 
-            var result = await InvokeBlockActionAsync<List<Common.Mobile.Blocks.Core.AttributeValues.AttributeField>>( "GetAttributeValueData", parameters );
+            var result = await InvokeBlockActionAsync<List<Rock.Common.Mobile.Blocks.Core.AttributeValues.AttributeField>>( "GetAttributeValueData", parameters );
 
             // On failure or no data the previous Attributes stay in place, so a reload after a
             // failed fetch redraws the old values.
@@ -85,7 +84,7 @@ namespace IxroVo.Blocks.Core
             this.Content = stackLayout;
         }
 
-        private Panel GetAttributeCategoryPanel( string categoryName, List<Common.Mobile.Blocks.Core.AttributeValues.AttributeField> attributes )
+        private Panel GetAttributeCategoryPanel( string categoryName, List<Rock.Common.Mobile.Blocks.Core.AttributeValues.AttributeField> attributes )
         {
             var panel = new Panel
             {
@@ -104,7 +103,7 @@ namespace IxroVo.Blocks.Core
                     Name = attributeField.Title,
                     Value = value,
                     CanEdit = attributeField.CanEdit,
-                    ItemSelectedCommand = new AsyncCommand<Common.Mobile.Blocks.Core.AttributeValues.AttributeField>( ShowEditAsync ),
+                    ItemSelectedCommand = new AsyncCommand<Rock.Common.Mobile.Blocks.Core.AttributeValues.AttributeField>( ShowEditAsync ),
                     ItemSelectedCommandParameter = attributeField,
                     Key = attributeField.Key
                 } );
@@ -122,7 +121,7 @@ namespace IxroVo.Blocks.Core
             ConfigureContent();
         }
 
-        private async Task ShowEditAsync( Common.Mobile.Blocks.Core.AttributeValues.AttributeField attributeField )
+        private async Task ShowEditAsync( Rock.Common.Mobile.Blocks.Core.AttributeValues.AttributeField attributeField )
         {
             await CoverSheetHelper.ShowCoverSheetAsync(
                 this.GetXamPage(),
@@ -131,15 +130,14 @@ namespace IxroVo.Blocks.Core
                 {
                     PrimaryActionButton = new Button
                     {
-                        Command = new AsyncCommand<Common.Mobile.Blocks.Core.AttributeValues.AttributeField>( UpdateAttributeAsync ),
+                        Command = new AsyncCommand<Rock.Common.Mobile.Blocks.Core.AttributeValues.AttributeField>( UpdateAttributeAsync ),
                         CommandParameter = attributeField,
                         Text = "Save"
                     }
-                },
-                attemptTransition: false );
+                } );
         }
 
-        private View GetEditView( Common.Mobile.Blocks.Core.AttributeValues.AttributeField attributeField )
+        private View GetEditView( Rock.Common.Mobile.Blocks.Core.AttributeValues.AttributeField attributeField )
         {
             var fieldContainer = new FieldContainer
             {
@@ -189,7 +187,7 @@ namespace IxroVo.Blocks.Core
             return fieldContainer;
         }
 
-        private async Task UpdateAttributeAsync( Common.Mobile.Blocks.Core.AttributeValues.AttributeField attributeField )
+        private async Task UpdateAttributeAsync( Rock.Common.Mobile.Blocks.Core.AttributeValues.AttributeField attributeField )
         {
             // Covers Save being pressed on a sheet that holds no editor.
             if ( _currentAttribute == null )
@@ -246,7 +244,7 @@ namespace IxroVo.Blocks.Core
 
             public IRockField RockField { get; set; }
 
-            public Common.Mobile.Blocks.Core.AttributeValues.AttributeField Attribute { get; set; }
+            public Rock.Common.Mobile.Blocks.Core.AttributeValues.AttributeField Attribute { get; set; }
         }
     }
 }

@@ -25,6 +25,8 @@ using IxroVo.UI.Views;
 using IxroVo.UI.Views.Notes;
 using IxroVo.Utilities;
 using IxroVo.Utilities.Dynamic;
+using ActivityIndicator = Microsoft.Maui.Controls.ActivityIndicator;
+using IconButton = IxroVo.UI.Views.IconButton;
 using Shapes = Microsoft.Maui.Controls.Shapes;
 
 namespace IxroVo.Blocks.Core
@@ -1849,8 +1851,7 @@ namespace IxroVo.Blocks.Core
             await CoverSheetHelper.ShowCoverSheetAsync( this.GetXamPage(), page, new ShowCoverSheetParameters
             {
                 PrimaryActionButton = doneButton
-            },
-            showCloseButton: false, showCollapseButton: false );
+            } );
         }
 
         /// <summary>
@@ -1952,7 +1953,7 @@ namespace IxroVo.Blocks.Core
             var allowedNoteTypes = _viewModel.ViewableNoteTypes.Where( nt => nt.EntityTypeId == bag.NoteTypeEntityTypeId ).Select( t => new Rock.Common.Mobile.Blocks.Core.Notes.NoteType { Guid = t.Guid, Name = t.Name, IsMentionEnabled = t.IsMentionEnabled, UserSelectable = t.UserSelectable } ).ToList();
 
             // Populate with attributes
-            var editNoteView = new EditNoteView( null, enableInteractionEditing: true, hideIfEmpty: true )
+            var editNoteView = new EditNoteView( null, false, false )
             {
                 NoteTypeGuid = bag.NoteTypeGuid,
                 Text = bag.NoteText,
@@ -1983,7 +1984,7 @@ namespace IxroVo.Blocks.Core
             var saveButton = new Button { Text = "Done" };
 
             // Populate with attributes
-            var editNoteView = new EditNoteView( saveButton, enableInteractionEditing: true, hideIfEmpty: true )
+            var editNoteView = new EditNoteView( saveButton, false, false )
             {
                 NoteTypeGuid = bag.NoteTypeGuid,
                 Text = bag.NoteText,
@@ -2004,8 +2005,7 @@ namespace IxroVo.Blocks.Core
 
             saveButton.Command = new AsyncCommand( async () => await UpdateNoteAsync( bag.Guid, editNoteView ) );
 
-            await CoverSheetHelper.ShowCoverSheetAsync( this.GetXamPage(), page, new ShowCoverSheetParameters { PrimaryActionButton = saveButton },
-                showCloseButton: false, showCollapseButton: false );
+            await CoverSheetHelper.ShowCoverSheetAsync( this.GetXamPage(), page, new ShowCoverSheetParameters { PrimaryActionButton = saveButton } );
         }
 
         /// <summary>
@@ -2066,8 +2066,7 @@ namespace IxroVo.Blocks.Core
                         await ReloadNotesAsync();
                     } )
                 }
-            },
-            showCloseButton: false, showCollapseButton: true );
+            } );
         }
 
         /// <summary>

@@ -12,7 +12,6 @@ using Microsoft.Maui.Dispatching;
 using Rock.Common.Mobile.Blocks.Core.Notes;
 using IxroVo.Cms;
 using IxroVo.Commands;
-using IxroVo.Performance;
 using IxroVo.RestServices;
 using IxroVo.UI;
 using IxroVo.UI.Views;
@@ -20,6 +19,7 @@ using IxroVo.UI.Views.Notes;
 using IxroVo.Utilities;
 using IxroVo.ViewModels;
 using IxroVo.ViewModels.Core;
+using ScrollView = IxroVo.Cms.ScrollView;
 
 using Command = Microsoft.Maui.Controls.Command;
 
@@ -522,7 +522,7 @@ namespace IxroVo.Blocks.Core
                 PrimaryActionButton = saveButton
             };
 
-            await CoverSheetHelper.ShowCoverSheetAsync( this.GetXamPage(), editsNoteContent, sheetParameters, enableScrolling: true );
+            await CoverSheetHelper.ShowCoverSheetAsync( this.GetXamPage(), editsNoteContent, sheetParameters );
         }
 
         /// <summary>

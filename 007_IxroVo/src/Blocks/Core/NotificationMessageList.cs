@@ -9,10 +9,13 @@ using System.Windows.Input;
 
 using CommunityToolkit.Maui.Markup;
 
+using Humanizer;
+
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Shapes;
 using Microsoft.Maui.Devices;
 using Microsoft.Maui.Graphics;
+using Microsoft.Maui.Layouts;
 
 using Rock.Common.Mobile.Blocks.Core.NotificationMessageList;
 using Rock.Common.Mobile.ViewModel;
@@ -25,6 +28,7 @@ using IxroVo.UI.Views;
 using IxroVo.UI.Views.NotificationMessageList;
 using IxroVo.Utilities;
 using IxroVo.ViewModels;
+using IconButton = IxroVo.UI.Views.IconButton;
 
 using Color = Microsoft.Maui.Graphics.Color;
 using View = Microsoft.Maui.Controls.View;

@@ -392,7 +392,7 @@ public class QuickNote : BlockBase<Configuration, ViewModels.BlockViewModel<Conf
             Dispatcher.Dispatch( async () =>
             {
                 await Task.Delay( 10 );
-                await sendingViewContent.Animate( new Cms.RotateToAnimation
+                await sendingViewContent.Animate( new IxroVo.Cms.RotateToAnimation
                 {
                     Rotation = 360,
                     RepeatForever = true,

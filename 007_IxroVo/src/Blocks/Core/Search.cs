@@ -14,9 +14,6 @@ using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Controls;
 
 using Rock.Common.Mobile.Blocks.Core.Search;
-using Rock.Common.Mobile.TypeConverters;
-using Rock.Common.Mobile.ViewModel.TypeConverters;
-using IxroVo.Connectivity;
 using IxroVo.Cms;
 using IxroVo.Commands;
 using IxroVo.RestServices;
@@ -27,6 +24,8 @@ using IxroVo.UI;
 using IxroVo.UI.Views;
 using IxroVo.UI.Effects;
 using IxroVo.Utilities;
+using ActivityIndicator = Microsoft.Maui.Controls.ActivityIndicator;
+using ItemsView = Microsoft.Maui.Controls.ItemsView;
 
 namespace IxroVo.Blocks.Core
 {
@@ -452,7 +451,7 @@ namespace IxroVo.Blocks.Core
             // cannot be opened.
             var detailNavigationAction = ViewModel.ConfigurationValues.DetailNavigationAction;
 
-            if ( detailNavigationAction == null || detailNavigationAction.Type == Common.Mobile.Enums.MobileNavigationActionType.None )
+            if ( detailNavigationAction == null || detailNavigationAction.Type == Rock.Common.Mobile.Enums.MobileNavigationActionType.None )
             {
                 return;
             }

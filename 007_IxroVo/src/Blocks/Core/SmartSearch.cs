@@ -22,7 +22,7 @@ namespace IxroVo.Blocks.Core
     /// Smart Search
     /// </summary>
     [BlockTypeGuid( "9AA64485-9641-4A06-9450-B5244BC1464A" )]
-    public class SmartSearch : BlockBase<Common.Mobile.Blocks.Core.SmartSearch.Configuration, SmartSearchViewModel>
+    public class SmartSearch : BlockBase<Rock.Common.Mobile.Blocks.Core.SmartSearch.Configuration, SmartSearchViewModel>
     {
         private InternalViewModel _viewModel;
 
@@ -236,11 +236,11 @@ namespace IxroVo.Blocks.Core
             // get correct collection and set itemssource
             if ( SmartSearchConstants.SupportedPersonSearchComponents.Contains( currentSearchComponent.Guid ) )
             {
-                _resultsCollection.SetBinding( ListView.ItemsSourceProperty, new Binding( nameof( _viewModel.PersonResults ), bindingContext: _viewModel ) );
+                _resultsCollection.SetBinding( ListView.ItemsSourceProperty, new Binding( nameof( _viewModel.PersonResults ), source: _viewModel ) );
             }
             else if ( SmartSearchConstants.SupportedGroupSearchComponents.Contains( currentSearchComponent.Guid ) )
             {
-                _resultsCollection.SetBinding( ListView.ItemsSourceProperty, new Binding( nameof( _viewModel.GroupResults ), bindingContext: _viewModel ) );
+                _resultsCollection.SetBinding( ListView.ItemsSourceProperty, new Binding( nameof( _viewModel.GroupResults ), source: _viewModel ) );
             }
             else
             {
@@ -284,8 +284,8 @@ namespace IxroVo.Blocks.Core
                 SearchCommand = new AsyncCommand( SearchAsync )
             };
 
-            searchField.SetBinding( SearchFieldView.CurrentSearchComponentProperty, new Binding( nameof( _viewModel.CurrentSearchComponent ), BindingMode.TwoWay, bindingContext: _viewModel ) );
-            searchField.SetBinding( SearchFieldView.CurrentSearchTermProperty, new Binding( nameof( _viewModel.CurrentSearchTerm ), BindingMode.TwoWay, bindingContext: _viewModel ) );
+            searchField.SetBinding( SearchFieldView.CurrentSearchComponentProperty, new Binding( nameof( _viewModel.CurrentSearchComponent ), BindingMode.TwoWay, source: _viewModel ) );
+            searchField.SetBinding( SearchFieldView.CurrentSearchTermProperty, new Binding( nameof( _viewModel.CurrentSearchTerm ), BindingMode.TwoWay, source: _viewModel ) );
 
             // Any keystroke cancels an in-flight search so its results never land under a term the
             // user has since changed; the next search comes from SearchCommand.
@@ -320,7 +320,7 @@ namespace IxroVo.Blocks.Core
             // The border's content is swapped between the list and the empty view whenever
             // ShowResults is re-raised. The empty view is rebuilt each time, so it reflects
             // IsSearching and the term at that moment.
-            resultsBorder.SetBinding( Border.ContentProperty, new Binding( nameof( _viewModel.ShowResults), converter: new CustomValueConverter<bool, View>( showResults => showResults ? resultsCollection : GetCollectionEmptyView() ), bindingContext: _viewModel ) );
+            resultsBorder.SetBinding( Border.ContentProperty, new Binding( nameof( _viewModel.ShowResults), converter: new CustomValueConverter<bool, View>( showResults => showResults ? resultsCollection : GetCollectionEmptyView() ), source: _viewModel ) );
 
             _resultsCollection = resultsCollection;
             SetCollectionSource();
@@ -389,7 +389,7 @@ namespace IxroVo.Blocks.Core
 
             if ( _viewModel.IsSearching )
             {
-                contentView.Content = new Cms.ActivityIndicator() { HeightRequest = 24 };
+                contentView.Content = new IxroVo.Cms.ActivityIndicator() { HeightRequest = 24 };
             }
             else
             {
@@ -419,7 +419,7 @@ namespace IxroVo.Blocks.Core
             var label = new Label { HorizontalOptions = LayoutOptions.Center }.AddCssClass( "text-interface-strongest body bold" );
             // Bound rather than set once, so the quoted term follows edits while the view is on
             // screen.
-            label.SetBinding( Label.TextProperty, new Binding( nameof( _viewModel.CurrentSearchTerm ), converter: new CustomValueConverter<string, string>( s => $"No results for \"{s}\"" ), bindingContext: _viewModel ) );
+            label.SetBinding( Label.TextProperty, new Binding( nameof( _viewModel.CurrentSearchTerm ), converter: new CustomValueConverter<string, string>( s => $"No results for \"{s}\"" ), source: _viewModel ) );
 
             stackLayout.Add(
                 new StackLayout

@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using Microsoft.Maui.Controls;
 
 using Rock.Common.Mobile.Blocks.Crm.GroupMembers;
-using IxroVo.PlatformSpecific;
 using IxroVo.RestServices;
 using IxroVo.UI;
 using IxroVo.Utilities;

@@ -21,6 +21,7 @@ using IxroVo.RestServices;
 using IxroVo.UI;
 using IxroVo.UI.Views;
 using IxroVo.Utilities;
+using DevicePlatform = Microsoft.Maui.Devices.DevicePlatform;
 
 using Button = Microsoft.Maui.Controls.Button;
 using DatePicker = IxroVo.Cms.DatePicker;

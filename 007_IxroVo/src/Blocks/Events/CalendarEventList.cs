@@ -12,7 +12,6 @@ using Microsoft.Maui.Dispatching;
 using Microsoft.Maui.Graphics;
 
 using Rock.Common.Mobile.Blocks;
-using Rock.Common.Mobile.Blocks.Common.Event;
 using Rock.Common.Mobile.Blocks.Events;
 using Rock.Common.Mobile.Blocks.Events.CalendarEventList;
 using IxroVo.Cms;
@@ -21,7 +20,6 @@ using IxroVo.UI;
 using IxroVo.UI.Views;
 using IxroVo.Utilities;
 using IxroVo.Utilities.Dynamic;
-using Rock.Net;
 
 using RestSharp;
 
@@ -39,14 +37,14 @@ namespace IxroVo.Blocks.Events
     /// </para>
     /// </summary>
     [BlockTypeGuid( "A9149623-6A82-4F25-8F4D-0961557BE78C" )]
-    public class CalendarEventList : BlockBase<Common.Mobile.Blocks.Events.CalendarEventList.Configuration, IxroVo.ViewModels.BlockViewModel<Common.Mobile.Blocks.Events.CalendarEventList.Configuration>>
+    public class CalendarEventList : BlockBase<Rock.Common.Mobile.Blocks.Events.CalendarEventList.Configuration, IxroVo.ViewModels.BlockViewModel<Rock.Common.Mobile.Blocks.Events.CalendarEventList.Configuration>>
     {
         #region Fields
 
         /// <summary>
         /// The previous button that controls the calendar month.
         /// </summary>
-        protected Cms.Icon _previousButton;
+        protected IxroVo.Cms.Icon _previousButton;
 
         #endregion
 

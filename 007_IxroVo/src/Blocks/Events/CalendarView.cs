@@ -13,6 +13,7 @@ using Rock.Common.Mobile.Blocks.Events;
 using Rock.Common.Mobile.Blocks.Events.CalendarView;
 using IxroVo.Blocks;
 using IxroVo.Cms;
+using Parameter = IxroVo.Cms.Parameter;
 using IxroVo.Commands;
 using IxroVo.ExtensionMethods;
 using IxroVo.Filters;
@@ -22,6 +23,7 @@ using IxroVo.UI.Views;
 using IxroVo.Utilities;
 using IxroVo.Utilities.Dynamic;
 using IxroVo.ViewModels;
+using IconButton = IxroVo.UI.Views.IconButton;
 
 using Color = Microsoft.Maui.Graphics.Color;
 using Platform = Microsoft.Maui.Controls.Platform;

@@ -22,6 +22,7 @@ using IxroVo.UI;
 using IxroVo.UI.Effects;
 using IxroVo.Utilities;
 using IxroVo.ViewModels.Events;
+using Configuration = Rock.Common.Mobile.Blocks.Events.InteractiveExperienceOccurrences.Configuration;
 
 namespace IxroVo.Blocks.Events
 {

@@ -10,6 +10,7 @@ using IxroVo.Cms;
 using IxroVo.UI;
 using IxroVo.UI.Effects;
 using IxroVo.ViewModels;
+using WebView = IxroVo.Cms.WebView;
 
 namespace IxroVo.Blocks.Events
 {

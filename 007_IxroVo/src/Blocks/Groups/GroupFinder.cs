@@ -27,6 +27,8 @@ using GroupFinderLocation = Rock.Common.Mobile.Blocks.Groups.GroupFinder.GroupFi
 
 namespace IxroVo.Blocks.Groups
 {
+    using Cms = IxroVo.Cms;
+
     /// <summary>
     /// Provides group finding functionality.
     /// </summary>
@@ -627,7 +629,7 @@ namespace IxroVo.Blocks.Groups
                 Dispatcher.Dispatch( () =>
                 {
                     parentScroll.InvalidateMeasure();
-                    parentScroll.InvalidateArrange();
+                    ( ( IView ) parentScroll ).InvalidateArrange();
                 } );
             }
         }

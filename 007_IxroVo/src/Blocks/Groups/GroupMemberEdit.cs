@@ -19,6 +19,8 @@ using IxroVo.Commands;
 using IxroVo.FieldTypes;
 using IxroVo.UI;
 using IxroVo.Utilities;
+using Picker = IxroVo.Cms.Picker;
+using Configuration = Rock.Common.Mobile.Blocks.Groups.GroupMemberEdit.Configuration;
 
 namespace IxroVo.Blocks.Groups
 {
@@ -490,7 +492,7 @@ namespace IxroVo.Blocks.Groups
             // member guid, so going back does not return to the edit form.
             if ( ViewModel.ConfigurationValues.MemberDetailPage.HasValue )
             {
-                await AppState.Current.NavigateToPage( this.GetXamPage(), ViewModel.ConfigurationValues.MemberDetailPage.Value, Mobile.Enums.NavigateMode.Replace, new Dictionary<string, string>
+                await AppState.Current.NavigateToPage( this.GetXamPage(), ViewModel.ConfigurationValues.MemberDetailPage.Value, IxroVo.Enums.NavigateMode.Replace, new Dictionary<string, string>
                 {
                     ["GroupMemberGuid"] = RockPageView.QueryStringParams.GetValueOrDefault( "GroupMemberGuid", string.Empty )
                 } );

@@ -22,6 +22,8 @@ using IxroVo.RestServices;
 using IxroVo.UI;
 using IxroVo.UI.Views;
 using IxroVo.Utilities;
+using IconButton = IxroVo.UI.Views.IconButton;
+using ScrollView = IxroVo.Cms.ScrollView;
 
 namespace IxroVo.Blocks.Groups
 {
@@ -37,7 +39,7 @@ namespace IxroVo.Blocks.Groups
         /// Entity type passed with the listed people's GUIDs when the list is opened as an entity
         /// set; it marks those GUIDs as people.
         /// </summary>
-        private static readonly Guid PersonEntityTypeGuid = AsGuid( "72657ED8-D16E-492E-AC12-144C5E7567E7" );
+        private static readonly Guid PersonEntityTypeGuid = "72657ED8-D16E-492E-AC12-144C5E7567E7".AsGuid();
 
         /// <summary>
         /// A set of keys used to access page parameters.
@@ -586,7 +588,7 @@ namespace IxroVo.Blocks.Groups
             layout.Add( GetHeaderContent(), 0, 0 );
             // The activity indicator sits in its own row between the header and the list, visible
             // only while IsRefreshing is true.
-            layout.Add( new Cms.ActivityIndicator().Bind( IsVisibleProperty, nameof(_viewModel.IsRefreshing), source: _viewModel ), 0, 1 );
+            layout.Add( new IxroVo.Cms.ActivityIndicator().Bind( IsVisibleProperty, nameof(_viewModel.IsRefreshing), source: _viewModel ), 0, 1 );
 
             _memberListContent = await GetMemberListContent();
 

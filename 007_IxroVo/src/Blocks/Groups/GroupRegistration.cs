@@ -21,7 +21,7 @@ using CheckBox = IxroVo.Cms.CheckBox;
 namespace IxroVo.Blocks.Groups
 {
     [BlockTypeGuid( "8A42E4FA-9FE1-493C-B6D8-7A766D96E912" )]
-    public class GroupRegistration : BlockBase<Common.Mobile.Blocks.Groups.GroupRegistration.Configuration, BlockViewModel<Common.Mobile.Blocks.Groups.GroupRegistration.Configuration>>
+    public class GroupRegistration : BlockBase<Rock.Common.Mobile.Blocks.Groups.GroupRegistration.Configuration, BlockViewModel<Rock.Common.Mobile.Blocks.Groups.GroupRegistration.Configuration>>
     {
         /// <summary>
         /// Holds the controls for one person's section. Email, phone and the SMS switch stay null
@@ -57,7 +57,7 @@ namespace IxroVo.Blocks.Groups
 
         private PersonFields _spouseFields;
 
-        private CheckBoxList _familyMembersField;
+        private SwitchList _familyMembersField;
 
         private int? _availableSpots;
 
@@ -76,7 +76,7 @@ namespace IxroVo.Blocks.Groups
                 return;
             }
 
-            var person = new Common.Mobile.Blocks.Groups.GroupRegistration.PersonDetail
+            var person = new Rock.Common.Mobile.Blocks.Groups.GroupRegistration.PersonDetail
             {
                 FirstName = _personFields.FirstNameField.Text,
                 LastName = _personFields.LastNameField.Text,
@@ -85,13 +85,13 @@ namespace IxroVo.Blocks.Groups
                 IsMessagingEnabled = _personFields.IsMessagingEnabledField?.IsChecked ?? false
             };
 
-            Common.Mobile.Blocks.Groups.GroupRegistration.PersonDetail spouse = null;
+            Rock.Common.Mobile.Blocks.Groups.GroupRegistration.PersonDetail spouse = null;
             // A spouse is sent only when both names have text, so an optional spouse section left
             // blank or half filled is dropped rather than rejected. When no spouse section was
             // built, spouse stays null.
             if ( _spouseFields != null && _spouseFields.FirstNameField.Text.IsNotNullOrWhiteSpace() && _spouseFields.LastNameField.Text.IsNotNullOrWhiteSpace() )
             {
-                spouse = new Common.Mobile.Blocks.Groups.GroupRegistration.PersonDetail
+                spouse = new Rock.Common.Mobile.Blocks.Groups.GroupRegistration.PersonDetail
                 {
                     FirstName = _spouseFields.FirstNameField.Text,
                     LastName = _spouseFields.LastNameField.Text,
@@ -133,7 +133,7 @@ namespace IxroVo.Blocks.Groups
             };
 
             // Call server.
-            var response = await this.InvokeBlockActionAsync<Common.Mobile.Blocks.Groups.GroupRegistration.RegisterResult>( "Register", parameters );
+            var response = await this.InvokeBlockActionAsync<Rock.Common.Mobile.Blocks.Groups.GroupRegistration.RegisterResult>( "Register", parameters );
 
             if ( response.IsSuccess )
             {
@@ -146,7 +146,7 @@ namespace IxroVo.Blocks.Groups
             }
         }
 
-        private async Task ShowSuccessAsync( Common.Mobile.Blocks.Groups.GroupRegistration.RegisterResult result )
+        private async Task ShowSuccessAsync( Rock.Common.Mobile.Blocks.Groups.GroupRegistration.RegisterResult result )
         {
             if ( result.ResultPage.HasValue )
             {
@@ -202,7 +202,7 @@ namespace IxroVo.Blocks.Groups
                 ["groupGuid"] = RockPageView.QueryStringParams.GetValueOrDefault( "GroupGuid", null )
             };
 
-            var callbackResponse = await InvokeBlockActionAsync<Common.Mobile.Blocks.Groups.GroupRegistration.GetRegistrationOptionsResult>( "GetRegistrationOptions", parameters );
+            var callbackResponse = await InvokeBlockActionAsync<Rock.Common.Mobile.Blocks.Groups.GroupRegistration.GetRegistrationOptionsResult>( "GetRegistrationOptions", parameters );
 
             if ( callbackResponse.IsSuccess )
             {
@@ -223,7 +223,7 @@ namespace IxroVo.Blocks.Groups
             }
         }
 
-        private void ConfigureControls( Common.Mobile.Blocks.Groups.GroupRegistration.GetRegistrationOptionsResult options )
+        private void ConfigureControls( Rock.Common.Mobile.Blocks.Groups.GroupRegistration.GetRegistrationOptionsResult options )
         {
             var stack = new StackLayout()
                 .AddCssClass( "spacing-8" );
@@ -238,12 +238,12 @@ namespace IxroVo.Blocks.Groups
             stack.Add( new Label { Text = "Your Information" }.AddCssClass( "h3 individual-title title1 bold text-interface-strongest" ) );
             stack.Add( _personFields.Container );
 
-            if ( ViewModel.ConfigurationValues.FamilyOptions == Common.Mobile.Blocks.Groups.GroupRegistration.FamilyOption.Couples
-                || ViewModel.ConfigurationValues.FamilyOptions == Common.Mobile.Blocks.Groups.GroupRegistration.FamilyOption.CouplesAndFamilies )
+            if ( ViewModel.ConfigurationValues.FamilyOptions == Rock.Common.Mobile.Blocks.Groups.GroupRegistration.FamilyOption.Couples
+                || ViewModel.ConfigurationValues.FamilyOptions == Rock.Common.Mobile.Blocks.Groups.GroupRegistration.FamilyOption.CouplesAndFamilies )
             {
                 // The spouse is required only for CouplesAndFamilies; under Couples the section is
                 // optional and can be left empty.
-                var isSpouseRequired = ViewModel.ConfigurationValues.FamilyOptions == Common.Mobile.Blocks.Groups.GroupRegistration.FamilyOption.CouplesAndFamilies;
+                var isSpouseRequired = ViewModel.ConfigurationValues.FamilyOptions == Rock.Common.Mobile.Blocks.Groups.GroupRegistration.FamilyOption.CouplesAndFamilies;
 
                 _spouseFields = CreatePersonFields( options.Spouse, isSpouseRequired, _validator );
                 _spouseFields.Container.AddCssClass( "spouse" );
@@ -254,11 +254,11 @@ namespace IxroVo.Blocks.Groups
 
             // The family list appears only under Families and only when the server returned at
             // least one member, otherwise the field stays null and no family members are sent.
-            if ( ViewModel.ConfigurationValues.FamilyOptions == Common.Mobile.Blocks.Groups.GroupRegistration.FamilyOption.Families
+            if ( ViewModel.ConfigurationValues.FamilyOptions == Rock.Common.Mobile.Blocks.Groups.GroupRegistration.FamilyOption.Families
                  && options.FamilyMembers != null
                  && options.FamilyMembers.Count > 0 )
             {
-                _familyMembersField = new CheckBoxList
+                _familyMembersField = new SwitchList
                 {
                     Options = options.FamilyMembers.Select( a => new Parameter
                     {
@@ -297,7 +297,7 @@ namespace IxroVo.Blocks.Groups
         /// each input with the shared validator so a single validation pass covers the registrant
         /// and the spouse.
         /// </summary>
-        private PersonFields CreatePersonFields( Common.Mobile.Blocks.Groups.GroupRegistration.PersonDetail personDetail, bool isRequired, Validator validator )
+        private PersonFields CreatePersonFields( Rock.Common.Mobile.Blocks.Groups.GroupRegistration.PersonDetail personDetail, bool isRequired, Validator validator )
         {
             var fields = new PersonFields
             {

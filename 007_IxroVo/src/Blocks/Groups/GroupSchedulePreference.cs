@@ -19,8 +19,8 @@ using IxroVo.ExtensionMethods;
 using IxroVo.UI;
 using IxroVo.UI.Views;
 using IxroVo.Utilities;
-using IxroVo.Utilities.XamlGeneration;
 using IxroVo.ViewModels.Groups;
+using IconButton = IxroVo.UI.Views.IconButton;
 
 using DatePicker = IxroVo.Cms.DatePicker;
 using Picker = IxroVo.Cms.Picker;
@@ -28,7 +28,7 @@ using Picker = IxroVo.Cms.Picker;
 namespace IxroVo.Blocks.Groups
 {
     [BlockTypeGuid( "F6D0A258-F97E-4561-B881-ACBF985F89DC" )]
-    public class GroupSchedulePreference : BlockBase<Common.Mobile.Blocks.Groups.GroupSchedulePreference.Configuration, IxroVo.ViewModels.Groups.GroupSchedulePreferenceViewModel>
+    public class GroupSchedulePreference : BlockBase<Rock.Common.Mobile.Blocks.Groups.GroupSchedulePreference.Configuration, IxroVo.ViewModels.Groups.GroupSchedulePreferenceViewModel>
     {
         #region Fields
 

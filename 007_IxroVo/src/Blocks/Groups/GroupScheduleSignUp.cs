@@ -15,7 +15,6 @@ using IxroVo.Cms;
 using IxroVo.Utilities;
 using IxroVo.ViewModels.Groups;
 using IxroVo.Commands;
-using IxroVo.Utilities.TemplateHelpers;
 using IxroVo.RestServices;
 using IxroVo.UI;
 using IxroVo.UI.Effects;
@@ -23,6 +22,7 @@ using IxroVo.UI.Effects;
 using CommunityToolkit.Maui.Markup;
 using IxroVo.UI.Behaviors;
 using IxroVo.UI.Pages;
+using ViewCell = IxroVo.Cms.ViewCell;
 
 namespace IxroVo.Blocks.Groups
 {

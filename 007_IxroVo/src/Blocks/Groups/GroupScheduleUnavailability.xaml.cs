@@ -16,6 +16,7 @@ using IxroVo.Utilities;
 using IxroVo.ViewModels.Groups;
 using Rock.Common.Mobile.Blocks.Groups.GroupScheduleUnavailability;
 using Rock.Common.Mobile.ViewModel;
+using ScrollView = IxroVo.Cms.ScrollView;
 
 namespace IxroVo.Blocks.Groups
 {
@@ -54,7 +55,7 @@ namespace IxroVo.Blocks.Groups
 
         private IxroVo.Cms.Picker _groupPicker;
 
-        private CheckBoxList _familyMemberCheckBoxList;
+        private SwitchList _familyMemberCheckBoxList;
 
         #endregion
 
@@ -272,7 +273,7 @@ namespace IxroVo.Blocks.Groups
                 _groupPicker.Items.Add( new PickerItem( group.Text, group.Value ) );
             }
 
-            _familyMemberCheckBoxList = new CheckBoxList
+            _familyMemberCheckBoxList = new SwitchList
             {
                 Label = "Individuals",
                 IsRequired = true,

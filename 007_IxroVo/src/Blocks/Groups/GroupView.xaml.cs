@@ -3,7 +3,6 @@ using Microsoft.Maui.Controls.Xaml;
 
 using IxroVo.Blocks;
 using IxroVo.Cms;
-using IxroVo.Common;
 using IxroVo.Constants;
 using IxroVo.RestServices;
 using IxroVo.UI;

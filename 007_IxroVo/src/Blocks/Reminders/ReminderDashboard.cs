@@ -22,6 +22,7 @@ using System.Runtime.CompilerServices;
 using IxroVo.Enums;
 using IxroVo.RestServices;
 using IxroVo.Commands;
+using IxroVo.ExtensionMethods;
 using Microsoft.Maui.Controls.Shapes;
 
 namespace IxroVo.Blocks.Reminders
@@ -57,7 +58,7 @@ namespace IxroVo.Blocks.Reminders
             // Without a signed-in person no data is requested and only the notice is shown.
             if ( AppState.Current.CurrentPerson == null )
             {
-                Content = new Cms.NotificationBox
+                Content = new IxroVo.Cms.NotificationBox
                 {
                     Text = "You must be logged in to see your reminder data."
                 };
@@ -116,7 +117,7 @@ namespace IxroVo.Blocks.Reminders
             {
                 ["ReminderTypeGuid"] = reminderTypeInfoBag.Guid.ToStringSafe(),
                 ["GroupByType"] = true.ToString(),
-                ["CompletionFilter"] = Common.Mobile.Blocks.Reminders.ReminderList.FilterBag.CompletionFilterValue.IncludeCompleted.ToString(),
+                ["CompletionFilter"] = Rock.Common.Mobile.Blocks.Reminders.ReminderList.FilterBag.CompletionFilterValue.IncludeCompleted.ToString(),
             };
 
             await AppState.Current.NavigateToPage( this.GetXamPage(), ViewModel.ConfigurationValues.ListPageGuid.Value, NavigateMode.Push, navigationParameters, false );

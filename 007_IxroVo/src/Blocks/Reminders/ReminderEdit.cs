@@ -26,7 +26,6 @@ using IxroVo.UI;
 using IxroVo.UI.Effects;
 using IxroVo.UI.Views;
 using IxroVo.Utilities;
-using IxroVo.Utilities.XamlCompiled;
 using IxroVo.ViewModels.Reminders;
 using IxroVo.RestServices;
 
@@ -67,22 +66,22 @@ namespace IxroVo.Blocks.Reminders
         /// <summary>
         /// Gets the reminder unique identifier from the query string.
         /// </summary>
-        public Guid? ReminderGuid => QueryStringParams.GetValueOrNull( PageParameterKey.ReminderGuid ).AsGuidOrNull();
+        public Guid? ReminderGuid => RockPageView.QueryStringParams.GetValueOrNull( PageParameterKey.ReminderGuid ).AsGuidOrNull();
 
         /// <summary>
         /// Gets the entity type unique identifier from the query string.
         /// </summary>
-        public Guid? EntityTypeGuid => QueryStringParams.GetValueOrNull( PageParameterKey.EntityTypeGuid ).AsGuidOrNull();
+        public Guid? EntityTypeGuid => RockPageView.QueryStringParams.GetValueOrNull( PageParameterKey.EntityTypeGuid ).AsGuidOrNull();
 
         /// <summary>
         /// Gets the entity unique identifier from the query string.
         /// </summary>
-        public Guid? EntityGuid => QueryStringParams.GetValueOrNull( PageParameterKey.EntityGuid ).AsGuidOrNull();
+        public Guid? EntityGuid => RockPageView.QueryStringParams.GetValueOrNull( PageParameterKey.EntityGuid ).AsGuidOrNull();
 
         /// <summary>
         /// The text to use to describe the reminder
         /// </summary>
-        public string ReminderText => QueryStringParams.GetValueOrNull( PageParameterKey.ReminderText );
+        public string ReminderText => RockPageView.QueryStringParams.GetValueOrNull( PageParameterKey.ReminderText );
 
         /// <summary>
         /// Called when the view has been attached to the UI visually.

@@ -33,6 +33,7 @@ using Swipe = IxroVo.UI.Views.IconSwipeItem;
 using ReminderListConfiguration = Rock.Common.Mobile.Blocks.Reminders.ReminderList.Configuration;
 using RequestBag = Rock.Common.Mobile.Blocks.Reminders.ReminderList.RequestBag;
 using FilterBag = Rock.Common.Mobile.Blocks.Reminders.ReminderList.FilterBag;
+using ViewCell = IxroVo.Cms.ViewCell;
 
 namespace IxroVo.Blocks.Reminders
 {

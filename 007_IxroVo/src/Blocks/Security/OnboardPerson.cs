@@ -10,14 +10,12 @@ using Microsoft.Maui.Controls.Xaml;
 using Microsoft.Maui.Dispatching;
 using Microsoft.Maui.Graphics;
 
-using Rock.Common.CodeGeneration;
 using Rock.Common.Mobile;
 using Rock.Common.Mobile.Blocks.Security.OnboardPerson;
 using Rock.Common.Mobile.Enums;
 using IxroVo.Cms;
 using IxroVo.Enums;
 using IxroVo.RestServices;
-using IxroVo.UI.Dependency;
 using IxroVo.UI.Views;
 using IxroVo.Utilities;
 using IxroVo.ViewModels;

@@ -22,12 +22,12 @@ namespace IxroVo.UI.DataTemplates
         /// <summary>
         /// The view model property to use for the Title of the item.
         /// </summary>
-        public string TitlePropertyName = nameof( IxroVo.ViewModels.SimpleViewModel.Title );
+        public string TitlePropertyName = "Title";
 
         /// <summary>
         /// The view model property to use for the Detail of the item.
         /// </summary>
-        public string DetailPropertyName = nameof( IxroVo.ViewModels.SimpleViewModel.Detail );
+        public string DetailPropertyName = "Detail";
 
         public TitleDetailTemplate()
         {

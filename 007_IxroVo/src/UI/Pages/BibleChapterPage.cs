@@ -77,7 +77,7 @@ namespace IxroVo.UI.Pages
         /// <returns>The main content for this page.</returns>
         public View GetChaptersContentView()
         {
-            var flow = new FlexLayout().AddCssClass( "bible-chapter-picker", removeDefaultCssClasses: true );
+            var flow = new FlexLayout().AddCssClass( "bible-chapter-picker" );
             // Bound by name against the BookViewModel set as BindingContext in OnAppearing.
             flow.SetBinding( BindableLayout.ItemsSourceProperty, nameof( BibleBookPage.BookViewModel.Chapters ) );
             BindableLayout.SetItemTemplate( flow, new DataTemplate( () => GetChapterItemView() ) );
@@ -103,10 +103,10 @@ namespace IxroVo.UI.Pages
         public View GetChapterItemView()
         {
             var contentView = new ContentView()
-                .AddCssClass( "bible-chapter-content", removeDefaultCssClasses: true );
+                .AddCssClass( "bible-chapter-content" );
 
             var frame = new Frame { HasShadow = false }
-                .AddCssClass( "bible-chapter-frame", removeDefaultCssClasses: true );
+                .AddCssClass( "bible-chapter-frame" );
 
             var tapGestureRecognizer = new TapGestureRecognizer
             {
@@ -119,7 +119,7 @@ namespace IxroVo.UI.Pages
             frame.GestureRecognizers.Add( tapGestureRecognizer );
 
             var label = new Label()
-                .AddCssClass( "bible-chapter", removeDefaultCssClasses: true );
+                .AddCssClass( "bible-chapter" );
             label.SetBinding( Label.TextProperty, nameof( BibleBookPage.BookChapterViewModel.Chapter ) );
 
             frame.Content = label;

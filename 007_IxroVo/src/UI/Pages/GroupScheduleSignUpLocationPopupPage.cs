@@ -7,8 +7,8 @@ using Microsoft.Maui.Controls;
 using Rock.Common.Mobile.ViewModel;
 using IxroVo.Commands;
 using IxroVo.Cms;
-using IxroVo.UI.Utility;
 using IxroVo.ViewModels.Groups;
+using ScrollView = IxroVo.Cms.ScrollView;
 
 namespace IxroVo.UI.Pages
 {

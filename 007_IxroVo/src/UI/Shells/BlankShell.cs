@@ -277,7 +277,7 @@ namespace IxroVo.UI.Shells
                 previousPage.PageContent.ReloadPage();
             }
 
-            await PopAsync( count, false );
+            await this.PopAsync( count, false );
         }
 
         /// <inheritdoc cref="IRockShell.BringPageToFrontAsync(Page)"/>

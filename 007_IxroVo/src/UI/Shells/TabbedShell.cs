@@ -9,13 +9,10 @@ using IxroVo.Cms;
 using IxroVo.Models;
 using IxroVo.Enums;
 using IxroVo.RestServices;
-using IxroVo.UI.Controls;
-using IxroVo.Utility;
 using Rock.ViewModel.NonEntities;
 using IxroVo.ViewModels;
 using IxroVo.UI.Behaviors;
-using IxroVo.UI.Pages.Popups;
-using IxroVo.UI.Shells.BottomNavigation;
+using DevicePlatform = Microsoft.Maui.Devices.DevicePlatform;
 
 using static Microsoft.Maui.Controls.PlatformConfiguration.iOSSpecific.Page;
 using ToolbarPlacement = Microsoft.Maui.Controls.PlatformConfiguration.AndroidSpecific.ToolbarPlacement;

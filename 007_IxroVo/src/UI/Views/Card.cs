@@ -421,7 +421,7 @@ namespace IxroVo.UI.Views
 
             var button = new Button();
 
-            AddCssClass( "card" );
+            this.AddCssClass( "card" );
         }
 
         #endregion

@@ -174,8 +174,8 @@ namespace IxroVo.UI.Views
                 LeftContent.HorizontalOptions = LayoutOptions.Start;
                 // PositionProportional with X 0 and Y 0.5 pins the view to the left edge and
                 // centres it vertically, while AutoSize keeps its natural size.
-                SetLayoutBounds( LeftContent, new Rect( 0, 0.5, AutoSize, AutoSize ) );
-                SetLayoutFlags( LeftContent, AbsoluteLayoutFlags.PositionProportional );
+                SetLayoutBounds( ( IView ) LeftContent, new Rect( 0, 0.5, AutoSize, AutoSize ) );
+                SetLayoutFlags( ( IView ) LeftContent, AbsoluteLayoutFlags.PositionProportional );
                 Add( LeftContent );
             }
 
@@ -184,8 +184,8 @@ namespace IxroVo.UI.Views
                 RightContent.HorizontalOptions = LayoutOptions.End;
                 // X 1 on a proportional position puts the view's right edge on the container's
                 // right edge, because the proportion also applies to the view's own width.
-                SetLayoutBounds( RightContent, new Rect( 1, 0.5, AutoSize, AutoSize ) );
-                SetLayoutFlags( RightContent, AbsoluteLayoutFlags.XProportional | AbsoluteLayoutFlags.YProportional );
+                SetLayoutBounds( ( IView ) RightContent, new Rect( 1, 0.5, AutoSize, AutoSize ) );
+                SetLayoutFlags( ( IView ) RightContent, AbsoluteLayoutFlags.XProportional | AbsoluteLayoutFlags.YProportional );
                 Add( RightContent );
             }
 
@@ -194,8 +194,8 @@ namespace IxroVo.UI.Views
             {
                 // X 0.5 centres against the full container width, not the space left between the
                 // sides, which is how the middle stays centred whatever the sides' widths are.
-                SetLayoutBounds( CenterContent, new Rect( 0.5, 0.5, AutoSize, AutoSize ) );
-                SetLayoutFlags( CenterContent, AbsoluteLayoutFlags.PositionProportional );
+                SetLayoutBounds( ( IView ) CenterContent, new Rect( 0.5, 0.5, AutoSize, AutoSize ) );
+                SetLayoutFlags( ( IView ) CenterContent, AbsoluteLayoutFlags.PositionProportional );
                 Add( CenterContent );
             }
         }

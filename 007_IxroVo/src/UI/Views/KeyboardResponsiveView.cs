@@ -180,7 +180,7 @@ internal class KeyboardResponsiveView : ContentView
         }
 
         // See if the PageScroll is this view's parent. If so, we need ot let that control scroll instead.
-        var pageScroll = this.ClosestAncestor<Mobile.Cms.ScrollView>();
+        var pageScroll = this.ClosestAncestor<IxroVo.Cms.ScrollView>();
         if ( pageScroll != null )
         {
             return;

@@ -6,8 +6,6 @@ using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
 using Microsoft.Maui.Layouts;
 using IxroVo.Cms;
-using IxroVo.IO;
-using IxroVo.UI.Controls;
 
 namespace IxroVo.UI.Views
 {

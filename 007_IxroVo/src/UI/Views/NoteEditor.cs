@@ -431,7 +431,7 @@ namespace IxroVo.UI.Views
             // this editor.
             var client = _mentionClient ?? ( _mentionClient = IxroVo.RestServices.ApplicationApi.GetClient() );
 
-            var request = new RestRequest( "/v2/Controls/NoteEditorMentionSearch", Method.Post );
+            var request = new RestRequest( "/v2/Controls/NoteEditorMentionSearch", Method.POST );
 
             request.AddJsonBody( new NoteEditorMentionSearchOptionsBag
             {

@@ -1,6 +1,5 @@
 using Microsoft.Maui.Layouts;
 
-using Rock.Common.Mobile.TemplateBuilder.Common;
 using IxroVo.ExtensionMethods;
 
 using System.Collections.ObjectModel;
@@ -216,7 +215,7 @@ namespace IxroVo.UI.Views
             // Mutes the value text when the value reads as a placeholder. Blank, "None" and
             // "Unlisted" get the softer "text-interface-strong" class instead of the stronger body
             // color.
-            var addStyledClasses = new Mobile.UI.Behaviors.AddCssClassWhenTrue
+            var addStyledClasses = new IxroVo.UI.Behaviors.AddCssClassWhenTrue
             {
                 ClassName = "text-interface-strong",
             };
@@ -229,7 +228,7 @@ namespace IxroVo.UI.Views
                 Converter = new Utilities.AnyTrueMultiConverter()
             };
 
-            addStyledClasses.SetBinding( Mobile.UI.Behaviors.AddCssClassWhenTrue.ValueProperty, multiBinding );
+            addStyledClasses.SetBinding( IxroVo.UI.Behaviors.AddCssClassWhenTrue.ValueProperty, multiBinding );
 
             valueLabel.Behaviors.Add( addStyledClasses );
 
@@ -239,7 +238,7 @@ namespace IxroVo.UI.Views
 
         private View GetChevron()
         {
-            var chevron = new Mobile.Cms.Icon
+            var chevron = new IxroVo.Cms.Icon
             {
                 IconClass = "chevron-right",
                 VerticalTextAlignment = TextAlignment.Center,
@@ -361,7 +360,7 @@ namespace IxroVo.UI.Views
             // Marks the value as actionable only when a ValueSelectedCommand exists and the value
             // is not a placeholder. A null command with a real value, for example, gets neither
             // this class nor the no-action class.
-            var addStyledClasses = new Mobile.UI.Behaviors.AddCssClassWhenTrue {
+            var addStyledClasses = new IxroVo.UI.Behaviors.AddCssClassWhenTrue {
                 ClassName = "value-action-item",
             };
             var multiBinding = new MultiBinding
@@ -373,10 +372,10 @@ namespace IxroVo.UI.Views
                 Converter = new Utilities.AllTrueMultiConverter()
             };
 
-            addStyledClasses.SetBinding( Mobile.UI.Behaviors.AddCssClassWhenTrue.ValueProperty, multiBinding );
+            addStyledClasses.SetBinding( IxroVo.UI.Behaviors.AddCssClassWhenTrue.ValueProperty, multiBinding );
             valueLabel.Behaviors.Add( addStyledClasses );
 
-            var addNoActionClasses = new Mobile.UI.Behaviors.AddCssClassWhenTrue
+            var addNoActionClasses = new IxroVo.UI.Behaviors.AddCssClassWhenTrue
             {
                 ClassName = "value-no-action-item",
             };
@@ -390,7 +389,7 @@ namespace IxroVo.UI.Views
                 Converter = new Utilities.AnyTrueMultiConverter()
             };
 
-            addNoActionClasses.SetBinding( Mobile.UI.Behaviors.AddCssClassWhenTrue.ValueProperty, multiBinding2 );
+            addNoActionClasses.SetBinding( IxroVo.UI.Behaviors.AddCssClassWhenTrue.ValueProperty, multiBinding2 );
             valueLabel.Behaviors.Add( addNoActionClasses );
 
             var appendTextLabel = new Label
@@ -409,7 +408,7 @@ namespace IxroVo.UI.Views
             itemFrame.SetBinding( VisualElement.IsEnabledProperty, "CanEdit", BindingMode.OneTime );
             itemFrame.GestureRecognizers.Add( itemTapRecognizer );
 
-            var chevron = new Mobile.Cms.Icon
+            var chevron = new IxroVo.Cms.Icon
             {
                 IconClass = "chevron-right",
                 VerticalTextAlignment = TextAlignment.Center
@@ -421,7 +420,7 @@ namespace IxroVo.UI.Views
 
             if ( !isLast )
             {
-                itemLayout.Children.Add( new Mobile.Cms.Divider().AddCssClass( "item-divider" ) );
+                itemLayout.Children.Add( new IxroVo.Cms.Divider().AddCssClass( "item-divider" ) );
             }
 
             return itemFrame;

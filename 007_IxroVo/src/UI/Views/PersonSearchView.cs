@@ -16,6 +16,7 @@ using IxroVo.Cms;
 using IxroVo.Commands;
 using IxroVo.ExtensionMethods;
 using IxroVo.Utilities;
+using ActivityIndicator = Microsoft.Maui.Controls.ActivityIndicator;
 
 using static CommunityToolkit.Maui.Markup.GridRowsColumns;
 
@@ -340,7 +341,7 @@ internal class PersonSearchView : ContentView
     {
         var borderView = new StyledBorderView()
                                 .AddCssClass( "search-frame" )
-                                .StyleDefaultCard( isRounded: false );
+                                .StyleDefaultCard();
 
         if ( ApplicationDetails.UseLegacyStyleMode() )
         {

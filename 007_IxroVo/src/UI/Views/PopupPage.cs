@@ -72,7 +72,7 @@ namespace IxroVo.UI.Views
                 if ( Anchor == PopupPageAnchor.Top )
                 {
                     // Update Animation to source from the top.
-                    Animation = new IxroVo.UI.MoveAnimation( MoveAnimationOptions.Top, MoveAnimationOptions.Top );
+                    Animation = new MoveAnimation( MoveAnimationOptions.Top, MoveAnimationOptions.Top );
 
                     // Update Anchor to top
                     popupView.VerticalOptions = LayoutOptions.Start;
@@ -85,7 +85,7 @@ namespace IxroVo.UI.Views
                 else if ( Anchor == PopupPageAnchor.Bottom )
                 {
                     // Update Animation to source from the bottom.
-                    Animation = new IxroVo.UI.MoveAnimation( MoveAnimationOptions.Bottom, MoveAnimationOptions.Bottom );
+                    Animation = new MoveAnimation( MoveAnimationOptions.Bottom, MoveAnimationOptions.Bottom );
                     // Update Anchor to bottom
                     popupView.VerticalOptions = LayoutOptions.End;
                     popupView.AddCssClass( "modal-anchor-bottom", true );

@@ -4,7 +4,6 @@ using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
 using Microsoft.Maui.Graphics.Platform;
 using Mopups.Animations.Base;
-using Mopups.EventArguments;
 using Mopups.Pages;
 using Mopups.Services;
 using System.Runtime.CompilerServices;

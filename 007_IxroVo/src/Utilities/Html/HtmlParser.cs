@@ -6,6 +6,7 @@ using AngleSharp.Css;
 using AngleSharp.Dom;
 using AngleSharp.Html.Dom;
 using AngleSharp.Html.Parser;
+using IText = AngleSharp.Dom.IText;
 
 namespace IxroVo.Utilities.Html
 {

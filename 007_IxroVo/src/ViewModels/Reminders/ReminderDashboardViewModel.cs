@@ -14,7 +14,7 @@ namespace IxroVo.ViewModels.Reminders
         /// <value>
         /// A list of <see cref="ReminderTypeInfoBag"/> objects for the Reminder Dashboard.
         /// </value>
-        public List<Common.Mobile.Blocks.Reminders.ReminderTypeInfoBag> ReminderTypes { get; set; }
+        public List<Rock.Common.Mobile.Blocks.Reminders.ReminderTypeInfoBag> ReminderTypes { get; set; }
 
         /// <summary>
         /// Gets or sets the list of <see cref="FilteredReminderOptionBag"/> objects for the Reminder Dashboard.

@@ -10,6 +10,8 @@ using IxroVo.Commands;
 using IxroVo.UI.Behaviors;
 using Rock.ViewModels.CheckIn;
 using Rock.ViewModels.Utility;
+using DatePicker = IxroVo.Cms.DatePicker;
+using Picker = IxroVo.Cms.Picker;
 
 namespace IxroVo.UI.Views.CheckIn;
 

@@ -11,7 +11,6 @@ using Microsoft.Maui.Controls;
 
 using IxroVo.Commands;
 using IxroVo.UI.Behaviors;
-using IxroVo.UI.Controls;
 using IxroVo.Utilities;
 using IxroVo.ViewModels;
 
@@ -234,7 +233,7 @@ namespace IxroVo.UI.Views.Notes
             {
                 // Dispatched so the header is measured again after the collection view has applied
                 // the change, not while the change is still being handled.
-                Dispatcher.Dispatch( () => view.InvalidateMeasureNonVirtual( InvalidationTrigger.Undefined ) );
+                Dispatcher.Dispatch( () => ( ( IView ) view ).InvalidateMeasure() );
             }
         }
 
@@ -423,7 +422,7 @@ namespace IxroVo.UI.Views.Notes
             editIcon.Tapped += ( s, e ) => EditNotePressed?.Invoke( this, EventArgs.Empty );
             // The binding source is the ParentNote captured now, which is why a change of
             // ParentNote must rebuild the header instead of only setting a BindingContext.
-            editIcon.SetBinding( IsVisibleProperty, new Binding( nameof( ViewModels.NoteViewModel.CanEdit ), source: ParentNote ) );
+            editIcon.SetBinding( IsVisibleProperty, new Binding( nameof( NoteContextViewModel.CanEdit ), source: ParentNote ) );
 
             // Delete Note Icon
             var deleteIcon = new Cms.Icon
@@ -434,7 +433,7 @@ namespace IxroVo.UI.Views.Notes
             }
             .AddCssClass( "note-delete-icon text-interface-medium body" );
             deleteIcon.Tapped += ( s, e ) => DeleteNotePressed?.Invoke( this, EventArgs.Empty );
-            deleteIcon.SetBinding( IsVisibleProperty, new Binding( nameof( ViewModels.NoteViewModel.CanDelete ), source: ParentNote ) );
+            deleteIcon.SetBinding( IsVisibleProperty, new Binding( nameof( NoteContextViewModel.CanDelete ), source: ParentNote ) );
 
             // Child Note Label
             var childNotes = new Label
@@ -536,7 +535,7 @@ namespace IxroVo.UI.Views.Notes
             {
                 ClassName = "note-is-alert bg-danger-soft"
             };
-            alertBehavior.SetBinding( AddCssClassWhenTrue.ValueProperty, nameof( NoteViewModel.IsAlert ) );
+            alertBehavior.SetBinding( AddCssClassWhenTrue.ValueProperty, nameof( NoteContextViewModel.IsAlert ) );
             itemContainerGrid.Behaviors.Add( alertBehavior );
 
             var imageView = new Cms.Avatar
@@ -690,14 +689,14 @@ namespace IxroVo.UI.Views.Notes
             var itemContainerGrid = GetItemContentView( true, true, !isLast, true, true );
 
             var deleteItem = IconSwipeItem.NewDeleteItem();
-            deleteItem.SetBinding( SwipeItemView.CommandProperty, new Binding( nameof( NoteViewModel.DeleteCommand ) ) );
+            deleteItem.SetBinding( SwipeItemView.CommandProperty, new Binding( nameof( NoteContextViewModel.DeleteCommand ) ) );
             deleteItem.SetBinding( SwipeItemView.CommandParameterProperty, new Binding( "." ) );
-            deleteItem.SetBinding( IsVisibleProperty, new Binding( nameof( NoteViewModel.CanDelete ) ) );
+            deleteItem.SetBinding( IsVisibleProperty, new Binding( nameof( NoteContextViewModel.CanDelete ) ) );
 
             var editItem = IconSwipeItem.NewEditItem();
-            editItem.SetBinding( SwipeItemView.CommandProperty, new Binding( nameof( NoteViewModel.EditCommand ) ) );
+            editItem.SetBinding( SwipeItemView.CommandProperty, new Binding( nameof( NoteContextViewModel.EditCommand ) ) );
             editItem.SetBinding( SwipeItemView.CommandParameterProperty, new Binding( "." ) );
-            editItem.SetBinding( IsVisibleProperty, new Binding( nameof( NoteViewModel.CanEdit ) ) );
+            editItem.SetBinding( IsVisibleProperty, new Binding( nameof( NoteContextViewModel.CanEdit ) ) );
 
             var swipeView = new SwipeView
             {

@@ -99,8 +99,8 @@ namespace IxroVo.UI.Views.NotificationMessageList
             icon.SetBinding( Label.TextColorProperty, "Color", converter: _foregroundColorConverter );
             // The bindings rely on the inherited binding context exposing Color, IconCssClass and
             // Count. For example, Count 5 hides the icon and shows "5".
-            icon.SetBinding( Icon.IconClassProperty, nameof( MessageListViewModel.IconCssClass ) );
-            icon.SetBinding( VisualElement.IsVisibleProperty, nameof( MessageListViewModel.Count ), converter: _iconVisibleConverter );
+            icon.SetBinding( Icon.IconClassProperty, nameof( NotificationMessageBagViewModel.IconCssClass ) );
+            icon.SetBinding( VisualElement.IsVisibleProperty, nameof( NotificationMessageBagViewModel.Count ), converter: _iconVisibleConverter );
             Children.Add( icon );
 
             var countLabel = new Label
@@ -111,8 +111,8 @@ namespace IxroVo.UI.Views.NotificationMessageList
                 VerticalTextAlignment = TextAlignment.Center
             };
             countLabel.SetBinding( Label.TextColorProperty, "Color", converter: _foregroundColorConverter );
-            countLabel.SetBinding( Label.TextProperty, nameof( MessageListViewModel.Count ), converter: _countTextConverter );
-            countLabel.SetBinding( VisualElement.IsVisibleProperty, nameof( MessageListViewModel.Count ), converter: _countVisibleConverter );
+            countLabel.SetBinding( Label.TextProperty, nameof( NotificationMessageBagViewModel.Count ), converter: _countTextConverter );
+            countLabel.SetBinding( VisualElement.IsVisibleProperty, nameof( NotificationMessageBagViewModel.Count ), converter: _countVisibleConverter );
 
             Children.Add( countLabel );
         }

@@ -10,6 +10,8 @@ using Rock.Common.Mobile.ViewModel;
 using IxroVo.Cms;
 using IxroVo.UI.Effects;
 using IxroVo.Utilities;
+using GridItemsLayout = Microsoft.Maui.Controls.GridItemsLayout;
+using ItemsView = Microsoft.Maui.Controls.ItemsView;
 
 #nullable enable
 

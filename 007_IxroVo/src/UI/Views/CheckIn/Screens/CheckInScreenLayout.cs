@@ -43,7 +43,7 @@ namespace IxroVo.UI.Views.CheckIn.Screens
         /// A null prevCommand or nextCommand leaves that button out, so a screen can show only one
         /// of them or none.
         /// </summary>
-        public CheckInScreenLayout( string title, string subtitle, View content, AttendeeBag currentAttendee, ICommand prevCommand, ICommand nextCommand )
+        public CheckInScreenLayout( string title, string subtitle, View content, AttendeeBag currentAttendee, ICommand prevCommand, ICommand nextCommand = null )
         {
             this.AddCssClass( "checkin-screen-layout gap-row-24" );
 

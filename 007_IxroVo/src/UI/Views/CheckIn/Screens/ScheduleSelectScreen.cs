@@ -141,7 +141,7 @@ namespace IxroVo.UI.Views.CheckIn.Screens
     /// <summary>
     /// This is the view model for the ScheduleSelectScreen.
     /// </summary>
-    internal class ScheduleSelectViewModel : CheckInScreenViewModel
+    internal partial class ScheduleSelectViewModel : CheckInScreenViewModel
     {
         #region Properties
 

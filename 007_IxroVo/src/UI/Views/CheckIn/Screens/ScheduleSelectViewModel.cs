@@ -6,6 +6,6 @@ namespace IxroVo.UI.Views.CheckIn.Screens;
 /// <summary>
 /// Adds nothing to the base model; it carries only the previous command.
 /// </summary>
-internal class ScheduleSelectViewModel : CheckInScreenViewModel
+internal partial class ScheduleSelectViewModel : CheckInScreenViewModel
 {
 }

@@ -1,0 +1,9 @@
+namespace IxroVo.Cms
+{
+    /// <summary>
+    /// Marks a block that loads its items page by page.
+    /// </summary>
+    public interface IPaginator
+    {
+    }
+}

@@ -1,0 +1,181 @@
+// Stands in for the app's Android head (Droid/SplashActivity and Droid/MainActivity, and MAUI's
+// MainApplication): starts the app on this machine as they do, and hosts its window on the text screen.
+
+using System.Diagnostics;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Maui.Controls.Internals;
+using IxroVo.Stubs.Device;
+using IxroVo.Utilities;
+
+namespace IxroVo.DeviceHost
+{
+    /// <summary>
+    /// The app running on this machine.
+    /// </summary>
+    public sealed class AppHost
+    {
+        private readonly HostSettings _settings;
+        private readonly DeviceDispatcher _ui = DeviceDispatcher.Current;
+        private MauiContext _context;
+        private HostServices _services;
+
+        /// <summary>
+        /// Creates the host for the settings.
+        /// </summary>
+        public AppHost( HostSettings settings )
+        {
+            _settings = settings;
+        }
+
+        /// <summary>
+        /// Gets the app.
+        /// </summary>
+        public App App { get; private set; }
+
+        /// <summary>
+        /// Gets the screen.
+        /// </summary>
+        public TextScreen Screen { get; private set; }
+
+        /// <summary>
+        /// Gets the error of the last start attempt, if it failed.
+        /// </summary>
+        public string StartError { get; private set; }
+
+        /// <summary>
+        /// Starts the app as the phone does and waits until its first page has settled.
+        /// </summary>
+        public void Start()
+        {
+            DeviceServices.Register();
+
+            // MainApplication: the MAUI app and the App.
+            _ui.Invoke( () =>
+            {
+                var mauiApp = MauiProgram.CreateMauiApp();
+                _services = new HostServices( mauiApp.Services, () => Screen );
+                _context = new MauiContext( _services );
+                Screen = new TextScreen( _context );
+                App = ( App ) mauiApp.Services.GetRequiredService<IApplication>();
+                Connect( new TextElementHandler(), App );
+                return true;
+            } );
+
+            AttemptApplicationStart();
+        }
+
+        /// <summary>
+        /// What SplashActivity and MainActivity do: a new AppState, the start, the configuration, then the window.
+        /// </summary>
+        public void AttemptApplicationStart()
+        {
+            _ui.Invoke( () =>
+            {
+                AppState.Current?.Dispose();
+                AppState.Current = new AppState( _settings.AppId, _settings.ApiUrl, _settings.ApiKey, _settings.ClearData );
+                return true;
+            } );
+
+            StartupUtilities.AppStart( out var error );
+            StartError = string.IsNullOrWhiteSpace( error ) ? null : error;
+
+            if ( StartError != null )
+            {
+                _ui.Invoke( () => Screen.Alert( null, new AlertArguments( "Startup Error", StartError, "Retry", null ) ) )
+                    .ContinueWith( _ => AttemptApplicationStart() );
+                return;
+            }
+
+            Task.Run( () => App.LoadApplicationConfigurationAsync() ).GetAwaiter().GetResult();
+
+            _ui.Invoke( () =>
+            {
+                AppState.Current.ReloadApplicationCommand = new Command( () => Task.Run( AttemptApplicationStart ) );
+
+                if ( Screen.Window == null )
+                {
+                    Screen.Window = ( Window ) ( ( IApplication ) App ).CreateWindow( new ActivationState( _context ) );
+                    Connect( new TextElementHandler(), Screen.Window );
+                    ( ( IWindow ) Screen.Window ).Created();
+                    ( ( IWindow ) Screen.Window ).Activated();
+                }
+
+                if ( _settings.Link != null )
+                {
+                    App.SendOnAppLinkRequestReceived( new Uri( _settings.Link ) );
+                    _settings.Link = null;
+                }
+
+                return true;
+            } );
+        }
+
+        /// <summary>
+        /// Waits until the UI thread and the network are quiet, animations have ended (waiting 3 s at
+        /// most for them), and every shown element has its handler.
+        /// </summary>
+        public void Settle( int maxMilliseconds = 30000 )
+        {
+            var watch = Stopwatch.StartNew();
+            var quiet = 0;
+
+            while ( watch.ElapsedMilliseconds < maxMilliseconds )
+            {
+                Thread.Sleep( 50 );
+
+                if ( !_ui.IsIdle || _services.Requesting || ( _services.Animating && watch.ElapsedMilliseconds < 3000 ) )
+                {
+                    quiet = 0;
+                }
+                else if ( ++quiet >= 4 && _ui.Invoke( () => Screen.Draw().Attached ) == 0 )
+                {
+                    return;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Gets the screen's text now.
+        /// </summary>
+        public string Show()
+        {
+            return _ui.Invoke( () => Screen.Draw().Text );
+        }
+
+        /// <summary>
+        /// Carries out one command line (tap N, type N text, pick N choice, back, link URL, show), lets
+        /// the app settle, and returns what the screen shows then (after a message, if any).
+        /// </summary>
+        public string Command( string line )
+        {
+            var parts = line.Trim().Split( ' ', 3, StringSplitOptions.RemoveEmptyEntries );
+            var verb = parts.ElementAtOrDefault( 0 )?.ToLowerInvariant();
+            var number = int.TryParse( parts.ElementAtOrDefault( 1 ), out var n ) ? n : 0;
+
+            var message = _ui.Invoke( () => verb switch
+            {
+                "tap" => Screen.Act( "tap", number, null ),
+                "type" or "pick" or "select" => Screen.Act( "type", number, parts.ElementAtOrDefault( 2 ) ?? string.Empty ),
+                "back" => Screen.Back(),
+                "link" => Link( parts.ElementAtOrDefault( 1 ) ),
+                "show" or null => null,
+                _ => "commands: tap N | type N text | pick N choice | back | link URL | show | quit"
+            } );
+
+            Settle();
+            return message == null ? Show() : message + "\n" + Show();
+        }
+
+        private string Link( string url )
+        {
+            App.SendOnAppLinkRequestReceived( new Uri( url ) );
+            return null;
+        }
+
+        private void Connect( IElementHandler handler, IElement element )
+        {
+            handler.SetMauiContext( _context );
+            handler.SetVirtualView( element );
+        }
+    }
+}
