@@ -10,6 +10,7 @@ builder.Logging.AddFilter( "Microsoft.AspNetCore", LogLevel.Warning );
 builder.WebHost.UseUrls( builder.Configuration["urls"] ?? Environment.GetEnvironmentVariable( "ROCKSERVER_URLS" ) ?? "http://127.0.0.1:5080" );
 
 var data = new RockData( Path.Combine( AppContext.BaseDirectory, "Data", "seed.json" ) );
+builder.Services.AddSignalR();
 var app = builder.Build();
 const string PackagePath = "/api/mobile/UpdatePackage";
 var appId = data.Settings["ApplicationId"].ToString();
@@ -178,5 +179,7 @@ app.MapGet( "/pages/{pageGuid:guid}", ( Guid pageGuid ) =>
         return BlockActions.Json( new JsonObject { ["Page"] = page.DeepClone(), ["Blocks"] = new JsonArray( blocks.ToArray() ) } );
     }
 } );
+
+CommunicationEndpoints.Map( app, data );
 
 app.Run();
