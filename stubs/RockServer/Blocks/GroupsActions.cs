@@ -265,7 +265,7 @@ public static class GroupsActions
                 ["CanDelete"] = true,
                 ["CanArchive"] = false,
                 ["Name"] = GroupsData.FullName( GroupsData.Person( context.Data, member["PersonGuid"] ) ),
-                ["RoleGuid"] = member["GroupRoleGuid"]?.DeepClone(),
+                ["RoleGuid"] = member["GroupRoleGuid"]?.DeepClone() ?? Guid.Empty.ToString(),
                 ["MemberStatus"] = BlockHelpers.EnumName( member["GroupMemberStatus"], Statuses ),
                 ["Note"] = member["Note"]?.DeepClone(),
                 ["CommunicationPreference"] = BlockHelpers.EnumName( member["CommunicationPreference"], CommunicationTypes ),
@@ -450,6 +450,7 @@ public static class GroupsActions
                 if ( latitude != null && longitude != null && g["Latitude"] != null )
                 {
                     fields["Distance"] = Math.Round( Miles( latitude.Value, longitude.Value, ( double ) g["Latitude"], ( double ) g["Longitude"] ), 1 );
+                    fields["DistanceText"] = $"{fields["Distance"]} miles away";
                 }
 
                 return fields;
