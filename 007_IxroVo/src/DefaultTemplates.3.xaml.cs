@@ -34,7 +34,7 @@ namespace IxroVo
             gender.SetBinding( Cms.RadioButtonList.SelectedValueProperty, new Binding
             {
                 Path = "Onboarding.PersonalInformation.Gender",
-                Converter = ( ( IMarkupExtension<IValueConverter> ) new Cms.GenericEnumValueConverter() ).ProvideValue( null )
+                Converter = ( ( IMarkupExtension<IValueConverter> ) new Conversion.GenericEnumValueConverter() ).ProvideValue( null )
             } );
             gender.Options.Add( new Cms.Parameter
             {

@@ -20,7 +20,7 @@ namespace IxroVo {
                 {
                     global::Microsoft.Maui.Controls.Binding __Binding_1 = new global::Microsoft.Maui.Controls.Binding("Title");
                     global::Microsoft.Maui.Controls.Binding __Binding_2 = new global::Microsoft.Maui.Controls.Binding("IsInterested");
-                    global::IxroVo.Cms.InverseBooleanConverter __InverseBooleanConverter_1 = new global::IxroVo.Cms.InverseBooleanConverter();
+                    global::IxroVo.Utilities.InverseBooleanConverter __InverseBooleanConverter_1 = new global::IxroVo.Utilities.InverseBooleanConverter();
                     // The divider is shown for every row except the last, so IsLast true hides it
                     // and IsLast false shows it, leaving dividers only between rows.
                     global::Microsoft.Maui.Controls.Binding __Binding_3 = new global::Microsoft.Maui.Controls.Binding("IsLast") {Converter = __InverseBooleanConverter_1};

@@ -70,7 +70,7 @@ namespace IxroVo {
                 // Here the converter comes from its markup extension with no service provider.
                 // When Text is null or whitespace the label is hidden, so an empty second line
                 // takes no height.
-                var valueConverter = ( ( IMarkupExtension<IValueConverter> ) new StringIsNotNullOrWhiteSpaceConverterExtension() ).ProvideValue( null );
+                var valueConverter = ( ( IMarkupExtension<IValueConverter> ) new Conversion.StringIsNotNullOrWhiteSpaceConverterExtension() ).ProvideValue( null );
                 textLabel.SetBinding( VisualElement.IsVisibleProperty, new Binding( "Text", converter: valueConverter ) );
                 textStack.Children.Add( textLabel );
                 grid.Children.Add( textStack );

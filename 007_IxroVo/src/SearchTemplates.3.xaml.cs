@@ -92,7 +92,7 @@ namespace IxroVo
 
             // The email line is hidden when Email is null, empty or whitespace. Its row is
             // Auto-sized, so the name then stands alone in the vertically centered text grid.
-            var emailVisibleConverter = new StringIsNotNullOrWhiteSpaceConverterExtension().ProvideValue( null );
+            var emailVisibleConverter = new Conversion.StringIsNotNullOrWhiteSpaceConverterExtension().ProvideValue( null );
             emailLabel.SetBinding( VisualElement.IsVisibleProperty, new Binding( "Email", converter: emailVisibleConverter ) );
             textGrid.Children.Add( emailLabel );
 

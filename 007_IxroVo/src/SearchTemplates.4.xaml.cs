@@ -99,7 +99,7 @@ namespace IxroVo
 			{
 				// The extension is instantiated directly instead of from XAML, so it is cast to
 				// its markup interface and asked for its converter with a null service provider.
-				return ((IMarkupExtension<IValueConverter>)new StringIsNotNullOrWhiteSpaceConverterExtension()).ProvideValue(null);
+				return ((IMarkupExtension<IValueConverter>)new Conversion.StringIsNotNullOrWhiteSpaceConverterExtension()).ProvideValue(null);
 			}
 
 			static Label CreateDetailLabel(int row, Binding textBinding, string showPath, string valuePath)

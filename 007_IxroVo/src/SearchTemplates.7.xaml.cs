@@ -68,7 +68,7 @@ namespace IxroVo
             // The converter is obtained through the markup-extension interface because this layout
             // is built in code rather than XAML; a null service provider is passed since no XAML
             // context exists here.
-            var notBlankConverter = ( ( IMarkupExtension<IValueConverter> ) new StringIsNotNullOrWhiteSpaceConverterExtension() ).ProvideValue( null );
+            var notBlankConverter = ( ( IMarkupExtension<IValueConverter> ) new Conversion.StringIsNotNullOrWhiteSpaceConverterExtension() ).ProvideValue( null );
             // Hides the structure line when the parent structure is null, empty or whitespace, so
             // a top-level group shows only its name instead of an empty footnote row.
             structureLabel.SetBinding( VisualElement.IsVisibleProperty, new Binding( "ParentGroupStructure", converter: notBlankConverter ) );

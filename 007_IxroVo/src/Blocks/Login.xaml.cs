@@ -22,6 +22,7 @@ using IxroVo.ExtensionMethods;
 using IxroVo.Lava;
 using IxroVo.Authentication;
 using IxroVo.Enums;
+using ScrollView = IxroVo.Cms.ScrollView;
 
 namespace IxroVo.Blocks
 {
@@ -587,7 +588,7 @@ namespace IxroVo.Blocks
         /// Updates the current person in app state and navigates to the appropriate destination.
         /// </summary>
         /// <param name="person">The person.</param>
-        private async Task UpdatePersonAndNavigateAsync( Common.Mobile.MobilePerson person )
+        private async Task UpdatePersonAndNavigateAsync( Rock.Common.Mobile.MobilePerson person )
         {
             // The person is stored before navigating so that the destination page already sees the
             // signed-in user.
@@ -620,7 +621,7 @@ namespace IxroVo.Blocks
         /// </summary>
         /// <param name="externallyAuthenticatedUserInfo">The external user's information that will be passed to the server to create or find the person who will be logged in.</param>
         /// <returns></returns>
-        private async Task<Common.Mobile.MobilePerson> CreateOrGetPersonWithExternalLoginInfoAsync( Common.Mobile.Security.Authentication.ExternalAuthenticationUserInfoBag externallyAuthenticatedUserInfo )
+        private async Task<Rock.Common.Mobile.MobilePerson> CreateOrGetPersonWithExternalLoginInfoAsync( Rock.Common.Mobile.Security.Authentication.ExternalAuthenticationUserInfoBag externallyAuthenticatedUserInfo )
         {
             var requestParams = new Dictionary<string, object>
             {
@@ -634,7 +635,7 @@ namespace IxroVo.Blocks
                 requestParams.Add( "PersonalDeviceGuid", AppState.Current.PersonalDeviceGuid.Value.ToString() );
             }
 
-            var loginResult = await InvokeBlockActionAsync<Common.Mobile.Blocks.Login.MobileLoginResult>( "ProcessExternalLogin", requestParams );
+            var loginResult = await InvokeBlockActionAsync<Rock.Common.Mobile.Blocks.Login.MobileLoginResult>( "ProcessExternalLogin", requestParams );
             // Data being null is treated as failure too, so Data.Person can be read below without
             // a null check; Person itself may still be null.
             if ( !loginResult.IsSuccess || loginResult.Data is null )
@@ -656,7 +657,7 @@ namespace IxroVo.Blocks
         {
             // The auth component reports success with a user info bag and failure with a message
             // string; any other value is ignored.
-            if ( parameter is Common.Mobile.Security.Authentication.ExternalAuthenticationUserInfoBag identity )
+            if ( parameter is Rock.Common.Mobile.Security.Authentication.ExternalAuthenticationUserInfoBag identity )
             {
                 var person = await CreateOrGetPersonWithExternalLoginInfoAsync( identity );
                 // A failed server lookup returns null here after a toast has already been shown,
@@ -714,7 +715,7 @@ namespace IxroVo.Blocks
                 request.AddQueryParameter( "PersonalDeviceGuid", AppState.Current.PersonalDeviceGuid.Value.ToString() );
             }
 
-            var response = await ApiClient.ExecuteAsync<Common.Mobile.MobilePerson>( request );
+            var response = await ApiClient.ExecuteAsync<Rock.Common.Mobile.MobilePerson>( request );
 
             // Only IsSuccessful is checked, so the message below covers both wrong credentials and
             // network or server failures.

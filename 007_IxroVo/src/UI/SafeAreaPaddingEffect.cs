@@ -2,7 +2,7 @@ using Microsoft.Maui.Controls;
 
 using IxroVo.Utilities;
 
-namespace IxroVo.UI;
+namespace IxroVo.Cms;
 
 /// <summary>
 /// Routing effect that pads the element by the device safe area on the chosen edges; all edges by

@@ -12,7 +12,6 @@ using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
 
-using Rock.ClientHelpers;
 
 using RestSharp;
 
@@ -399,7 +398,7 @@ namespace IxroVo.UI.Views
         /// <param name="prefix">The prefix text.</param>
         /// <param name="cancellationToken">The cancellation token.</param>
         /// <returns>A list of mention sources.</returns>
-        private async Task<List<Mobile.Utilities.MentionSource>> GetMentionsAsync( string prefix, CancellationToken cancellationToken )
+        private async Task<List<IxroVo.Utilities.MentionSource>> GetMentionsAsync( string prefix, CancellationToken cancellationToken )
         {
             // These are early exits that never touch the network. They cover mentions being
             // disabled, a blank prefix, or a server older than the version that provides the
@@ -409,7 +408,7 @@ namespace IxroVo.UI.Views
                 || prefix.IsNullOrWhiteSpace()
                 || AppState.Current.RockServerVersion < new Version( "1.16.0.7" ) )
             {
-                return new List<Mobile.Utilities.MentionSource>();
+                return new List<IxroVo.Utilities.MentionSource>();
             }
 
             //
@@ -420,7 +419,7 @@ namespace IxroVo.UI.Views
 
             if ( cancellationToken.IsCancellationRequested )
             {
-                return new List<Mobile.Utilities.MentionSource>();
+                return new List<IxroVo.Utilities.MentionSource>();
             }
 
             // The loading flag is raised only after the delay and the cancellation check, so the
@@ -448,7 +447,7 @@ namespace IxroVo.UI.Views
 
             if ( !result.IsSuccessful )
             {
-                return new List<Mobile.Utilities.MentionSource>();
+                return new List<IxroVo.Utilities.MentionSource>();
             }
 
             // Image URLs that have no scheme are treated as server-relative and prefixed with the
