@@ -181,5 +181,6 @@ app.MapGet( "/pages/{pageGuid:guid}", ( Guid pageGuid ) =>
 } );
 
 CommunicationEndpoints.Map( app, data );
+NotesEndpoints.Map( app, data );
 
 app.Run();
