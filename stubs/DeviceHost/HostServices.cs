@@ -1,10 +1,12 @@
 // Stands in for what the phone's platform gives MAUI's elements: the services of their MauiContext,
-// with the screen's alerts (MAUI looks them up by key), and a watch on the work still running
-// (animations, HTTP requests) so the host knows when the app has settled.
+// with the screen's alerts (MAUI looks them up by key), the effects factory the platforms register,
+// and a watch on the work still running (animations, HTTP requests) so the host knows when the app
+// has settled.
 
 using System.Diagnostics;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Maui.Animations;
+using Microsoft.Maui.Controls.Hosting;
 using Microsoft.Maui.Controls.Internals;
 
 namespace IxroVo.DeviceHost
@@ -17,6 +19,7 @@ namespace IxroVo.DeviceHost
         private readonly IServiceProvider _services;
         private readonly Func<TextScreen> _screen;
         private AnimationWatch _animations;
+        private IServiceProvider _platform;
 
         /// <summary>
         /// Creates the services over the built app's services.
@@ -46,7 +49,16 @@ namespace IxroVo.DeviceHost
                 return _animations ??= new AnimationWatch( ( IAnimationManager ) _services.GetService( serviceType ) );
             }
 
-            return _services.GetService( serviceType );
+            var service = _services.GetService( serviceType );
+
+            if ( service == null && serviceType.Name == "EffectsFactory" )
+            {
+                // MAUI registers it only for its platforms; with no effect registered, effects do nothing.
+                _platform ??= MauiApp.CreateBuilder( false ).ConfigureEffects( effects => { } ).Build().Services;
+                service = _platform.GetService( serviceType );
+            }
+
+            return service;
         }
 
         /// <inheritdoc/>

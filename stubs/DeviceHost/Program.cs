@@ -74,6 +74,7 @@ namespace IxroVo.DeviceHost
                 return 2;
             }
 
+            AppDomain.CurrentDomain.FirstChanceException += ( s, e ) => { if ( Environment.GetEnvironmentVariable( "DBGX" ) != null ) Console.Error.WriteLine( "FCE " + e.Exception.GetType().Name + ": " + e.Exception.Message + "\n" + string.Join( "\n", e.Exception.StackTrace?.Split( '\n' ).Take( 12 ) ?? new string[0] ) ); };
             var host = new AppHost( settings );
             host.Start();
             host.Settle();
@@ -85,6 +86,8 @@ namespace IxroVo.DeviceHost
                 Console.WriteLine( host.Command( line ) );
             }
 
+            // The app's worker threads (image loader) run until the process ends, as on the phone.
+            Environment.Exit( 0 );
             return 0;
         }
     }

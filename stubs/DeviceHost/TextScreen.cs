@@ -254,7 +254,7 @@ namespace IxroVo.DeviceHost
 
             if ( taps?.Count > 0 && element is not Button )
             {
-                Group( indent, () => taps.ForEach( t => SendTapped.Invoke( t, new object[] { view, null } ) ), () => Draw( element, indent + 4 ) );
+                Group( indent, () => taps.ForEach( t => SendTapped.Invoke( t, new object[] { view, null } ) ), () => Draw( element, indent + 4 ), null, $"({element.GetType().Name})" );
             }
             else
             {
@@ -266,6 +266,10 @@ namespace IxroVo.DeviceHost
         {
             switch ( element )
             {
+                case IxroVo.Cms.Icon icon:
+                    Line( indent, $"icon: {icon.IconClass}" );
+                    return;
+
                 case Label label:
                     Line( indent, label.FormattedText?.ToString() ?? label.Text );
                     foreach ( var span in label.FormattedText?.Spans.Where( s => s.GestureRecognizers.Count > 0 ) ?? Enumerable.Empty<Span>() )
@@ -515,7 +519,7 @@ namespace IxroVo.DeviceHost
         /// <summary>
         /// A numbered item that holds other content: one line when its content has no items of its own.
         /// </summary>
-        private void Group( int indent, Action tap, Action drawContent, string mark = null )
+        private void Group( int indent, Action tap, Action drawContent, string mark = null, string empty = "(item)" )
         {
             var number = _items.Count + 1;
             _items.Add( new Item { Tap = _ => tap() } );
@@ -527,7 +531,7 @@ namespace IxroVo.DeviceHost
             {
                 var lines = _text.ToString( start, _text.Length - start ).Split( '\n', StringSplitOptions.RemoveEmptyEntries ).Select( l => l.Trim() );
                 _text.Length = start;
-                Line( indent, $"[{number}] {mark}{string.Join( " / ", lines )}" );
+                Line( indent, $"[{number}] {mark}{( lines.Any() ? string.Join( " / ", lines ) : empty )}" );
             }
             else
             {
@@ -597,7 +601,7 @@ namespace IxroVo.DeviceHost
             {
                 UriImageSource uri => uri.Uri?.ToString(),
                 FileImageSource file => file.File,
-                FontImageSource font => $"icon {font.Glyph}",
+                FontImageSource => "icon",
                 null => null,
                 _ => source.GetType().Name
             };
