@@ -1,7 +1,10 @@
 using System.Diagnostics;
 using System.Net;
 using System.Net.Sockets;
+using System.Text.RegularExpressions;
 using IxroVo.DeviceHost;
+using IxroVo.Enums;
+using IxroVo.Stubs.Device;
 
 namespace IxroVo.Tests
 {
@@ -67,6 +70,65 @@ namespace IxroVo.Tests
             }
 
             return screen;
+        }
+
+        /// <summary>
+        /// Taps the first numbered item whose line holds the text, and returns the screen then.
+        /// </summary>
+        public string Tap( string text )
+        {
+            return Host.Command( $"tap {Number( text )}" );
+        }
+
+        /// <summary>
+        /// Types into the first field after the line that holds the label, and returns the screen then.
+        /// </summary>
+        public string Type( string label, string value )
+        {
+            return Host.Command( $"type {Number( label, true )} {value}" );
+        }
+
+        /// <summary>
+        /// Opens a page of the package as the app's own navigation does ("pageGuid?Key=Value&amp;..."),
+        /// and returns the screen then.
+        /// </summary>
+        public string Open( string page )
+        {
+            var parts = page.Split( '?', 2 );
+            var query = parts.Length < 2 ? null : parts[1].Split( '&' ).Select( p => p.Split( '=', 2 ) ).ToDictionary( p => p[0], p => p.ElementAtOrDefault( 1 ) );
+
+            DeviceDispatcher.Current.Invoke( () =>
+            {
+                var root = Application.Current.Windows[0].Page;
+                return AppState.Current.NavigateToPage( root.Navigation.NavigationStack.LastOrDefault() ?? root, Guid.Parse( parts[0] ), NavigateMode.Show, query );
+            } );
+            Host.Settle();
+
+            return Host.Show();
+        }
+
+        /// <summary>
+        /// Signs in on the package's login page, and returns the screen then.
+        /// </summary>
+        public string SignIn( string userName, string password )
+        {
+            Open( "583ccc97-e73a-4e10-9f9b-595bb00c9101" );
+            Type( "Username", userName );
+            Type( "Password", password );
+
+            return Tap( "[ Login ]" );
+        }
+
+        /// <summary>
+        /// The number of the first item whose line holds the text, or (for a label) of the first item after it.
+        /// </summary>
+        private int Number( string text, bool after = false )
+        {
+            var lines = Host.Show().Split( '\n' );
+            var index = Array.FindIndex( lines, l => l.Contains( text ) );
+            var line = lines.Skip( after ? index + 1 : index ).First( l => Regex.IsMatch( l, @"^\s*\[\d+\]" ) );
+
+            return int.Parse( Regex.Match( line, @"\[(\d+)\]" ).Groups[1].Value );
         }
 
         /// <summary>
