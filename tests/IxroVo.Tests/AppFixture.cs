@@ -31,8 +31,13 @@ namespace IxroVo.Tests
             listener.Stop();
             ServerUrl = $"http://127.0.0.1:{port}";
 
-            var configuration = Path.GetFileName( Path.GetDirectoryName( AppContext.BaseDirectory.TrimEnd( '/' ) ) );
-            var server = Path.GetFullPath( Path.Combine( AppContext.BaseDirectory, "../../../../../stubs/RockServer/bin", configuration, "net10.0/RockServer.dll" ) );
+            // The server's build beside this one: bin/Configuration/net10.0, or with --artifacts-path bin/Project/configuration.
+            var here = AppContext.BaseDirectory.TrimEnd( '/' );
+            var server = new[]
+            {
+                Path.Combine( here, "../../../../../stubs/RockServer/bin", Path.GetFileName( Path.GetDirectoryName( here ) ), "net10.0/RockServer.dll" ),
+                Path.Combine( here, "../../RockServer", Path.GetFileName( here ), "RockServer.dll" )
+            }.Select( Path.GetFullPath ).First( File.Exists );
             _server = Process.Start( new ProcessStartInfo( "dotnet", $"\"{server}\" --urls {ServerUrl}" ) { RedirectStandardOutput = true } );
             _server.OutputDataReceived += ( s, e ) => { };
             _server.BeginOutputReadLine();
