@@ -43,11 +43,13 @@ namespace IxroVo.Stubs.Device
     }
 
     /// <summary>
-    /// The installed app: its name and version are the app assembly's.
+    /// The installed app: its name and version are the app assembly's. The package name is the one
+    /// the app's sign-in callbacks name (com.telrovio.church_app) without the '_', which a URI scheme
+    /// may not hold: the app builds its redirect URIs from the package name.
     /// </summary>
     internal sealed class DeviceAppInfo : IAppInfo
     {
-        public string PackageName => "com.telrovio.church_app";
+        public string PackageName => "com.telrovio.churchapp";
 
         public string Name => "IxroVo";
 

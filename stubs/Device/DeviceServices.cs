@@ -1,7 +1,9 @@
 // Stands in for the phone's platform layer: registers this folder's device services with MAUI
 // Essentials (through its own SetDefault/SetCurrent hooks, which are internal, so by reflection)
 // and the UI-thread dispatcher with MAUI. The device keeps its files in IXROVO_DEVICE_DIR
-// (default: the user's local data folder, IxroVo-device).
+// (default: the user's local data folder, IxroVo-device); the app's own local data folder
+// (Environment.SpecialFolder.LocalApplicationData, where its database lives) is the device's
+// "files" folder, as the app's private storage is on the phone.
 
 using System.Reflection;
 using Microsoft.Maui.Dispatching;
@@ -40,7 +42,9 @@ namespace IxroVo.Stubs.Device
             Hook( typeof( MainThread ), "SetCustomImplementation", ( Func<bool> ) ( () => !dispatcher.IsDispatchRequired ), ( Action<Action> ) ( a => dispatcher.Dispatch( a ) ) );
 
             Hook( typeof( Preferences ), "SetDefault", new DevicePreferences( Path.Combine( folder, "preferences.json" ) ) );
-            Hook( typeof( FileSystem ), "SetCurrent", new DeviceFileSystem( folder ) );
+            var files = new DeviceFileSystem( folder );
+            Hook( typeof( FileSystem ), "SetCurrent", files );
+            Environment.SetEnvironmentVariable( "XDG_DATA_HOME", files.AppDataDirectory );
             Hook( typeof( DeviceInfo ), "SetCurrent", new DevicePhoneInfo() );
             Hook( typeof( DeviceDisplay ), "SetCurrent", new DevicePhoneDisplay() );
             Hook( typeof( AppInfo ), "SetCurrent", new DeviceAppInfo() );

@@ -43,7 +43,7 @@ namespace IxroVo.DeviceHost
         public string StartError { get; private set; }
 
         /// <summary>
-        /// Starts the app as the phone does and waits until its first page has settled.
+        /// Starts the app as the phone does and waits until its first page (or the start error) has settled.
         /// </summary>
         public void Start()
         {
@@ -62,6 +62,7 @@ namespace IxroVo.DeviceHost
             } );
 
             AttemptApplicationStart();
+            Settle();
         }
 
         /// <summary>
@@ -161,6 +162,12 @@ namespace IxroVo.DeviceHost
                 "show" or null => null,
                 _ => "commands: tap N | type N text | pick N choice | back | link URL | show | quit"
             } );
+
+            if ( verb == "type" && message == null )
+            {
+                // A person pauses after typing; the app's "stopped typing" timers (1 s) fire meanwhile.
+                Thread.Sleep( 1500 );
+            }
 
             Settle();
             return message == null ? Show() : message + "\n" + Show();

@@ -74,10 +74,8 @@ namespace IxroVo.DeviceHost
                 return 2;
             }
 
-            AppDomain.CurrentDomain.FirstChanceException += ( s, e ) => { if ( Environment.GetEnvironmentVariable( "DBGX" ) != null ) Console.Error.WriteLine( "FCE " + e.Exception.GetType().Name + ": " + e.Exception.Message + "\n" + string.Join( "\n", e.Exception.StackTrace?.Split( '\n' ).Take( 12 ) ?? new string[0] ) ); };
             var host = new AppHost( settings );
             host.Start();
-            host.Settle();
             Console.WriteLine( host.Show() );
 
             string line;

@@ -3,7 +3,6 @@
 // actionable item numbered, and carries out tap / type / pick / back on those items. Walking the
 // page also gives each shown element a handler, as the renderer does on the phone.
 
-using System.Collections;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Text;
@@ -95,8 +94,16 @@ namespace IxroVo.DeviceHost
                 return $"item {number} does not take {verb}";
             }
 
-            act( argument );
-            return null;
+            try
+            {
+                act( argument );
+                return null;
+            }
+            catch ( Exception ex )
+            {
+                // On the phone an exception in a touch handler ends the app; here it is shown.
+                return $"item {number}: {ex}";
+            }
         }
 
         /// <summary>
@@ -108,6 +115,11 @@ namespace IxroVo.DeviceHost
             {
                 _dialogs[^1].Close( null );
                 return null;
+            }
+
+            if ( Window == null )
+            {
+                return "(the app has not started)";
             }
 
             if ( Window.Navigation.ModalStack.LastOrDefault() is PopupPage popup && MopupService.Instance.PopupStack.Contains( popup ) )
@@ -313,7 +325,8 @@ namespace IxroVo.DeviceHost
 
                 case Picker picker:
                     var choices = picker.Items.ToList();
-                    Action( indent, $"picker \"{picker.Title}\": {picker.SelectedItem?.ToString()}   (choices: {string.Join( " | ", choices )})", null, choice =>
+                    var chosen = picker.SelectedIndex >= 0 && picker.SelectedIndex < choices.Count ? choices[picker.SelectedIndex] : null;
+                    Action( indent, $"picker \"{picker.Title}\": {chosen}   (choices: {string.Join( " | ", choices )})", null, choice =>
                     {
                         var index = choices.FindIndex( c => string.Equals( c, choice, StringComparison.OrdinalIgnoreCase ) );
                         picker.SelectedIndex = index >= 0 ? index : int.Parse( choice ) - 1;
