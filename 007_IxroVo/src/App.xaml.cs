@@ -902,6 +902,7 @@ namespace IxroVo
                     if ( currentSettings.LoginPageGuid.HasValue )
                     {
                         parameters.Add( "ReturnPage", route.MobilePageGuid.ToString() );
+                        await AppState.Current.NavigateToPage( currentPage, currentSettings.LoginPageGuid.Value, NavigateMode.Show, parameters );
                     }
                 }
             }

@@ -75,7 +75,7 @@ namespace AlohaKit.Animations
         public bool RepeatForever { get; set; }
 
         /// <summary>
-        /// Runs the animation (again and again while <see cref="RepeatForever"/> is set).
+        /// Runs the animation (again and again while <see cref="RepeatForever"/> is set and the view is shown).
         /// </summary>
         /// <returns>A task that completes when the animation ends.</returns>
         public async Task Begin()
@@ -86,7 +86,7 @@ namespace AlohaKit.Animations
             {
                 await BeginAnimation();
             }
-            while ( RepeatForever && !_ended && Target != null );
+            while ( RepeatForever && !_ended && Target?.Parent != null );
         }
 
         /// <summary>

@@ -239,15 +239,21 @@ namespace CommunityToolkit.Maui.Core.Platform
     public static class KeyboardExtensions
     {
         /// <summary>
-        /// Asks the platform to show the soft keyboard for a text input, through MAUI's
-        /// <see cref="Microsoft.Maui.SoftInputExtensions"/>.
+        /// Asks the platform to show the soft keyboard for a text input. This device has no
+        /// on-screen keyboard (MAUI's SoftInputExtensions has no platform here): the input takes
+        /// the focus, which the keyboard would follow.
         /// </summary>
         /// <param name="textInput">The text input.</param>
         /// <param name="token">Cancels the request.</param>
-        /// <returns><c>true</c> when the keyboard is shown.</returns>
+        /// <returns><c>true</c> when the input has the focus.</returns>
         public static Task<bool> ShowKeyboardAsync( this ITextInput textInput, CancellationToken token = default )
         {
-            return textInput.ShowSoftInputAsync( token );
+            if ( textInput is IView view && !token.IsCancellationRequested )
+            {
+                view.IsFocused = true;
+            }
+
+            return Task.FromResult( textInput is IView { IsFocused: true } );
         }
     }
 }

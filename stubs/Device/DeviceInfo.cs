@@ -88,7 +88,7 @@ namespace IxroVo.Stubs.Device
     }
 
     /// <summary>
-    /// A vibration nobody feels.
+    /// A vibration nobody feels: printed.
     /// </summary>
     internal sealed class DeviceHaptics : IHapticFeedback
     {
@@ -96,6 +96,7 @@ namespace IxroVo.Stubs.Device
 
         public void Perform( HapticFeedbackType type )
         {
+            DeviceServices.Open( "haptics", type.ToString() );
         }
     }
 }

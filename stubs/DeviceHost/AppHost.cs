@@ -18,6 +18,7 @@ namespace IxroVo.DeviceHost
         private readonly DeviceDispatcher _ui = DeviceDispatcher.Current;
         private MauiContext _context;
         private HostServices _services;
+        private Task _restart = Task.CompletedTask;
 
         /// <summary>
         /// Creates the host for the settings.
@@ -70,6 +71,8 @@ namespace IxroVo.DeviceHost
         /// </summary>
         public void AttemptApplicationStart()
         {
+            ServerSwitcher.Apply( _settings );
+
             _ui.Invoke( () =>
             {
                 AppState.Current?.Dispose();
@@ -91,7 +94,8 @@ namespace IxroVo.DeviceHost
 
             _ui.Invoke( () =>
             {
-                AppState.Current.ReloadApplicationCommand = new Command( () => Task.Run( AttemptApplicationStart ) );
+                AppState.Current.ReloadApplicationCommand = new Command( () => _restart = Task.Run( AttemptApplicationStart ) );
+                AppState.Current.ChangeServerCommand = new Command( () => ServerSwitcher.Show( App, () => _restart = Task.Run( AttemptApplicationStart ) ) );
 
                 if ( Screen.Window == null )
                 {
@@ -112,8 +116,8 @@ namespace IxroVo.DeviceHost
         }
 
         /// <summary>
-        /// Waits until the UI thread and the network are quiet, animations have ended (waiting 3 s at
-        /// most for them), and every shown element has its handler.
+        /// Waits until the UI thread and the network are quiet, a restart of the app has ended,
+        /// animations have ended (waiting 3 s at most for them), and every shown element has its handler.
         /// </summary>
         public void Settle( int maxMilliseconds = 30000 )
         {
@@ -124,7 +128,7 @@ namespace IxroVo.DeviceHost
             {
                 Thread.Sleep( 50 );
 
-                if ( !_ui.IsIdle || _services.Requesting || ( _services.Animating && watch.ElapsedMilliseconds < 3000 ) )
+                if ( !_ui.IsIdle || _services.Requesting || !_restart.IsCompleted || ( _services.Animating && watch.ElapsedMilliseconds < 3000 ) )
                 {
                     quiet = 0;
                 }
@@ -159,8 +163,9 @@ namespace IxroVo.DeviceHost
                 "type" or "pick" or "select" => Screen.Act( "type", number, parts.ElementAtOrDefault( 2 ) ?? string.Empty ),
                 "back" => Screen.Back(),
                 "link" => Link( parts.ElementAtOrDefault( 1 ) ),
+                "resume" => Resume(),
                 "show" or null => null,
-                _ => "commands: tap N | type N text | pick N choice | back | link URL | show | quit"
+                _ => "commands: tap N | type N text | pick N choice | back | link URL | resume | show | quit"
             } );
 
             if ( verb == "type" && message == null )
@@ -168,9 +173,21 @@ namespace IxroVo.DeviceHost
                 // A person pauses after typing; the app's "stopped typing" timers (1 s) fire meanwhile.
                 Thread.Sleep( 1500 );
             }
+            else if ( verb == "link" && message == null )
+            {
+                // The app waits 250 ms before it follows a link, as the phone's link handling settles.
+                Thread.Sleep( 300 );
+            }
 
             Settle();
             return message == null ? Show() : message + "\n" + Show();
+        }
+
+        private string Resume()
+        {
+            // The app comes back to the front after a while away (it never slept here, which counts as long).
+            ( ( IWindow ) Screen.Window ).Resumed();
+            return null;
         }
 
         private string Link( string url )

@@ -53,8 +53,8 @@ namespace IxroVo.DeviceHost
 
             if ( service == null && serviceType.Name == "EffectsFactory" )
             {
-                // MAUI registers it only for its platforms; with no effect registered, effects do nothing.
-                _platform ??= MauiApp.CreateBuilder( false ).ConfigureEffects( effects => { } ).Build().Services;
+                // MAUI registers it only for its platforms; of the app's effects only the attached listener does something here.
+                _platform ??= MauiApp.CreateBuilder( false ).ConfigureEffects( effects => effects.Add<IxroVo.UI.Effects.OnAttachedListenerEffect, AttachedEffect>() ).Build().Services;
                 service = _platform.GetService( serviceType );
             }
 
@@ -77,6 +77,26 @@ namespace IxroVo.DeviceHost
         public object GetRequiredKeyedService( Type serviceType, object serviceKey )
         {
             return GetKeyedService( serviceType, serviceKey ) ?? throw new InvalidOperationException( $"No service for {serviceType}." );
+        }
+
+        /// <summary>
+        /// The phone's attached-listener effect (Droid/Effects/OnAttachedListenerEffect): tells the element,
+        /// or else the effect's callbacks, that its view was attached to or detached from the window.
+        /// </summary>
+        private sealed class AttachedEffect : Microsoft.Maui.Controls.Platform.PlatformEffect
+        {
+            protected override void OnAttached() => Notify( true );
+
+            protected override void OnDetached() => Notify( false );
+
+            private void Notify( bool attached )
+            {
+                var effect = Element.Effects.OfType<IxroVo.UI.Effects.OnAttachedListenerEffect>().FirstOrDefault();
+
+                Element.Dispatcher.Dispatch( ( Element as IxroVo.UI.Effects.IAttachedListener ) is { } listener
+                    ? ( attached ? listener.OnAttachedToWindow : listener.OnDetachedFromWindow )
+                    : () => ( attached ? effect?.OnAttachedToWindow : effect?.OnDetachedFromWindow )?.Invoke() );
+            }
         }
 
         /// <summary>

@@ -12,9 +12,10 @@ namespace IxroVo.DeviceHost
     {
         private static readonly CommandMapper<IView, TextViewHandler> Commands = new CommandMapper<IView, TextViewHandler>
         {
-            // A navigation page's stack change is shown at once.
+            // A navigation page's stack change is shown on the UI thread's next turn, as the phone's
+            // fragment transaction finishes after the request (so a page may navigate while it appears).
             [nameof( IStackNavigation.RequestNavigation )] = ( handler, view, request ) =>
-                ( ( IStackNavigation ) view ).NavigationFinished( ( ( NavigationRequest ) request ).NavigationStack )
+                IxroVo.Stubs.Device.DeviceDispatcher.Current.Dispatch( () => ( ( IStackNavigation ) view ).NavigationFinished( ( ( NavigationRequest ) request ).NavigationStack ) )
         };
 
         /// <summary>

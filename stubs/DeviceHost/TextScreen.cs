@@ -22,6 +22,7 @@ namespace IxroVo.DeviceHost
         private readonly IMauiContext _context;
         private readonly List<Dialog> _dialogs = new List<Dialog>();
         private readonly ConditionalWeakTable<ItemsView, Dictionary<object, View>> _itemViews = new ConditionalWeakTable<ItemsView, Dictionary<object, View>>();
+        private readonly ConditionalWeakTable<ListView, Dictionary<object, Cell>> _listCells = new ConditionalWeakTable<ListView, Dictionary<object, Cell>>();
         private readonly List<Item> _items = new List<Item>();
         private StringBuilder _text;
         private int _attached;
@@ -282,6 +283,14 @@ namespace IxroVo.DeviceHost
                     Line( indent, $"icon: {icon.IconClass}" );
                     return;
 
+                case IxroVo.UI.Views.DotsView dots:
+                    Line( indent, dots.Dots?.Count > 0 ? $"dots: {dots.Dots.Count}" : null );
+                    return;
+
+                case IxroVo.Cms.PersonPicker person:
+                    Action( indent, $"person: {person.SelectedPerson?.FullName ?? person.Placeholder}", () => ( ( System.Windows.Input.ICommand ) typeof( IxroVo.Cms.PersonPicker ).GetProperty( "PersonSelectedCommand", BindingFlags.Instance | BindingFlags.NonPublic ).GetValue( person ) ).Execute( null ) );
+                    return;
+
                 case Label label:
                     Line( indent, label.FormattedText?.ToString() ?? label.Text );
                     foreach ( var span in label.FormattedText?.Spans.Where( s => s.GestureRecognizers.Count > 0 ) ?? Enumerable.Empty<Span>() )
@@ -361,6 +370,18 @@ namespace IxroVo.DeviceHost
                     Line( indent, $"progress: {progress.Progress:P0}" );
                     return;
 
+                case IxroVo.Cms.Image picture:
+                    Line( indent, $"image: {( picture.Source?.StartsWith( "data:" ) == true ? "(data)" : picture.Source )}" );
+                    return;
+
+                case IxroVo.Cms.QRCode code:
+                    Line( indent, $"qr code: {code.Content}" );
+                    return;
+
+                case CommunityToolkit.Maui.Views.MediaElement media:
+                    Line( indent, $"media: {media.Source} ({media.CurrentState})" );
+                    break;
+
                 case WebView web:
                     Line( indent, $"web: {( web.Source as UrlWebViewSource )?.Url ?? ( web.Source as HtmlWebViewSource )?.Html}" );
                     return;
@@ -382,9 +403,9 @@ namespace IxroVo.DeviceHost
                         {
                             Action( indent + 2, $"swipe: {menu.Text}", () => ( ( IMenuElement ) menu ).Clicked() );
                         }
-                        else
+                        else if ( swipeItem is SwipeItemView { IsVisible: true } itemView )
                         {
-                            Walk( swipeItem as Element, indent + 2 );
+                            Group( indent + 2, ( ( Microsoft.Maui.ISwipeItem ) itemView ).OnInvoked, () => Walk( itemView, indent + 6 ), "swipe: " );
                         }
                     }
 
@@ -497,9 +518,23 @@ namespace IxroVo.DeviceHost
             else
             {
                 var all = ( IReadOnlyList<Cell> ) cells;
+                var items = list.ItemsSource?.Cast<object>().ToList() ?? new List<object>();
+                var kept = _listCells.GetOrCreateValue( list );
+                foreach ( var stale in kept.Keys.Except( items ).ToList() )
+                {
+                    kept.Remove( stale );
+                }
+
                 for ( var i = 0; i < all.Count; i++ )
                 {
-                    var (index, cell) = (i, all[i]);
+                    // A recycling list makes a new cell at each look; an item's first cell is kept, so it is attached once.
+                    var item = items.ElementAtOrDefault( i );
+                    var (index, cell) = (i, item != null && kept.TryGetValue( item, out var known ) ? known : all[i]);
+                    if ( item != null )
+                    {
+                        kept[item] = cell;
+                    }
+
                     DrawCell( list, cell, indent, () => list.NotifyRowTapped( index, cell ) );
                 }
             }

@@ -182,5 +182,8 @@ app.MapGet( "/pages/{pageGuid:guid}", ( Guid pageGuid ) =>
 
 CommunicationEndpoints.Map( app, data );
 NotesEndpoints.Map( app, data );
+PackageEndpoints.Map( app, data );
+CommandEndpoints.Map( app, data );
+BibleEndpoints.Map( app, data );
 
 app.Run();

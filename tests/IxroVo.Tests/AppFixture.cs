@@ -30,6 +30,7 @@ namespace IxroVo.Tests
             var port = ( ( IPEndPoint ) listener.LocalEndpoint ).Port;
             listener.Stop();
             ServerUrl = $"http://127.0.0.1:{port}";
+            Environment.SetEnvironmentVariable( "IXROVO_BIBLE_API_URL", ServerUrl + "/bible/" );
 
             // The server's build beside this one: bin/Configuration/net10.0, or with --artifacts-path bin/Project/configuration.
             var here = AppContext.BaseDirectory.TrimEnd( '/' );
@@ -39,7 +40,7 @@ namespace IxroVo.Tests
                 Path.Combine( here, "../../RockServer", Path.GetFileName( here ), "RockServer.dll" )
             }.Select( Path.GetFullPath ).First( File.Exists );
             _server = Process.Start( new ProcessStartInfo( "dotnet", $"\"{server}\" --urls {ServerUrl}" ) { RedirectStandardOutput = true } );
-            _server.OutputDataReceived += ( s, e ) => { };
+            _server.OutputDataReceived += ( s, e ) => ServerOutput.Enqueue( e.Data );
             _server.BeginOutputReadLine();
 
             using var client = new HttpClient();
@@ -57,6 +58,11 @@ namespace IxroVo.Tests
         /// Gets the address of the server stand-in.
         /// </summary>
         public string ServerUrl { get; }
+
+        /// <summary>
+        /// Gets the lines the server stand-in printed (e.g. the codes it would have sent).
+        /// </summary>
+        public System.Collections.Concurrent.ConcurrentQueue<string> ServerOutput { get; } = new();
 
         /// <summary>
         /// Gets the app on the device host.
@@ -86,11 +92,40 @@ namespace IxroVo.Tests
         }
 
         /// <summary>
+        /// Taps the numbered item holding <paramref name="item"/> nearest after (or before) the first line that
+        /// holds the text, e.g. a row's swipe action, and returns the screen then.
+        /// </summary>
+        public string TapNear( string text, string item, bool before = false )
+        {
+            var lines = Host.Show().Split( '\n' );
+            var index = Array.FindIndex( lines, l => l.Contains( text ) );
+            var line = before ? lines.Take( index ).Last( l => l.Contains( item ) ) : lines.Skip( index ).First( l => l.Contains( item ) );
+
+            return Host.Command( $"tap {Regex.Match( line, @"\[(\d+)\]" ).Groups[1].Value}" );
+        }
+
+        /// <summary>
+        /// Types into the first field whose own line holds the text (e.g. its placeholder), and returns the screen then.
+        /// </summary>
+        public string TypeInto( string text, string value )
+        {
+            return Host.Command( $"type {Number( text )} {value}" );
+        }
+
+        /// <summary>
         /// Types into the first field after the line that holds the label, and returns the screen then.
         /// </summary>
         public string Type( string label, string value )
         {
             return Host.Command( $"type {Number( label, true )} {value}" );
+        }
+
+        /// <summary>
+        /// Selects the value in the first picker after the line that holds the label, and returns the screen then.
+        /// </summary>
+        public string Select( string label, string value )
+        {
+            return Host.Command( $"select {Number( label, true )} {value}" );
         }
 
         /// <summary>
@@ -119,9 +154,9 @@ namespace IxroVo.Tests
         {
             Open( "583ccc97-e73a-4e10-9f9b-595bb00c9101" );
             Type( "Username", userName );
-            Type( "Password", password );
 
-            return Tap( "[ Login ]" );
+            // The password's return key signs in, as the Login button does.
+            return Type( "Password", password );
         }
 
         /// <summary>

@@ -1,3 +1,5 @@
+using IxroVo.RestServices;
+
 namespace IxroVo.Tests
 {
     /// <summary>
@@ -6,6 +8,10 @@ namespace IxroVo.Tests
     [Collection( "App" )]
     public class SignInTests
     {
+        private const string LoginPage = "583ccc97-e73a-4e10-9f9b-595bb00c9101";
+
+        private const string HomePage = "03a78c5a-91eb-4ac2-95c3-8f51c263ed7e";
+
         private readonly AppFixture _app;
 
         public SignInTests( AppFixture app )
@@ -19,6 +25,44 @@ namespace IxroVo.Tests
             _app.SignIn( "anna", "anna-pass" );
 
             Assert.Equal( "Anna", AppState.Current.CurrentPerson?.FirstName );
+        }
+
+        [Fact]
+        public void SignInRefusesAWrongPasswordAndAnEmptyUsername()
+        {
+            var screen = _app.SignIn( "anna", "wrong-pass" );
+
+            Assert.Contains( "The username or password is not correct.", screen );
+
+            _app.Open( LoginPage );
+            screen = _app.Type( "Password", "anna-pass" );
+
+            Assert.Contains( "Username is required.", screen );
+        }
+
+        [Theory]
+        [InlineData( "[ Sign in with Auth0 ]", "AUTH0_IDENTITY", "sub=auth0|41;email=tova@example.org;given_name=Tova;family_name=Lind", "tova@example.org" )]
+        [InlineData( "[ Sign in with Microsoft ]", "ENTRA_IDENTITY", "sub=e-42;preferred_username=uma@example.org;given_name=Uma;family_name=Reed", "uma@example.org" )]
+        public void ExternalSignInSignsInThePersonTheProviderNames( string button, string setting, string identity, string email )
+        {
+            Environment.SetEnvironmentVariable( setting, identity );
+            _app.Open( LoginPage );
+            _app.Tap( button );
+
+            Assert.Equal( email, AppState.Current.CurrentPerson?.Email );
+        }
+
+        [Fact]
+        public void SignOutForgetsThePerson()
+        {
+            _app.SignIn( "paul", "paul-pass" );
+            Assert.Equal( "Paul", ApplicationApi.GetLaunchPacket().Result.CurrentPerson?.FirstName );
+
+            _app.Open( HomePage );
+            _app.Tap( "[ Sign Out ]" );
+
+            Assert.Null( AppState.Current.CurrentPerson );
+            Assert.Null( ApplicationApi.GetLaunchPacket().Result.CurrentPerson );
         }
     }
 }

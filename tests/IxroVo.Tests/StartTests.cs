@@ -16,6 +16,7 @@ namespace IxroVo.Tests
         [Fact]
         public void StartShowsTheHomePageOfThePackage()
         {
+            _app.Host.AttemptApplicationStart();
             var screen = _app.Run( "show" );
 
             Assert.Null( _app.Host.StartError );

@@ -1,3 +1,5 @@
+using System.ComponentModel;
+
 namespace Rock.Common.Mobile.Enums
 {
     /// <summary>
@@ -13,16 +15,19 @@ namespace Rock.Common.Mobile.Enums
         /// <summary>
         /// Members who attended within the range.
         /// </summary>
+        [Description( "Attended" )]
         Attended = 1,
 
         /// <summary>
         /// Members who did not attend within the range.
         /// </summary>
+        [Description( "Absent" )]
         Absent = 2,
 
         /// <summary>
         /// Members who attended, and members with no attendance at all.
         /// </summary>
+        [Description( "Attended or No Record" )]
         AttendanceAndNone = 3
     }
 }

@@ -212,15 +212,15 @@ namespace Rock
         }
 
         /// <summary>
-        /// Reads the string as a value of the enum, by name (any case) or by number, or null when
-        /// it is neither.
+        /// Reads the string as a value of the enum, by name (any case, split words too: "Future Follow Up")
+        /// or by number, or null when it is neither.
         /// </summary>
         /// <typeparam name="T">The enum type.</typeparam>
         /// <param name="str">The string.</param>
         /// <returns>The enum value or null.</returns>
         public static T? ConvertToEnumOrNull<T>( this string str ) where T : struct, Enum
         {
-            if ( string.IsNullOrWhiteSpace( str ) || !Enum.TryParse<T>( str.Trim(), true, out var value ) )
+            if ( string.IsNullOrWhiteSpace( str ) || !Enum.TryParse<T>( str.Replace( " ", string.Empty ), true, out var value ) )
             {
                 return null;
             }

@@ -21,6 +21,11 @@ namespace IxroVo.Blocks
     public class CollectionViewList : BlockBase<Configuration, CollectionViewListViewModel>
     {
         /// <summary>
+        /// The number of the page (from 0) to load next.
+        /// </summary>
+        private int _pageNumber;
+
+        /// <summary>
         /// Executes during the block's load event, after the block has been
         /// fully loaded and displayed.
         /// </summary>
@@ -49,11 +54,10 @@ namespace IxroVo.Blocks
         /// <returns>An awaiable <see cref="Task"/>.</returns>
         protected virtual async Task LoadItemsAsync()
         {
-            // PageNumber is always sent as zero here, so every call requests the first page even
-            // though the append branch below can add further items.
+            // The first load asks for page 0; each scroll to the end asks for the page after.
             var parameters = new Dictionary<string, object>
             {
-                { "PageNumber", 0 }
+                { "PageNumber", _pageNumber }
             };
 
             try
@@ -64,7 +68,7 @@ namespace IxroVo.Blocks
                 var cacheTimeSpan = TimeSpan.FromSeconds( GetAttributeValue( "CacheDuration" ).AsInteger() );
                 // The fetch delegate runs only when no cached value is available within the
                 // window, so a cached list can be shown without calling GetItems.
-                var items = await this.GetCachedValueAsync( "Items", cacheTimeSpan, async () =>
+                var items = await this.GetCachedValueAsync( $"Items-{_pageNumber++}", cacheTimeSpan, async () =>
                 {
                     return await ExecuteBlockActionAsync<List<Dictionary<string, object>>>( "GetItems", parameters );
                 } );
@@ -199,6 +203,10 @@ namespace IxroVo.Blocks
                     // highlighted.
                     collectionView.SelectionMode = Microsoft.Maui.Controls.SelectionMode.None;
                 }
+
+                // The next page is loaded when the list is scrolled to its last item.
+                collectionView.RemainingItemsThreshold = 0;
+                collectionView.RemainingItemsThresholdReached += async ( s, e ) => await LoadItemsAsync();
             }
             else if ( base.Content is IxroVo.Cms.ItemsView itemsView )
             {

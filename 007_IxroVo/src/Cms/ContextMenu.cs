@@ -39,7 +39,8 @@ namespace IxroVo.Cms
 
             if ( bindable is Button button )
             {
-                button.Clicked += async ( s, e ) => await ShowMenuAsync( button );
+                // As on the phone, the menu takes the button's tap: its own command no longer runs.
+                button.Command = new Command( async () => await ShowMenuAsync( button ) );
             }
             else if ( bindable is View view )
             {

@@ -47,7 +47,7 @@ namespace IxroVo.Cms
             typeof( System.DateTime? ),
             typeof( DatePicker ),
             null,
-            BindingMode.OneWay );
+            BindingMode.TwoWay );
 
         public static readonly BindableProperty UnlabeledProperty = BindableProperty.Create(nameof( Unlabeled ), typeof(bool), typeof(DatePicker), false, BindingMode.TwoWay);
 

@@ -43,10 +43,15 @@ namespace IxroVo.Cms
         /// <value>
         /// The channel unique identifier.
         /// </value>
-        public Guid? ChannelGuid { get; set; }
+        [System.ComponentModel.TypeConverter( typeof( Utilities.NullableGuidTypeConverter ) )]
+        public Guid? ChannelGuid
+        {
+            get { return ( Guid? ) GetValue( ChannelGuidProperty ); }
+            set { SetValue( ChannelGuidProperty, value ); }
+        }
 
         public static readonly BindableProperty ChannelIdProperty =
-            BindableProperty.Create( nameof( ChannelId ), typeof( int? ), typeof( InteractionParameters ), 0, BindingMode.OneWay );
+            BindableProperty.Create( nameof( ChannelId ), typeof( int? ), typeof( InteractionParameters ), default( int? ), BindingMode.OneWay );
 
         /// <summary>
         /// Gets or sets the channel identifier.

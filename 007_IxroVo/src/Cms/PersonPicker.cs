@@ -373,7 +373,7 @@ namespace IxroVo.Cms
                 .ShowCoverSheetAsync( searchView, new IxroVo.Cms.ShowCoverSheetParameters
                 {
                     SheetTitle = "Select Person"
-                } );
+                }, waitUntilDismiss: true, pushUnsafely: true );
 
             // If the sheet is dismissed without a choice, the current selection is kept rather
             // than cleared, so this picker gives the user no way to unselect a person.

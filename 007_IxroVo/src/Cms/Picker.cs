@@ -374,8 +374,8 @@ namespace IxroVo.Cms
             // SelectedValue only matches an item whose value lowercases to null.
             var lowerValue = SelectedValue?.ToLower();
 
-            // Every item's Value must be non-null here, otherwise ToLower throws for that item.
-            var item = Items?.FirstOrDefault( i => i.Value.ToLower() == lowerValue );
+            // An item with a null Value (a blank item) matches a null SelectedValue.
+            var item = Items?.FirstOrDefault( i => i.Value?.ToLower() == lowerValue );
 
             // Without a blank row, a missing or unmatched value selects the first real item so the
             // picker never shows an empty selection; with a blank row, no match leaves the

@@ -94,7 +94,7 @@ namespace IxroVo.Lava
             // synchronous.
             var token = Task.Run( async () =>
             {
-                return await ApplicationApi.GetPersonImpersonationToken( expireDateTime, pageId, usageLimit );
+                return await ApplicationApi.GetPersonImpersonationToken( expireDateTime, usageLimit, pageId );
             } ).Result;
 
             // With empty input, the filter outputs the bare token.

@@ -16,7 +16,10 @@ namespace IxroVo.RestServices
 	{
 		private static readonly ConcurrentDictionary<string, object> _cache = new ConcurrentDictionary<string, object>();
 
-		private const string BibleApiUrl = "https://bibleapi.example/";
+		/// <summary>
+		/// The Bible API's address: IXROVO_BIBLE_API_URL when it is set (a server on this machine), else the API's own host.
+		/// </summary>
+		private static string BibleApiUrl => Environment.GetEnvironmentVariable( "IXROVO_BIBLE_API_URL" ) ?? "https://bibleapi.example/";
 
 		private readonly IRestClient _restClient;
 
@@ -86,7 +89,7 @@ namespace IxroVo.RestServices
 			// Colons become dots in the path, for example "John 3:16" becomes "John 3.16".
 			string dotBasedReference = references.Replace( ':', '.' );
 
-			var uri = new Uri( $"https://bibleapi.example/api/Bible/listen/{dotBasedReference}" );
+			var uri = new Uri( $"{BibleApiUrl}api/Bible/listen/{dotBasedReference}" );
 			return uri;
 		}
 
@@ -94,7 +97,7 @@ namespace IxroVo.RestServices
 		{
 			string dotBasedReference = references.Replace( ':', '.' );
 
-			var url = $"https://bibleapi.example/api/Bible/listen/{dotBasedReference}";
+			var url = $"{BibleApiUrl}api/Bible/listen/{dotBasedReference}";
 			return url;
 		}
 	}

@@ -17,7 +17,7 @@ namespace IxroVo.Utilities
         /// Initializes a new instance of the <see cref="CustomValueConverter{TSource, TTarget}"/> class.
         /// </summary>
         /// <param name="convert">Converts the bound value to the target value.</param>
-        /// <param name="convertBack">Converts the target value back, or <c>null</c> for one-way bindings.</param>
+        /// <param name="convertBack">Converts the target value back, or <c>null</c> to leave the source as it is.</param>
         public CustomValueConverter( Func<TSource, TTarget> convert, Func<TTarget, TSource> convertBack = null )
         {
             _convert = convert;
@@ -35,7 +35,7 @@ namespace IxroVo.Utilities
         {
             if ( _convertBack == null )
             {
-                throw new NotSupportedException();
+                return Binding.DoNothing;
             }
 
             return _convertBack( value is TTarget target ? target : default );

@@ -15,7 +15,7 @@ namespace IxroVo.Utilities
                 return dateTimeOffset.LocalDateTime;
             }
 
-            return value is DateTime ? value : DateTime.Now;
+            return value is DateTime ? value : null;
         }
 
         /// <inheritdoc/>

@@ -3,7 +3,7 @@ using System.Globalization;
 namespace IxroVo.Utilities
 {
     /// <summary>
-    /// Converts an enum value to its name split into words, e.g. <c>NotAttending</c> to "Not Attending".
+    /// Converts an enum value to its name split into words, e.g. <c>NotAttending</c> to "Not Attending", and back.
     /// </summary>
     public class EnumValueConverter : IValueConverter
     {
@@ -16,7 +16,9 @@ namespace IxroVo.Utilities
         /// <inheritdoc/>
         public object ConvertBack( object value, Type targetType, object parameter, CultureInfo culture )
         {
-            throw new NotSupportedException();
+            var enumType = Nullable.GetUnderlyingType( targetType ) ?? targetType;
+
+            return Enum.TryParse( enumType, value?.ToString().Replace( " ", string.Empty ), out var result ) ? result : null;
         }
     }
 }

@@ -35,7 +35,7 @@ public class PageViewModel : BaseViewModel
             // see the old page view.
             OnPropertyChanging();
             _rockPageView = value;
-            OnPropertyChanged();
+            OnPropertyChanged( nameof( RockPageView ) );
         }
     }
 

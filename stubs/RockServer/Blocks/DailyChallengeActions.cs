@@ -14,7 +14,7 @@ public static class DailyChallengeActions
     private const string DailyChallengeEntryBlockType = "B702FF5B-2488-42C7-AAE8-2DD99E82326D";
 
     /// <summary>
-    /// Answers today's challenge, the earlier days not completed, and the progress (<c>ChallengeDataResponse</c>).
+    /// Answers today's challenge, the earlier days not completed, and the progress, the number of days completed (<c>ChallengeDataResponse</c>).
     /// </summary>
     /// <param name="context">The block action context.</param>
     /// <returns>The result.</returns>
@@ -104,12 +104,7 @@ public static class DailyChallengeActions
         {
             ["CurrentChallenge"] = challenges[index],
             ["MissedDates"] = missedDates,
-            ["Progress"] = new JsonObject
-            {
-                ["CurrentDay"] = today + 1,
-                ["TotalDays"] = days.Count,
-                ["CompletedDays"] = challenges.Count( c => ( bool ) c["IsComplete"] )
-            },
+            ["Progress"] = challenges.Count( c => ( bool ) c["IsComplete"] ),
             ["TodaysChallengeGuid"] = days[today]["Guid"]?.DeepClone()
         } );
     }

@@ -657,7 +657,7 @@ public static class GroupsActions
     {
         return person == null ? null : new JsonObject
         {
-            ["FirstName"] = person["NickName"]?.DeepClone() ?? person["FirstName"]?.DeepClone(),
+            ["FirstName"] = GroupsData.CalledName( person ),
             ["LastName"] = person["LastName"]?.DeepClone(),
             ["Email"] = person["Email"]?.DeepClone(),
             ["MobilePhone"] = person["MobilePhone"]?.DeepClone(),

@@ -57,7 +57,15 @@ internal static class GroupsData
     /// <summary>
     /// Gets the name a person is called by and their last name.
     /// </summary>
-    public static string FullName( JsonObject person ) => $"{BlockHelpers.Text( person?["NickName"] ) ?? BlockHelpers.Text( person?["FirstName"] )} {person?["LastName"]}";
+    public static string FullName( JsonObject person ) => $"{CalledName( person )} {person?["LastName"]}";
+
+    /// <summary>
+    /// Gets the name a person is called by: their nick name, or their first name when it is blank.
+    /// </summary>
+    public static string CalledName( JsonObject person )
+    {
+        return new[] { person?["NickName"], person?["FirstName"] }.Select( BlockHelpers.Text ).FirstOrDefault( n => !string.IsNullOrWhiteSpace( n ) );
+    }
 
     /// <summary>
     /// Gets the members of a group.

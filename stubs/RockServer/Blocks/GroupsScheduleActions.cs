@@ -203,8 +203,7 @@ public static class GroupsScheduleActions
                 : scheduled.Any( a => GroupsData.Same( a["PersonGuid"], context.Person["PersonGuid"] ) ) ? "You are already scheduled for this time."
                 : IsExcluded( context.Person, group, date ) ? "You are unavailable on this date."
                 : location != null ? ( IsFull( location, schedule["Guid"], scheduled.Count( a => GroupsData.Same( a["LocationGuid"], location["Guid"] ) ) ) ? "This location is full at that time." : null )
-                : Locations( group, schedule["Guid"] ).All( l => BlockHelpers.Number( Slot( l, schedule["Guid"] )["MaximumCapacity"] ) > 0 )
-                    && scheduled.Count >= Locations( group, schedule["Guid"] ).Sum( l => BlockHelpers.Number( Slot( l, schedule["Guid"] )["MaximumCapacity"] ) ) ? "This time is full." : null;
+                : IsTimeFull( group, schedule["Guid"], scheduled ) ? "This time is full." : null;
 
             if ( error != null )
             {
@@ -671,6 +670,19 @@ public static class GroupsScheduleActions
     }
 
     /// <summary>
+    /// Tells whether a time has no room left: each location has a maximum, and the people scheduled without a
+    /// location fill the room the locations have left.
+    /// </summary>
+    private static bool IsTimeFull( JsonObject group, JsonNode scheduleGuid, List<JsonObject> scheduled )
+    {
+        var locations = Locations( group, scheduleGuid ).ToList();
+        int Maximum( JsonObject location ) => BlockHelpers.Number( Slot( location, scheduleGuid )["MaximumCapacity"] );
+        var room = locations.Sum( l => Math.Max( 0, Maximum( l ) - scheduled.Count( a => GroupsData.Same( a["LocationGuid"], l["Guid"] ) ) ) );
+
+        return locations.All( l => Maximum( l ) > 0 ) && scheduled.Count( a => BlockHelpers.AsGuid( a["LocationGuid"] ) == null ) >= room;
+    }
+
+    /// <summary>
     /// Gets the attendances not declined of a group at one time of a schedule.
     /// </summary>
     private static List<JsonObject> Scheduled( BlockActionContext context, JsonObject group, JsonNode scheduleGuid, DateTime date )
@@ -713,10 +725,9 @@ public static class GroupsScheduleActions
             .Where( o =>
             {
                 var scheduled = Scheduled( context, group, o.Schedule["Guid"], o.Date );
-                var locations = Locations( group, o.Schedule["Guid"] ).ToList();
 
                 return !scheduled.Any( a => GroupsData.Same( a["PersonGuid"], context.Person["PersonGuid"] ) ) && !IsExcluded( context.Person, group, o.Date )
-                    && !locations.All( l => IsFull( l, o.Schedule["Guid"], scheduled.Count( a => GroupsData.Same( a["LocationGuid"], l["Guid"] ) ) ) );
+                    && !IsTimeFull( group, o.Schedule["Guid"], scheduled );
             } )
             .OrderBy( o => o.Date );
     }

@@ -1,11 +1,13 @@
-// Stands in for the server's note editor control endpoint: the mention search (POST api/v2/Controls/NoteEditorMentionSearch).
+// Stands in for the server's note editor control endpoint (the mention search, POST api/v2/Controls/NoteEditorMentionSearch)
+// and the person search of the person picker (GET api/People/Search).
 using System.Text.Json.Nodes;
 using RockServer.Blocks;
 
 namespace RockServer;
 
 /// <summary>
-/// The note editor's mention search (<c>POST api/v2/Controls/NoteEditorMentionSearch</c>), outside the block actions.
+/// The note editor's mention search (<c>POST api/v2/Controls/NoteEditorMentionSearch</c>) and the person
+/// search (<c>GET api/People/Search</c>), outside the block actions.
 /// </summary>
 public static class NotesEndpoints
 {
@@ -30,9 +32,7 @@ public static class NotesEndpoints
                     return BlockHelpers.SignInRequired();
                 }
 
-                var people = data.People.Select( p => p.AsObject() )
-                    .Where( p => words.Length > 0 && words.All( w => new[] { "FirstName", "NickName", "LastName" }.Any( k => ( ( string ) p[k] )?.StartsWith( w, StringComparison.OrdinalIgnoreCase ) == true ) ) )
-                    .Take( 10 );
+                var people = Search( data, words );
 
                 return BlockActions.Json( new JsonObject
                 {
@@ -47,5 +47,38 @@ public static class NotesEndpoints
                 } );
             }
         } );
+
+        app.MapGet( "/api/People/Search", ( HttpRequest request, string name ) =>
+        {
+            lock ( data )
+            {
+                if ( data.FindPersonByToken( request.Cookies[".ROCK"] ) == null )
+                {
+                    return BlockHelpers.SignInRequired();
+                }
+
+                return BlockActions.Json( new JsonArray( Search( data, ( name ?? string.Empty ).Split( new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries ) ).Select( p => ( JsonNode ) new JsonObject
+                {
+                    ["Id"] = p["PersonId"]?.DeepClone(),
+                    ["Guid"] = p["PersonGuid"]?.DeepClone(),
+                    ["PrimaryAliasGuid"] = p["PersonAliasGuid"]?.DeepClone(),
+                    ["Name"] = NotesHelpers.FullName( p ),
+                    ["IsActive"] = true,
+                    ["ImageUrl"] = p["PhotoUrl"]?.DeepClone(),
+                    ["Email"] = p["Email"]?.DeepClone(),
+                    ["PhoneNumbers"] = new JsonArray( new[] { "Mobile", "Home" }.Where( t => p[t + "Phone"] != null ).Select( t => ( JsonNode ) new JsonObject { ["Type"] = t, ["Number"] = p[t + "Phone"]?.DeepClone() } ).ToArray() )
+                } ).ToArray() ) );
+            }
+        } );
+    }
+
+    /// <summary>
+    /// Gets the people (at most 10) whose first, nick or last name starts with each of the words.
+    /// </summary>
+    private static IEnumerable<JsonObject> Search( RockData data, string[] words )
+    {
+        return data.People.Select( p => p.AsObject() )
+            .Where( p => words.Length > 0 && words.All( w => new[] { "FirstName", "NickName", "LastName" }.Any( k => ( ( string ) p[k] )?.StartsWith( w, StringComparison.OrdinalIgnoreCase ) == true ) ) )
+            .Take( 10 );
     }
 }

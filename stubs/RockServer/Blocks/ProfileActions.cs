@@ -287,6 +287,12 @@ public static class ProfileActions
             person[key] = bag[key]?.DeepClone();
         }
 
+        // The edit sheet leaves the nick name blank when it is the first name.
+        if ( string.IsNullOrWhiteSpace( BlockHelpers.Text( bag["NickName"] ) ) )
+        {
+            person["NickName"] = bag["FirstName"]?.DeepClone();
+        }
+
         person["BirthDate"] = BlockHelpers.Date( bag["BirthDate"] );
         person["Gender"] = BlockHelpers.EnumName( bag["Gender"], Genders );
 

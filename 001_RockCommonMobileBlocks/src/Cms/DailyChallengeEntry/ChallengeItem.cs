@@ -13,6 +13,11 @@ namespace Rock.Common.Mobile.Blocks.Cms.DailyChallengeEntry
         public Guid Guid { get; set; }
 
         /// <summary>
+        /// The title of the item.
+        /// </summary>
+        public string Title { get; set; }
+
+        /// <summary>
         /// The content of the item.
         /// </summary>
         public string Content { get; set; }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Rock.Common.Mobile.Blocks.Cms.DailyChallengeEntry
 {
@@ -19,9 +20,9 @@ namespace Rock.Common.Mobile.Blocks.Cms.DailyChallengeEntry
         public string HeaderContent { get; set; }
 
         /// <summary>
-        /// Whether the person has completed the day.
+        /// Whether the person has completed the day: each item has a value marked complete.
         /// </summary>
-        public bool IsComplete { get; set; }
+        public bool IsComplete => ChallengeItems?.Count > 0 && ChallengeItems.All( i => ChallengeItemValues?.GetValueOrDefault( i.Guid )?.IsComplete == true );
 
         /// <summary>
         /// The items of the day.

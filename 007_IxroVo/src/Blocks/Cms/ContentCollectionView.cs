@@ -1342,9 +1342,9 @@ namespace IxroVo.Blocks.Cms
             {
                 get
                 {
-                    // Grouped counts take precedence whenever GroupedResultItems is non-null. The
+                    // Grouped counts take precedence whenever GroupedResultItems has groups. The
                     // result is 0 when both lists are null.
-                    return ( GroupedResultItems != null
+                    return ( GroupedResultItems?.Count > 0
                         ? GetTotalGroupedItemCount()
                         : IndividualResultItems?.Count ) ?? 0;
                 }

@@ -15,6 +15,10 @@ using IxroVo.Lava;
 using IxroVo.ViewModels;
 using static IxroVo.ViewModels.DailyChallengeViewModel;
 
+// The items and values of a challenge are read by the block's Lava template.
+[assembly: LavaTypeSafe( typeof( ChallengeItem ) )]
+[assembly: LavaTypeSafe( typeof( ChallengeItemValue ) )]
+
 namespace IxroVo.Blocks.Cms
 {
     [BlockTypeGuid( "B702FF5B-2488-42C7-AAE8-2DD99E82326D" )]

@@ -847,7 +847,7 @@ namespace IxroVo.Blocks.Communication
                 Title = "New Message"
             };
 
-            await CoverSheetHelper.ShowCoverSheetAsync( this.GetXamPage(), personSearchViewPage );
+            await CoverSheetHelper.ShowCoverSheetAsync( this.GetXamPage(), personSearchViewPage, waitUntilDismiss: true );
 
             // Null when the sheet was dismissed without choosing anyone.
             var person = personSearchView.SelectedPerson;
@@ -888,7 +888,7 @@ namespace IxroVo.Blocks.Communication
                 Title = "Phone Number"
             };
 
-            await CoverSheetHelper.ShowCoverSheetAsync( this.GetXamPage(), phoneNumberSelectionViewPage );
+            await CoverSheetHelper.ShowCoverSheetAsync( this.GetXamPage(), phoneNumberSelectionViewPage, waitUntilDismiss: true );
 
             var item = view.SelectedItem;
 

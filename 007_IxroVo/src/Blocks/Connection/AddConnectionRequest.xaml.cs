@@ -388,9 +388,11 @@ namespace IxroVo.Blocks.Connection
                 {
                     SetValue( value );
 
-                    // Connectors are filtered by campus, so the connector picker's source is
-                    // re-announced on every campus change.
+                    // Connectors and placement groups are filtered by campus, so their pickers'
+                    // sources are re-announced on every campus change.
                     OnPropertyChanged( nameof( DisplayedConnectors ) );
+                    OnPropertyChanged( nameof( DisplayedPlacementGroups ) );
+                    OnPropertyChanged( nameof( ShowPlacementGroupField ) );
                 }
             }
 
@@ -646,7 +648,7 @@ namespace IxroVo.Blocks.Connection
                     if ( SelectedCampusId.IsNotNullOrWhiteSpace() )
                     {
                         // Get the campus connector given the campus id.
-                        return DefaultConnectors.FirstOrDefault( c => c.Value == SelectedCampusId )?.Value;
+                        return DefaultConnectors.FirstOrDefault( c => c.Category == SelectedCampusId )?.Value;
                     }
 
                     return string.Empty;

@@ -234,6 +234,13 @@ namespace IxroVo.Blocks.Connection
 
             container.Fields.Add( noteField );
 
+            // The container lays its fields out as items that bind to themselves, so the fields'
+            // bindings without a source get the view model here.
+            foreach ( var field in container.Fields.Cast<View>() )
+            {
+                field.BindingContext = viewModel;
+            }
+
             return new IxroVo.Cms.ScrollView
             {
                 Content = container

@@ -345,6 +345,7 @@ namespace IxroVo.Blocks.Connection
             {
                 // The group list depends on the campus. It is refreshed first, then the member
                 // fields are rebuilt for whatever group and role remain selected.
+                UpdateAvailableConnectors();
                 UpdateAvailablePlacementGroups();
                 OnValidationFieldsChanged();
                 BeginUpdateGroupMemberAttributesAsync();

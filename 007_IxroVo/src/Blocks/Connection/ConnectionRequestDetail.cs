@@ -332,17 +332,17 @@ namespace IxroVo.Blocks.Connection
                 gridWrapper.Add( activityView );
             }
 
+            gridWrapper.Add( border );
+
             if ( !isStandalonePage )
             {
                 // In this branch the bordered card goes into the scrolling Star row and the action
                 // buttons into the Auto row below it.
-                View content = GetFullScreenLayoutView( border, GetRequestActionButtonsView( requestViewModel ) ).AddCssClass( "connection-request-detail-view-layout" );
+                View content = GetFullScreenLayoutView( gridWrapper, GetRequestActionButtonsView( requestViewModel ) ).AddCssClass( "connection-request-detail-view-layout" );
                 Content = content;
             }
             else
             {
-                gridWrapper.Add( border );
-
                 Content = gridWrapper;
             }
 

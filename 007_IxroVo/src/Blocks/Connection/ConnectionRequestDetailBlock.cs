@@ -288,7 +288,7 @@ namespace IxroVo.Blocks.Connection
                         if ( rockField != null )
                         {
                             rockField.Label = attribute.Name;
-                            rockField.IsRequired = rockField.IsRequired;
+                            rockField.IsRequired = attribute.IsRequired;
 
                             field.SetEditValue( rockField, attribute.ConfigurationValues, value );
 

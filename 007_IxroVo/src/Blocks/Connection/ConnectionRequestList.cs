@@ -138,8 +138,8 @@ namespace IxroVo.Blocks.Connection
                 _sortProperty = GetBlockUserPreference( "SortProperty" ).ConvertToEnumOrNull<ConnectionRequestViewModelSortProperty>();
             }
 
-            // OnLoadAsync does not copy _sortProperty into _filter.SortProperty, so a restored
-            // sort is only sent to the server after LoadMoreRequestsAsync has set it.
+            _filter.SortProperty = _sortProperty;
+
             var parameters = new Dictionary<string, object>
             {
                 { "connectionOpportunityGuid", RockPageView.QueryStringParams.GetValueOrDefault( PageParameterKey.ConnectionOpportunityGuid, "" ).AsGuid() },

@@ -1626,7 +1626,7 @@ namespace IxroVo.Blocks.Core
                         new Parameter { Name = "LinkedNoteTypeGuid", Value = ViewModel.ConfigurationValues.ConnectionNoteTypeGuid },
                         new Parameter { Name = "Comments", Value = bag.NoteText }
                     }
-                } );
+                }, waitUntilDismiss: true );
             // After the sheet returns, the note is reloaded in case the page linked it, so its
             // swipe actions and template reflect the new link.
             await UpdateSingleNote( bag.Guid );
@@ -1681,7 +1681,7 @@ namespace IxroVo.Blocks.Core
                     new Parameter { Name = "EntityTypeGuid", Value = _personAliasEntityTypeGuid },
                     new Parameter { Name = "ReminderText", Value = bag.NoteText }
                 }
-            } );
+            }, waitUntilDismiss: true );
 
             // Reloads the note after the reminder sheet closes so the row shows the link.
             await UpdateSingleNote( bag.Guid );

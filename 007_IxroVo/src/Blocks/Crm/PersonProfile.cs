@@ -778,8 +778,8 @@ namespace IxroVo.Blocks.Crm
         /// <returns>View of the Email edit sheet.</returns>
         private View GetEmailEditView( EmailInfoBagBindable emailEditViewModel )
         {
-            // The binding context is the edit copy. The preference picker binding below gives no
-            // source and resolves against this context.
+            // The binding context is the edit copy. The bindings below name it as their source,
+            // as each field of the container gets itself as binding context.
             var emailFieldContainer = new FieldContainer
             {
                 FieldLayout = FieldLayout.Individual,
@@ -825,7 +825,7 @@ namespace IxroVo.Blocks.Crm
                 emailPreferencePicker.Items.Add( new PickerItem { Text = description2, Value = ( ( int ) value ).ToString() } );
             }
 
-            emailPreferencePicker.SetBinding( Picker.SelectedValueProperty, new Binding( nameof( EmailInfoBagBindable.EmailPreference ), converter: new CustomValueConverter<EmailPreference, string>( ep => ( ( int ) ep ).ToString(), s => s.ConvertToEnumOrNull<EmailPreference>() ?? default( EmailPreference ) ) ) );
+            emailPreferencePicker.SetBinding( Picker.SelectedValueProperty, new Binding( nameof( EmailInfoBagBindable.EmailPreference ), source: emailEditViewModel, converter: new CustomValueConverter<EmailPreference, string>( ep => ( ( int ) ep ).ToString(), s => s.ConvertToEnumOrNull<EmailPreference>() ?? default( EmailPreference ) ) ) );
 
             return emailFieldContainer;
         }

@@ -338,11 +338,15 @@ namespace IxroVo.Blocks.Groups
                         Label = "Gender",
                         Options = new List<Parameter>
                         {
-                            new Parameter { Name = "Unknown", Value = 0},
                             new Parameter { Name = "Male", Value = 1},
                             new Parameter { Name = "Female", Value = 2}
                         }
                     };
+
+                    if ( blockConfiguration.ShowUnknownAsGenderFilterOption )
+                    {
+                        _genderSwitchList.Options.Insert( 0, new Parameter { Name = "Unknown", Value = 0 } );
+                    }
 
                     formLayout.Fields.Add( _genderSwitchList );
                 }

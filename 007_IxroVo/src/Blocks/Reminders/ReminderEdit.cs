@@ -324,7 +324,7 @@ namespace IxroVo.Blocks.Reminders
                 Title = "New Reminder"
             };
 
-            await CoverSheetHelper.ShowCoverSheetAsync( this.GetXamPage(), contentPage );
+            await CoverSheetHelper.ShowCoverSheetAsync( this.GetXamPage(), contentPage, waitUntilDismiss: true, pushUnsafely: true );
 
             // Check if a person was selected.
             var selectedPerson = personSearchView.SelectedPerson;

@@ -202,7 +202,7 @@ namespace IxroVo.UI.Shells
             var hasBack = mode switch
             {
                 NavigateMode.Push => true,
-                NavigateMode.Replace => ( ( CurrentPage as RockPage ).LeftToolbarButton as Cms.Image ).Source == "resource://IxroVo.Resources.Back.png",
+                NavigateMode.Replace => ( ( CurrentPage as RockPage )?.LeftToolbarButton as Cms.Image )?.Source == "resource://IxroVo.Resources.Back.png",
                 _ => false
             };
 

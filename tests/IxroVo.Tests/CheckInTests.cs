@@ -1,0 +1,86 @@
+namespace IxroVo.Tests
+{
+    /// <summary>
+    /// Check-in: the CheckIn block's session through its screens, the family's new member and the rooms' capacity.
+    /// </summary>
+    [Collection( "App" )]
+    public class CheckInTests
+    {
+        private const string CheckInPage = "c658f818-51f2-423f-85c0-272729b7a12d";
+
+        private readonly AppFixture _app;
+
+        public CheckInTests( AppFixture app )
+        {
+            _app = app;
+        }
+
+        [Fact]
+        public void CheckInChecksTheChildrenIn()
+        {
+            SignIn( "anna" );
+            _app.Open( CheckInPage );
+            _app.Tap( "[ Check-in 3 people ]" );
+            _app.Tap( "Sunday 9:00 AM" );
+
+            Assert.Contains( "Select the ability level for Noah", _app.Tap( "[ Next ]" ) );
+
+            var screen = _app.Tap( "[ Walker ]" );
+
+            Assert.Contains( "Lena Berg: Preschool, Room 102, Sunday 9:00 AM", screen );
+            Assert.Contains( "Noah Berg: Nursery: Walkers, Toddler Room, Sunday 9:00 AM", screen );
+            Assert.Contains( "Maja Berg: Elementary, Room 201, Sunday 9:00 AM", screen );
+        }
+
+        [Fact]
+        public void CheckInOffersOnlyLocationsWithRoomLeft()
+        {
+            SignIn( "anna" );
+            _app.Open( CheckInPage );
+            Array.ForEach( new[] { "Lena Berg", "Noah Berg", "Maja Berg", "Anna Berg", "Erik Berg" }, p => _app.Tap( p ) );
+            _app.Tap( "[ Check-in 2 people ]" );
+            _app.Tap( "Sunday 11:00 AM" );
+            _app.Tap( "[ Next ]" );
+            Array.ForEach( new[] { "[ Adults ]", "[ Greeting Team ]", "[ Side Entrance ]", "[ Adults ]", "[ Greeting Team ]" }, b => _app.Tap( b ) );
+
+            Assert.Contains( "Erik Berg: Greeting Team, Side Entrance, Sunday 11:00 AM", _app.Tap( "[ Side Entrance ]" ) );
+
+            SignIn( "paul" );
+            _app.Open( CheckInPage );
+            Console.Error.WriteLine( "DBGC0 " + _app.Host.Show() );
+            _app.Tap( "Paul Otieno" );
+            _app.Tap( "[ Check-in Paul ]" );
+            _app.Tap( "Sunday 11:00 AM" );
+            _app.Tap( "[ Next ]" );
+            _app.Tap( "[ Adults ]" );
+
+            // The side entrance holds two, so the main entrance is the only place left.
+            Console.Error.WriteLine( "DBGC " + _app.Host.Show() );
+            Assert.Contains( "Paul Otieno: Greeting Team, Main Entrance, Sunday 11:00 AM", _app.Tap( "[ Greeting Team ]" ) );
+        }
+
+        [Fact]
+        public void AddPersonAddsAFamilyMember()
+        {
+            SignIn( "anna" );
+            _app.Open( CheckInPage );
+            _app.Tap( "[  ]" );
+            _app.Tap( "[ Immediate Family ]" );
+            _app.TypeInto( "First Name", "Oskar" );
+            _app.TypeInto( "Last Name", "Berg" );
+            _app.Select( "Demographics", "Male" );
+            _app.TypeInto( "date:", "1990-03-04" );
+
+            // Not chosen: an adult is not checked in by default.
+            Assert.Matches( "icon: circle / .*Oskar Berg", _app.Tap( "[ Done ]" ) );
+        }
+
+        private void SignIn( string user )
+        {
+            if ( AppState.Current.CurrentPerson?.Email != $"{user}@example.org" )
+            {
+                _app.SignIn( user, $"{user}-pass" );
+            }
+        }
+    }
+}

@@ -1,0 +1,110 @@
+namespace IxroVo.Tests
+{
+    /// <summary>
+    /// The note blocks: MyNotes, Notes (default and template views) and QuickNote.
+    /// </summary>
+    [Collection( "App" )]
+    public class NoteTests
+    {
+        private const string MyNotesPage = "037287a8-4908-414d-b3a3-1affb66dfad5";
+
+        private const string PersonNotesPage = "5a313798-c18d-426f-81a5-f18aaca05d97";
+
+        private const string TemplateNotesPage = "e1aadd23-1dbf-4944-b748-f4da4bf23a74";
+
+        private const string QuickNotePage = "9cef1ad0-c732-4b8d-981b-5ee0815e1e09";
+
+        private const string Erik = "06801afd-a0a7-468e-916b-5ab168fcd6be";
+
+        private const string Ruth = "f0eea424-b5c0-4c45-83e3-ab50a9bee3fc";
+
+        private readonly AppFixture _app;
+
+        public NoteTests( AppFixture app )
+        {
+            _app = app;
+        }
+
+        [Fact]
+        public void MyNotesShowsOwnNotesAndSavesAnEdit()
+        {
+            SignIn( "anna" );
+            var screen = _app.Open( MyNotesPage );
+
+            Assert.Contains( "Pastoral Note: Erik Berg", screen );
+            Assert.DoesNotContain( "Erik mentioned family worries", screen );
+
+            _app.TapNear( "Ideas for the harvest supper", "pencil-alt" );
+            _app.TypeInto( "editor", "Ideas for the harvest supper: soup and bread." );
+            _app.Tap( "[ Done ]" );
+
+            Assert.Contains( "Ideas for the harvest supper: soup and bread.", _app.Open( MyNotesPage ) );
+        }
+
+        [Fact]
+        public void MyNotesLinksANoteToAPersonPickedInTheSheet()
+        {
+            SignIn( "anna" );
+            _app.Open( MyNotesPage );
+            _app.TapNear( "Book the hall", "fa fa-user" );
+            _app.Tap( "person: Select Individual" );
+            _app.TypeInto( "Search individuals", "Ruth" );
+            _app.Tap( "icon: circle" );
+            _app.Select( "Note Type", "Pastoral Note" );
+            _app.Tap( "[ Done ]" );
+
+            Assert.Contains( "Pastoral Note: Ruth Okafor", _app.Open( MyNotesPage ) );
+        }
+
+        [Fact]
+        public void NotesAddsAReplyToANote()
+        {
+            SignIn( "anna" );
+            _app.Open( $"{PersonNotesPage}?PersonGuid={Erik}" );
+            _app.Tap( "Erik asked for prayer" );
+            _app.Tap( "icon: plus" );
+            _app.TypeInto( "editor", "Glad the interview went well." );
+            var screen = _app.Tap( "[ Done ]" );
+
+            Assert.Contains( "Erik asked for prayer for his job interview on Friday.", screen );
+            Assert.Contains( "Anna Berg / ", screen );
+            Assert.Contains( "Glad the interview went well.", screen );
+            Assert.Contains( "Prayed with Erik after the service.", screen );
+        }
+
+        [Fact]
+        public void NotesTemplateShowsTheNotesAboutThePerson()
+        {
+            SignIn( "anna" );
+            var screen = _app.Open( $"{TemplateNotesPage}?PersonGuid={Ruth}" );
+            Console.Error.WriteLine( "DBGT " + AppState.Current.CurrentPerson?.Email + "\n" + screen );
+
+            Assert.Contains( "Paul Otieno", screen );
+            Assert.Contains( "Ruth is new here; invite her to the Young Adults group.", screen );
+            Assert.Contains( "[ Add Note ]", screen );
+        }
+
+        [Fact]
+        public void QuickNoteSavesANoteAboutThePerson()
+        {
+            SignIn( "anna" );
+            var screen = _app.Open( $"{QuickNotePage}?PersonGuid={Ruth}" );
+
+            // Without text there is nothing to send.
+            Assert.DoesNotContain( "arrow-up", screen );
+
+            _app.TypeInto( "Add a quick note", "Ruth asked about the choir." );
+            _app.Tap( "icon: arrow-up" );
+
+            Assert.Contains( "Ruth asked about the choir.", _app.Open( $"{TemplateNotesPage}?PersonGuid={Ruth}" ) );
+        }
+
+        private void SignIn( string user )
+        {
+            if ( AppState.Current.CurrentPerson?.Email != $"{user}@example.org" )
+            {
+                _app.SignIn( user, $"{user}-pass" );
+            }
+        }
+    }
+}
