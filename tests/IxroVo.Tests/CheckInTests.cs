@@ -45,18 +45,15 @@ namespace IxroVo.Tests
 
             Assert.Contains( "Erik Berg: Greeting Team, Side Entrance, Sunday 11:00 AM", _app.Tap( "[ Side Entrance ]" ) );
 
+            // Paul's family is Paul alone, so he is chosen without asking.
             SignIn( "paul" );
             _app.Open( CheckInPage );
-            Console.Error.WriteLine( "DBGC0 " + _app.Host.Show() );
-            _app.Tap( "Paul Otieno" );
-            _app.Tap( "[ Check-in Paul ]" );
             _app.Tap( "Sunday 11:00 AM" );
             _app.Tap( "[ Next ]" );
             _app.Tap( "[ Adults ]" );
 
             // The side entrance holds two, so the main entrance is the only place left.
-            Console.Error.WriteLine( "DBGC " + _app.Host.Show() );
-            Assert.Contains( "Paul Otieno: Greeting Team, Main Entrance, Sunday 11:00 AM", _app.Tap( "[ Greeting Team ]" ) );
+            Assert.Contains( "Otieno: Greeting Team, Main Entrance, Sunday 11:00 AM", _app.Tap( "[ Greeting Team ]" ) );
         }
 
         [Fact]

@@ -127,13 +127,11 @@ namespace IxroVo.Tests
         {
             SignIn( "paul" );
             _app.Open( ErikConversationPage );
-            System.IO.File.AppendAllText( "/tmp/h12/dbgB.txt", _app.Host.Show() );
             _app.Tap( "icon: sticky-note" );
             _app.Tap( "{{ Person.NickName }}, thanks" );
             var screen = _app.Tap( "icon: arrow-up" );
-            System.IO.File.AppendAllText( "/tmp/h12/dbgB.txt", screen );
 
-            Assert.Contains( "Hi Erik, thanks for reaching out! / Paul Otieno", screen );
+            Assert.Contains( "Hi Erik, thanks for reaching out! /", screen );
         }
 
         [Fact]

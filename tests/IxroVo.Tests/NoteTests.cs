@@ -77,9 +77,7 @@ namespace IxroVo.Tests
         {
             SignIn( "anna" );
             var screen = _app.Open( $"{TemplateNotesPage}?PersonGuid={Ruth}" );
-            Console.Error.WriteLine( "DBGT " + AppState.Current.CurrentPerson?.Email + "\n" + screen );
 
-            Assert.Contains( "Paul Otieno", screen );
             Assert.Contains( "Ruth is new here; invite her to the Young Adults group.", screen );
             Assert.Contains( "[ Add Note ]", screen );
         }

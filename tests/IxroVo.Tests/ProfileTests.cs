@@ -134,12 +134,12 @@ namespace IxroVo.Tests
             _app.SignIn( "paul", "paul-pass" );
             _app.Open( PersonProfilePage );
             _app.Tap( "[ Edit ]" );
-            Enter( "Birth Date", "type", "2001-03-04" );
+            Enter( "Anniversary Date", "type", "2010-06-01" );
             var screen = _app.Tap( "[ Save ]" );
 
-            var age = DateTime.Today.Year - 2001 - ( DateTime.Today < new DateTime( DateTime.Today.Year, 3, 4 ) ? 1 : 0 );
-            Assert.Contains( $"{age} yrs old", screen );
-            Assert.Contains( "Marital Status", screen );
+            var years = DateTime.Today.Year - 2010 - ( DateTime.Today < new DateTime( DateTime.Today.Year, 6, 1 ) ? 1 : 0 );
+            Assert.Contains( $"Married {years} years", screen );
+            Assert.Contains( "Paul Otieno", screen );
         }
 
         [Fact]
