@@ -166,6 +166,7 @@ namespace IxroVo.Tests
         {
             var lines = Host.Show().Split( '\n' );
             var index = Array.FindIndex( lines, l => l.Contains( text ) );
+            Assert.True( index >= 0, $"\"{text}\" is not on the screen:\n{string.Join( '\n', lines )}" );
             var line = lines.Skip( after ? index + 1 : index ).First( l => Regex.IsMatch( l, @"^\s*\[\d+\]" ) );
 
             return int.Parse( Regex.Match( line, @"\[(\d+)\]" ).Groups[1].Value );
