@@ -49,6 +49,7 @@ namespace IxroVo.DeviceHost
         public void Start()
         {
             DeviceServices.Register();
+            DevicePlatform.Install();
 
             // MainApplication: the MAUI app and the App.
             _ui.Invoke( () =>
@@ -132,9 +133,15 @@ namespace IxroVo.DeviceHost
                 {
                     quiet = 0;
                 }
-                else if ( ++quiet >= 4 && _ui.Invoke( () => Screen.Draw().Attached ) == 0 )
+                else if ( ++quiet >= 4 )
                 {
-                    return;
+                    if ( _ui.Invoke( () => Screen.Draw().Attached ) == 0 )
+                    {
+                        return;
+                    }
+
+                    // Elements given a handler now start their own work (attached listeners): it is waited for too.
+                    quiet = 0;
                 }
             }
         }
@@ -148,7 +155,7 @@ namespace IxroVo.DeviceHost
         }
 
         /// <summary>
-        /// Carries out one command line (tap N, type N text, pick N choice, back, link URL, show), lets
+        /// Carries out one command line (tap N, type N text, pick N choice, scroll [up], back, link URL, show), lets
         /// the app settle, and returns what the screen shows then (after a message, if any).
         /// </summary>
         public string Command( string line )
@@ -161,11 +168,12 @@ namespace IxroVo.DeviceHost
             {
                 "tap" => Screen.Act( "tap", number, null ),
                 "type" or "pick" or "select" => Screen.Act( "type", number, parts.ElementAtOrDefault( 2 ) ?? string.Empty ),
+                "scroll" => Screen.Scroll( parts.ElementAtOrDefault( 1 )?.ToLowerInvariant() == "up" ),
                 "back" => Screen.Back(),
                 "link" => Link( parts.ElementAtOrDefault( 1 ) ),
                 "resume" => Resume(),
                 "show" or null => null,
-                _ => "commands: tap N | type N text | pick N choice | back | link URL | resume | show | quit"
+                _ => "commands: tap N | type N text | pick N choice | scroll [up] | back | link URL | resume | show | quit"
             } );
 
             if ( verb == "type" && message == null )

@@ -1,7 +1,8 @@
 // Stands in for the phone's screen and touch input: MAUI has no renderer here, so the screen is
 // text. It prints what is on top (an alert, a popup, or the shell's current page) with every
-// actionable item numbered, and carries out tap / type / pick / back on those items. Walking the
-// page also gives each shown element a handler, as the renderer does on the phone.
+// actionable item numbered, carries out tap / type / pick / back on those items, and scrolls the
+// lists shown to their top or end. Walking the page also gives each shown element a handler, as
+// the renderer does on the phone.
 
 using System.Reflection;
 using System.Runtime.CompilerServices;
@@ -24,6 +25,7 @@ namespace IxroVo.DeviceHost
         private readonly ConditionalWeakTable<ItemsView, Dictionary<object, View>> _itemViews = new ConditionalWeakTable<ItemsView, Dictionary<object, View>>();
         private readonly ConditionalWeakTable<ListView, Dictionary<object, Cell>> _listCells = new ConditionalWeakTable<ListView, Dictionary<object, Cell>>();
         private readonly List<Item> _items = new List<Item>();
+        private readonly List<Action<bool>> _lists = new List<Action<bool>>();
         private StringBuilder _text;
         private int _attached;
 
@@ -46,6 +48,7 @@ namespace IxroVo.DeviceHost
         public (string Text, int Attached) Draw()
         {
             _items.Clear();
+            _lists.Clear();
             _text = new StringBuilder();
             _attached = 0;
 
@@ -105,6 +108,21 @@ namespace IxroVo.DeviceHost
                 // On the phone an exception in a touch handler ends the app; here it is shown.
                 return $"item {number}: {ex}";
             }
+        }
+
+        /// <summary>
+        /// Scrolls the lists on screen to their top (or their end), as a finger does: their rows come into view one
+        /// after another and the lists tell that they scrolled. Call on the UI thread.
+        /// </summary>
+        public string Scroll( bool up )
+        {
+            if ( _lists.Count == 0 )
+            {
+                return "there is no list to scroll";
+            }
+
+            _lists.ToList().ForEach( scroll => scroll( up ) );
+            return null;
         }
 
         /// <summary>
@@ -249,6 +267,15 @@ namespace IxroVo.DeviceHost
 
             if ( page is ContentPage content )
             {
+                // The phone gives the page's content the screen's size (the text screen lays out nothing else).
+                if ( content.Content is { Width: < 0 } view )
+                {
+                    var display = DeviceDisplay.Current.MainDisplayInfo;
+                    var screen = new Rect( 0, 0, display.Width / display.Density, display.Height / display.Density );
+                    ( ( IView ) view ).Measure( screen.Width, screen.Height );
+                    ( ( IView ) view ).Arrange( screen );
+                }
+
                 Walk( content.Content, 2 );
             }
         }
@@ -314,6 +341,7 @@ namespace IxroVo.DeviceHost
 
                 case Editor editor:
                     Action( indent, $"editor \"{editor.Placeholder}\": {editor.Text}", null, text => Type( editor, text, () => ( ( IEditor ) editor ).Completed() ) );
+                    Walk( ( editor.Handler as TextNoteEditorHandler )?.AccessoryView, indent + 2 );
                     return;
 
                 case SearchBar search:
@@ -482,9 +510,14 @@ namespace IxroVo.DeviceHost
                 }
             }
 
+            if ( items.Count > 0 )
+            {
+                _lists.Add( up => Scroll( itemsView, items.Count, up ) );
+            }
+
             if ( itemsView.RemainingItemsThreshold >= 0 && items.Count > 0 )
             {
-                Action( indent, "(scroll to the end)", itemsView.SendRemainingItemsThresholdReached );
+                Action( indent, "(scroll to the end)", () => Scroll( itemsView, items.Count, false ) );
             }
 
             if ( itemsView is StructuredItemsView { Footer: View footer } )
@@ -496,6 +529,7 @@ namespace IxroVo.DeviceHost
         private void DrawList( ListView list, int indent )
         {
             var cells = ( ( ITemplatedItemsView<Cell> ) list ).TemplatedItems;
+            var shown = new List<Cell>();
 
             if ( list.Header is View header )
             {
@@ -511,6 +545,7 @@ namespace IxroVo.DeviceHost
                     for ( var i = 0; i < group.Count; i++ )
                     {
                         var (groupIndex, index, cell) = (g, i, group[i]);
+                        shown.Add( cell );
                         DrawCell( list, cell, indent + 2, () => list.NotifyRowTapped( groupIndex, index, cell ) );
                     }
                 }
@@ -529,14 +564,20 @@ namespace IxroVo.DeviceHost
                 {
                     // A recycling list makes a new cell at each look; an item's first cell is kept, so it is attached once.
                     var item = items.ElementAtOrDefault( i );
-                    var (index, cell) = (i, item != null && kept.TryGetValue( item, out var known ) ? known : all[i]);
+                    var (index, cell) = (i, item != null && kept.TryGetValue( item, out var known ) && known.BindingContext == item ? known : all[i]);
                     if ( item != null )
                     {
                         kept[item] = cell;
                     }
 
+                    shown.Add( cell );
                     DrawCell( list, cell, indent, () => list.NotifyRowTapped( index, cell ) );
                 }
+            }
+
+            if ( shown.Count > 0 )
+            {
+                _lists.Add( up => ( up ? Enumerable.Reverse( shown ) : shown ).ToList().ForEach( list.SendCellAppearing ) );
             }
 
             if ( list.Footer is View footer )
@@ -606,10 +647,21 @@ namespace IxroVo.DeviceHost
         {
             if ( element is VisualElement { Handler: null } visual )
             {
-                var handler = new TextViewHandler();
+                var handler = visual is IxroVo.UI.Views.NoteEditor ? ( IViewHandler ) new TextNoteEditorHandler() : new TextViewHandler();
                 handler.SetMauiContext( _context );
                 handler.SetVirtualView( visual );
                 _attached++;
+            }
+        }
+
+        private static void Scroll( ItemsView view, int count, bool up )
+        {
+            // Every item is on the text screen; scrolling down to the end also reaches the remaining-items threshold.
+            view.SendScrolled( new ItemsViewScrolledEventArgs { VerticalDelta = up ? -1 : 1, FirstVisibleItemIndex = 0, CenterItemIndex = count / 2, LastVisibleItemIndex = count - 1 } );
+
+            if ( !up && view.RemainingItemsThreshold >= 0 )
+            {
+                view.SendRemainingItemsThresholdReached();
             }
         }
 

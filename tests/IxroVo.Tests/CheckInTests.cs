@@ -8,6 +8,8 @@ namespace IxroVo.Tests
     {
         private const string CheckInPage = "c658f818-51f2-423f-85c0-272729b7a12d";
 
+        private const string IndividualCheckInPage = "4d1f6b0e-2c8a-4f57-9e3b-7a5c0d9e8b21";
+
         private readonly AppFixture _app;
 
         public CheckInTests( AppFixture app )
@@ -54,6 +56,32 @@ namespace IxroVo.Tests
 
             // The side entrance holds two, so the main entrance is the only place left.
             Assert.Contains( "Otieno: Greeting Team, Main Entrance, Sunday 11:00 AM", _app.Tap( "[ Greeting Team ]" ) );
+        }
+
+        [Fact]
+        public void CheckInWithNobodyChosenStaysOnThePeople()
+        {
+            SignIn( "anna" );
+            _app.Open( CheckInPage );
+            Array.ForEach( new[] { "Lena Berg", "Noah Berg", "Maja Berg" }, p => _app.Tap( p ) );
+
+            Assert.Contains( "Select the individuals to check-in", _app.Tap( "[ Select an individual to check-in ]" ) );
+        }
+
+        [Fact]
+        public void IndividualCheckInChecksTheTappedPersonIn()
+        {
+            SignIn( "anna" );
+            _app.Open( IndividualCheckInPage );
+
+            // Tapping a person starts their check-in alone; then come area, group, location and time.
+            Array.ForEach( new[] { "Erik Berg", "[ Adults ]", "[ Greeting Team ]", "[ Main Entrance ]" }, b => _app.Tap( b ) );
+            Assert.Contains( "Select the times you would like to check Erik into", _app.Tap( "Sunday 9:00 AM" ) );
+
+            var screen = _app.Tap( "[ Next ]" );
+
+            Assert.Contains( "Thanks for serving!", screen );
+            Assert.Contains( "Erik Berg: Greeting Team, Main Entrance, Sunday 9:00 AM", screen );
         }
 
         [Fact]

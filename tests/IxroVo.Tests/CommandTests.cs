@@ -129,6 +129,22 @@ namespace IxroVo.Tests
         }
 
         [Fact]
+        public void ProfilePhotoCommandUploadsTheCroppedPhoto()
+        {
+            _app.SignIn( "anna", "anna-pass" );
+            _app.Open( CommandsPage );
+            ProfileTests.PickPhoto( _app, SkiaSharp.SKColors.Blue, () => _app.Tap( "[ Profile Photo ]" ) );
+
+            Assert.Contains( "Successfully updated the profile picture.", _app.Tap( "[ Save ]" ) );
+            _app.Run( "back" );
+
+            using var client = new HttpClient();
+            using var photo = SkiaSharp.SKBitmap.Decode( client.GetByteArrayAsync( AppState.Current.CurrentPersonPhotoUrl ).Result );
+            Assert.Contains( "/photos/98302862-7574-4e51-bea0-2f2a2c0e2f2d", AppState.Current.CurrentPersonPhotoUrl );
+            Assert.True( photo.GetPixel( photo.Width / 2, photo.Height / 2 ).Blue > 200, "the stored photo is the picked blue one" );
+        }
+
+        [Fact]
         public void PlayVideoAndPlayAudioOpenAFullScreenPlayer()
         {
             _app.Open( MediaPage );

@@ -135,6 +135,19 @@ namespace IxroVo.Tests
         }
 
         [Fact]
+        public void PhotoIsSentAsAnAttachment()
+        {
+            SignIn( "paul" );
+            _app.Open( ErikConversationPage );
+            ProfileTests.PickPhoto( _app, SkiaSharp.SKColors.Yellow, () => _app.Tap( "icon: camera" ) );
+
+            var url = Regex.Matches( _app.Host.Show(), @"image: (\S+/GetFile\.ashx\S+) / Paul Otieno" ).Last().Groups[1].Value;
+            using var client = new HttpClient();
+            using var photo = SkiaSharp.SKBitmap.Decode( client.GetByteArrayAsync( url ).Result );
+            Assert.Equal( SkiaSharp.SKColors.Yellow, photo.GetPixel( 1, 1 ) );
+        }
+
+        [Fact]
         public void IncomingTextShowsInTheOpenConversation()
         {
             SignIn( "paul" );
@@ -152,6 +165,18 @@ namespace IxroVo.Tests
             }
 
             Assert.Contains( "Is there parking? /", screen );
+        }
+
+        [Fact]
+        public void ScrollingUpLoadsOlderMessages()
+        {
+            SignIn( "paul" );
+            Assert.DoesNotContain( "Hello, is this the church office?", _app.Open( ErikConversationPage ) );
+
+            var screen = _app.Run( "scroll up" );
+
+            Assert.Contains( "Hello, is this the church office? /", screen );
+            Assert.Contains( "Thanks! /", screen );
         }
 
         [Fact]

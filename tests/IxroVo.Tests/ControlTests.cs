@@ -8,7 +8,8 @@ namespace IxroVo.Tests
     /// <summary>
     /// The content controls server XAML names: text and rich content, images on a SkiaSharp
     /// surface, QR code, avatar, following icon, cards, layouts and items, form fields with their
-    /// validation, and the media player with its watch interaction.
+    /// validation, the file and photo pickers of the File and Image fields, and the media player with its watch
+    /// interaction.
     /// </summary>
     [Collection( "App" )]
     public class ControlTests
@@ -18,6 +19,8 @@ namespace IxroVo.Tests
         private const string FormPage = "9a794fac-e2bf-4da1-94f4-4d3a7166e51c";
 
         private const string MediaPage = "33b1c740-5508-491a-92b5-6e4adab7fe56";
+
+        private const string AttributeValuesPage = "9d588993-414c-4795-b37f-1bcb1ff12ff0";
 
         private readonly AppFixture _app;
 
@@ -110,6 +113,40 @@ namespace IxroVo.Tests
                 .Last( w => ( string ) w["MediaElementGuid"] == "b0a1c2d3-e4f5-4a6b-8c7d-9e0f1a2b3c4d" );
             Assert.Equal( "98302862-7574-4e51-bea0-2f2a2c0e2f2d", ( string ) watched["PersonGuid"] );
             Assert.Matches( "^[1-9]", ( string ) watched["WatchMap"] );
+        }
+
+        [Fact]
+        public void FileAndImageFieldsUploadThePickedFiles()
+        {
+            _app.SignIn( "anna", "anna-pass" );
+            _app.Open( AttributeValuesPage );
+            var file = Path.Combine( Path.GetTempPath(), "waiver.txt" );
+            File.WriteAllText( file, "I agree." );
+            Environment.SetEnvironmentVariable( "IXROVO_PICK_FILE", file );
+            try
+            {
+                _app.TapNear( "Waiver", "] >", true );
+                _app.Tap( "[ Upload File ]" );
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable( "IXROVO_PICK_FILE", null );
+                File.Delete( file );
+            }
+
+            _app.Tap( "[ Save ]" );
+            _app.TapNear( "Badge Photo", "] >", true );
+            ProfileTests.PickPhoto( _app, SKColors.Green, () => _app.Tap( "[ Upload Photo ]" ) );
+            _app.Tap( "[ Save ]" );
+            var image = Regex.Match( _app.TapNear( "Badge Photo", "] >", true ), @"image: (\S+GetImage\.ashx\S+)" ).Groups[1].Value;
+            _app.Tap( "[ Cancel ]" );
+
+            Assert.Matches( @"Waiver\s+\[\d+\] waiver\.txt", _app.Open( AttributeValuesPage ) );
+            var waiver = CommandTests.ServerData( _app, "BinaryFiles" ).AsObject().Select( f => f.Value ).Last( f => ( string ) f["FileName"] == "waiver.txt" );
+            Assert.Equal( ("I agree.", "text/plain"), (System.Text.Encoding.UTF8.GetString( Convert.FromBase64String( ( string ) waiver["Data"] ) ), ( string ) waiver["ContentType"]) );
+            using var client = new HttpClient();
+            using var photo = SKBitmap.Decode( client.GetByteArrayAsync( image ).Result );
+            Assert.Equal( SKColors.Green, photo.GetPixel( 1, 1 ) );
         }
 
         /// <summary>

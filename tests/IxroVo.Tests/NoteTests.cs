@@ -73,6 +73,22 @@ namespace IxroVo.Tests
         }
 
         [Fact]
+        public void MentionTypedInANoteIsSavedWithIt()
+        {
+            SignIn( "anna" );
+            _app.Open( $"{PersonNotesPage}?PersonGuid={Erik}" );
+            _app.Tap( "icon: plus" );
+            _app.Select( "Note Type", "Pastoral Note" );
+
+            Assert.Contains( "Paul Otieno / Main Campus", _app.TypeInto( "editor", "Thank you @pau" ) );
+
+            _app.Tap( "Paul Otieno" );
+
+            Assert.Contains( "Thank you @Paul Otieno", _app.Tap( "[ Done ]" ) );
+            Assert.Contains( CommandTests.ServerData( _app, "NotesAreaStore" )["Notes"].AsArray(), n => ( ( string ) n["Text"] ).StartsWith( "Thank you <span class=\"mention\" data-identifier=\"p11\">@Paul Otieno</span>" ) );
+        }
+
+        [Fact]
         public void NotesTemplateShowsTheNotesAboutThePerson()
         {
             SignIn( "anna" );

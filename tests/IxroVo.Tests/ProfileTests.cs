@@ -1,4 +1,5 @@
 using System.Text.RegularExpressions;
+using SkiaSharp;
 
 namespace IxroVo.Tests
 {
@@ -152,6 +153,51 @@ namespace IxroVo.Tests
             _app.Tap( "[ Save ]" );
 
             Assert.Contains( "Extra Large", _app.Open( AttributeValuesPage ) );
+        }
+
+        [Fact]
+        public void PersonProfileUploadsTheCroppedPhotoAndShowsIt()
+        {
+            _app.SignIn( "paul", "paul-pass" );
+            _app.Open( PersonProfilePage );
+            _app.Tap( "[ Edit ]" );
+            PickPhoto( _app, SKColors.Red, () => _app.Tap( "/ Edit" ) );
+            _app.Tap( "[ Save ]" );
+
+            var url = Regex.Match( _app.Tap( "[ Save ]" ), @"image: (\S+/photos/\S+)" ).Groups[1].Value;
+            using var client = new HttpClient();
+            using var photo = SKBitmap.Decode( client.GetByteArrayAsync( url ).Result );
+
+            Assert.Equal( url, AppState.Current.CurrentPersonPhotoUrl );
+            Assert.Equal( photo.Width, photo.Height );
+            Assert.True( photo.GetPixel( photo.Width / 2, photo.Height / 2 ).Red > 200, "the stored photo is the picked red one" );
+        }
+
+        /// <summary>
+        /// Writes a photo of one color (a real PNG) and has the phone's picker return it when <paramref name="open"/>
+        /// opens the app's "Upload Photo" sheet and Photo Library is chosen.
+        /// </summary>
+        internal static void PickPhoto( AppFixture app, SKColor color, Action open )
+        {
+            var file = Path.Combine( Path.GetTempPath(), $"photo-{Guid.NewGuid():N}.png" );
+            using ( var bitmap = new SKBitmap( 64, 48 ) )
+            {
+                bitmap.Erase( color );
+                using var data = bitmap.Encode( SKEncodedImageFormat.Png, 100 );
+                File.WriteAllBytes( file, data.ToArray() );
+            }
+
+            Environment.SetEnvironmentVariable( "IXROVO_PICK_FILE", file );
+            try
+            {
+                open();
+                app.Tap( "[ Photo Library ]" );
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable( "IXROVO_PICK_FILE", null );
+                File.Delete( file );
+            }
         }
 
         /// <summary>

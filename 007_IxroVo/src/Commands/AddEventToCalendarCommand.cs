@@ -68,14 +68,8 @@ namespace IxroVo.Commands
 
             // Both write and read access are requested. If either one is not granted, the event is
             // not added.
-#if ANDROID
             var writeResult = await Permissions.RequestAsync<Permissions.CalendarWrite>();
             var readResult = await Permissions.RequestAsync<Permissions.CalendarRead>();
-#else
-            // Essentials has no permissions on a build without a platform (plain net10.0); the device stand-in grants them.
-            var writeResult = PermissionStatus.Granted;
-            var readResult = PermissionStatus.Granted;
-#endif
             if ( writeResult != PermissionStatus.Granted || readResult != PermissionStatus.Granted )
             {
                 await page.DisplayAlert( "Unable to access calendar.", "We couldn't access your calendar. You might need to grant permission in the settings application.", "OK" );

@@ -50,7 +50,7 @@ namespace IxroVo.Utilities
         public static async Task<PermissionStatus> GetPermissionStatusAsync<TPermission>() where TPermission : Permissions.BasePermission, new()
         {
             // This only reads the status and never prompts the user.
-            return await CheckStatusAsync<TPermission>();
+            return await Permissions.CheckStatusAsync<TPermission>();
         }
 
         /// <summary>
@@ -63,7 +63,7 @@ namespace IxroVo.Utilities
         /// <returns><c>true</c> if we have or now have the permission; otherwise <c>false</c></returns>
         public static async Task<bool> VerifyOrRequestPermissionAsync<TPermission>() where TPermission : Permissions.BasePermission, new()
         {
-            var status = await CheckStatusAsync<TPermission>();
+            var status = await Permissions.CheckStatusAsync<TPermission>();
 
             // The request is made only when the permission is missing and a prompt is likely to
             // appear. Otherwise the current status is returned without showing anything.
@@ -82,23 +82,10 @@ namespace IxroVo.Utilities
         /// <returns><c>true</c> if we have the permission; otherwise <c>false</c></returns>
         public static async Task<bool> VerifyPermissionAsync<TPermission>() where TPermission : Permissions.BasePermission, new()
         {
-            var status = await CheckStatusAsync<TPermission>();
+            var status = await Permissions.CheckStatusAsync<TPermission>();
 
             // This never prompts, even when the permission has not been asked for yet.
             return status == PermissionStatus.Granted;
-        }
-
-        /// <summary>
-        /// Reads the status of a permission. Essentials has no permissions on a build without a platform
-        /// (plain net10.0), where the device stand-in grants them.
-        /// </summary>
-        private static Task<PermissionStatus> CheckStatusAsync<TPermission>() where TPermission : Permissions.BasePermission, new()
-        {
-#if ANDROID
-            return Permissions.CheckStatusAsync<TPermission>();
-#else
-            return Task.FromResult( PermissionStatus.Granted );
-#endif
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
-// Stands in for the server side of the CheckIn block (85A9DDF0-D199-4D7B-887C-9AE8B3508444): family check-in
-// with its attendance records and room capacities. Its session talks to these block actions only.
+// Stands in for the server side of the CheckIn block (85A9DDF0-D199-4D7B-887C-9AE8B3508444): check-in of the
+// signed-in person's family, in the template's mode (Family or Individual), with its attendance records and room
+// capacities. Its session talks to these block actions only.
 using System.Security;
 using System.Text;
 using System.Text.Json.Nodes;

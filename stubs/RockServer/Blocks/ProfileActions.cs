@@ -18,6 +18,8 @@ public static class ProfileActions
 
     private static readonly string[] Genders = { "Unknown", "Male", "Female" };
 
+    private static readonly Guid[] FileFieldTypes = { Guid.Parse( "6F9E2DD0-E39E-4602-ADF9-EB710A75304A" ), Guid.Parse( "97F8157D-A8C8-4AB3-96A2-9CB2A9049E6D" ) };
+
     private static readonly string[] CommunicationTypes = { "RecipientPreference", "Email", "SMS", "PushNotification" };
 
     /// <summary>
@@ -356,6 +358,11 @@ public static class ProfileActions
             return BlockActions.Error( 400, $"{attribute["Title"]} is required." );
         }
 
+        if ( FileFieldTypes.Contains( BlockHelpers.AsGuid( attribute["FieldTypeGuid"] ) ?? Guid.Empty ) )
+        {
+            value = KeepFile( context.Data, value );
+        }
+
         var formattedValue = Format( attribute, value );
 
         if ( context.Person["AttributeValues"] is not JsonObject values )
@@ -369,8 +376,31 @@ public static class ProfileActions
     }
 
     /// <summary>
+    /// Keeps the uploaded file a File or Image field sends (<c>{ value: file name, guid: uploaded file }</c>): it is
+    /// no longer temporary, and the stored value is <c>{ value: file guid, text: file name }</c>, as the field reads it
+    /// back. A file that was not uploaded is no value.
+    /// </summary>
+    /// <param name="data">The data.</param>
+    /// <param name="value">The value the field sent.</param>
+    /// <returns>The value to store.</returns>
+    private static string KeepFile( RockData data, string value )
+    {
+        var sent = value.TrimStart().StartsWith( '{' ) ? JsonNode.Parse( value ) : null;
+        var file = data.Table( "BinaryFiles" )[BlockHelpers.AsGuid( sent?["guid"] )?.ToString() ?? string.Empty];
+
+        if ( file == null )
+        {
+            return string.Empty;
+        }
+
+        file["IsTemporary"] = false;
+
+        return new JsonObject { ["value"] = file["Guid"]?.DeepClone(), ["text"] = file["FileName"]?.DeepClone() }.ToJsonString();
+    }
+
+    /// <summary>
     /// Formats an attribute value as its field type shows it: Yes/No for a boolean, the text of a
-    /// single-select option ("value^text,..."), otherwise the value itself.
+    /// single-select option ("value^text,..."), the file name of a file, otherwise the value itself.
     /// </summary>
     /// <param name="attribute">The attribute.</param>
     /// <param name="value">The raw value.</param>
@@ -389,6 +419,11 @@ public static class ProfileActions
             var options = ( BlockHelpers.Text( attribute["ConfigurationValues"]?["values"] ) ?? string.Empty ).Split( ',', StringSplitOptions.RemoveEmptyEntries );
 
             return options.Select( o => o.Split( '^' ) ).Where( o => o[0].Trim() == value ).Select( o => o[^1].Trim() ).FirstOrDefault() ?? string.Empty;
+        }
+
+        if ( FileFieldTypes.Contains( fieldType ?? Guid.Empty ) && value.Length > 0 )
+        {
+            return BlockHelpers.Text( JsonNode.Parse( value )["text"] );
         }
 
         return value;

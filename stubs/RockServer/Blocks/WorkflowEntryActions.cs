@@ -116,7 +116,8 @@ public static class WorkflowEntryActions
         {
             var field = f.DeepClone().AsObject();
 
-            field["Value"] = values[( string ) field["Key"]]?.DeepClone() ?? field["Value"]?.DeepClone();
+            // An attribute with no value yet has its default value, an empty one unless the seed gives one.
+            field["Value"] = values[( string ) field["Key"]]?.DeepClone() ?? field["Value"]?.DeepClone() ?? string.Empty;
             field["ConfigurationValues"] ??= new JsonObject();
 
             return ( JsonNode ) field;

@@ -1371,10 +1371,9 @@ namespace IxroVo.Utilities.CheckIn
                 return await session.WithNextScreenFromScheduleSelectAsync();
             }
 
-            var abilityLevels = GetAvailableAbilityLevels();
-            // CurrentAttendeeId is not set by person selection alone, so in individual mode this
-            // throws unless an attendee was chosen earlier.
-            var individualSession = new CheckInSession( this );
+            // The person chosen becomes the current attendee, with their opportunities loaded.
+            var individualSession = await WithNextAttendeeAsync();
+            var abilityLevels = individualSession.GetAvailableAbilityLevels();
 
             if ( individualSession.CurrentAttendeeId.IsNullOrWhiteSpace() )
             {
