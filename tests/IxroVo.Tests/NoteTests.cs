@@ -36,9 +36,8 @@ namespace IxroVo.Tests
 
             _app.TapNear( "Ideas for the harvest supper", "pencil-alt" );
             _app.TypeInto( "editor", "Ideas for the harvest supper: soup and bread." );
-            _app.Tap( "[ Done ]" );
 
-            Assert.Contains( "Ideas for the harvest supper: soup and bread.", _app.Open( MyNotesPage ) );
+            Assert.Matches( @"Personal Note: personal\s+Ideas for the harvest supper: soup and bread\.", _app.Tap( "[ Done ]" ) );
         }
 
         [Fact]
@@ -51,9 +50,8 @@ namespace IxroVo.Tests
             _app.TypeInto( "Search individuals", "Ruth" );
             _app.Tap( "icon: circle" );
             _app.Select( "Note Type", "Pastoral Note" );
-            _app.Tap( "[ Done ]" );
 
-            Assert.Contains( "Pastoral Note: Ruth Okafor", _app.Open( MyNotesPage ) );
+            Assert.Contains( "Pastoral Note: Ruth Okafor", _app.Tap( "[ Done ]" ) );
         }
 
         [Fact]

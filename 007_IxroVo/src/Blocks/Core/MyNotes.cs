@@ -1346,10 +1346,14 @@ namespace IxroVo.Blocks.Core
             };
             var result = await InvokeBlockActionAsync( "UpdateNote", payload );
 
-            // On failure the sheet still closes, and the list is not refreshed on success either.
+            // On failure the sheet still closes; on success the edited note is reloaded into the list.
             if ( !result.IsSuccess )
             {
                 await ToastHelper.ShowToastAsync( "Failed to update note.", ToastHelper.ToastDuration.Short );
+            }
+            else
+            {
+                await UpdateSingleNote( noteGuid );
             }
 
             await CoverSheetHelper.DismissClosestCoverSheetAsync( editNoteView );
@@ -1879,6 +1883,10 @@ namespace IxroVo.Blocks.Core
             if ( !result.IsSuccess )
             {
                 await ToastHelper.ShowToastAsync( "Failed to link note to person.", ToastHelper.ToastDuration.Short );
+            }
+            else
+            {
+                await UpdateSingleNote( item.Guid );
             }
 
             await CoverSheetHelper.DismissClosestCoverSheetAsync( layout );
