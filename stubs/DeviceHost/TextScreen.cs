@@ -398,6 +398,10 @@ namespace IxroVo.DeviceHost
                     Line( indent, $"progress: {progress.Progress:P0}" );
                     return;
 
+                case IxroVo.Cms.MediaProgressBar bar:
+                    Line( indent, $"progress: {bar.Position} of {bar.Duration}" );
+                    return;
+
                 case IxroVo.Cms.Image picture:
                     Line( indent, $"image: {( picture.Source?.StartsWith( "data:" ) == true ? "(data)" : picture.Source )}" );
                     return;

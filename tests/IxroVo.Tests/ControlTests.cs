@@ -7,7 +7,7 @@ namespace IxroVo.Tests
 {
     /// <summary>
     /// The content controls server XAML names: text and rich content, images on a SkiaSharp
-    /// surface, QR code, avatar, following icon, cards, layouts and items, form fields with their
+    /// surface, QR code, avatar, following icon, cards, layouts and items, a context menu, an interaction, form fields with their
     /// validation, the file and photo pickers of the File and Image fields, and the media player with its watch
     /// interaction.
     /// </summary>
@@ -44,6 +44,12 @@ namespace IxroVo.Tests
             Assert.Contains( "Youth Retreat", screen );
             Assert.Contains( "Right column", screen );
             Assert.Contains( "Item Beta", screen );
+            Assert.Contains( "Choir Night", screen );
+
+            Assert.Contains( "[ Say Hello ]", _app.Tap( "[ Options ]" ) );
+            _app.Tap( "[ Cancel ]" );
+            _app.Open( ControlsPage );
+            Assert.Contains( "\"Summary\":\"Viewed the controls\"", CommandTests.ServerData( _app, "Interactions" ).ToJsonString() );
         }
 
         [Fact]

@@ -107,16 +107,15 @@ namespace IxroVo.Cms
         }
 
         /// <summary>
-        /// Called when a property has changed on this control.
+        /// Called when the handler of this control has changed.
         /// </summary>
-        /// <param name="propertyName">The name of the property that was changed.</param>
-        protected override void OnPropertyChanged( [CallerMemberName] string propertyName = null )
+        protected override void OnHandlerChanged()
         {
-            base.OnPropertyChanged( propertyName );
+            base.OnHandlerChanged();
 
             // This is the last property being rendered since the XAML describes content
             // before all the properties. So trigger the reporting of the data once.
-            if ( propertyName == nameof( Handler ) )
+            if ( Handler != null )
             {
                 // Runs off the UI thread so saving does not block rendering; the renderer can
                 // change more than once, which the posted flag guards against.

@@ -13,14 +13,32 @@ namespace IxroVo.Cms
         public static readonly BindableProperty IsVisibleProperty = BindableProperty.Create( nameof( IsVisible ), typeof( bool ), typeof( MenuAction ), true );
 
         /// <summary>
+        /// The backing property for <see cref="Command"/>, so server XAML can bind it.
+        /// </summary>
+        public static readonly BindableProperty CommandProperty = BindableProperty.Create( nameof( Command ), typeof( ICommand ), typeof( MenuAction ) );
+
+        /// <summary>
+        /// The backing property for <see cref="CommandParameter"/>.
+        /// </summary>
+        public static readonly BindableProperty CommandParameterProperty = BindableProperty.Create( nameof( CommandParameter ), typeof( object ), typeof( MenuAction ) );
+
+        /// <summary>
         /// Gets or sets the command run when the action is chosen.
         /// </summary>
-        public ICommand Command { get; set; }
+        public ICommand Command
+        {
+            get => ( ICommand ) GetValue( CommandProperty );
+            set => SetValue( CommandProperty, value );
+        }
 
         /// <summary>
         /// Gets or sets the parameter passed to <see cref="Command"/>.
         /// </summary>
-        public object CommandParameter { get; set; }
+        public object CommandParameter
+        {
+            get => GetValue( CommandParameterProperty );
+            set => SetValue( CommandParameterProperty, value );
+        }
 
         /// <summary>
         /// Gets or sets the name of the system icon shown on platforms that have one.
