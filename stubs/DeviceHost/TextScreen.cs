@@ -655,6 +655,17 @@ namespace IxroVo.DeviceHost
                 handler.SetMauiContext( _context );
                 handler.SetVirtualView( visual );
                 _attached++;
+
+                if ( visual is ScrollView scrollView )
+                {
+                    // The phone scrolls to the asked position, then tells the scroll view it has finished.
+                    scrollView.ScrollToRequested += ( s, e ) => scrollView.Dispatcher.Dispatch( () =>
+                    {
+                        var point = e.Mode == ScrollToMode.Element ? scrollView.GetScrollPositionForElement( ( VisualElement ) e.Element, e.Position ) : new Point( e.ScrollX, e.ScrollY );
+                        scrollView.SetScrolledPosition( point.X, point.Y );
+                        scrollView.SendScrollFinished();
+                    } );
+                }
             }
         }
 

@@ -55,6 +55,9 @@ namespace IxroVo.Tests
             _app.Open( CommandsPage );
 
             _app.Tap( "[ Set Campus ]" );
+            _app.Tap( "[ Reload ]" );
+            Thread.Sleep( 300 );
+            Assert.Contains( "Campus context: d512653e-4579-4167-a734-e1b88877457b", _app.Run( "show" ) );
             Assert.Contains( "Campus: d512653e-4579-4167-a734-e1b88877457b", _app.Open( LavaPage ) );
             _app.Open( CommandsPage );
             _app.Tap( "[ Clear Campus ]" );
@@ -63,6 +66,10 @@ namespace IxroVo.Tests
             Assert.Contains( "Color: Blue", _app.Tap( "[ Set Color ]" ) );
             _app.Tap( "[ Prefer Dark ]" );
             Assert.Equal( "dark", AppState.Current.AppValues["user-preference-theme"] );
+            _app.Tap( "[ Clear Preferences ]" );
+            Assert.False( AppState.Current.AppValues.ContainsKey( "user-preference-theme" ) );
+            Assert.Contains( "All done", _app.Tap( "[ Aggregate ]" ) );
+            Assert.Contains( "Color: Green", _app.Run( "back" ) );
             Assert.Contains( "entry \"Note\": Filled in", _app.Tap( "[ Fill Note ]" ) );
             Assert.Contains( "Greeting: Hello", _app.Tap( "[ Page Event ]" ) );
 
@@ -70,6 +77,8 @@ namespace IxroVo.Tests
             Assert.True( DeviceDispatcherInvoke( () => FindEntry( "Note" ).IsFocused ) );
             _app.Tap( "[ Copy ]" );
             Assert.Equal( "Copied text", Clipboard.Default.GetTextAsync().Result );
+            _app.Tap( "[ Scroll ]" );
+            Assert.True( DeviceDispatcherInvoke( () => FindButton( "Scroll" ).IsEnabled ), "the scroll finished" );
         }
 
         [Fact]
@@ -89,6 +98,11 @@ namespace IxroVo.Tests
             Assert.Contains( ">> settings:", printed );
             Assert.Contains( ">> browser: https://church.example/pass.pkpass", printed );
             Assert.Contains( ">> haptics: Click", printed );
+
+            Assert.Contains( "you didn't allow push notifications", _app.Tap( "[ Push Notifications ]" ) );
+            _app.Tap( "[ OK ]" );
+            Assert.Contains( ">> calendar: Picnic 2030-06-01 12:00 to 2030-06-01 14:00 at Park", Printed( "[ Calendar ]" ) );
+            _app.Tap( "[ OK ]" );
         }
 
         [Fact]
@@ -184,6 +198,13 @@ namespace IxroVo.Tests
             var page = ( ContentPage ) AppState.Current.GetCurrentPage();
 
             return page.GetVisualTreeDescendants().OfType<Entry>().First( e => e.Placeholder == placeholder );
+        }
+
+        private Button FindButton( string text )
+        {
+            var page = ( ContentPage ) AppState.Current.GetCurrentPage();
+
+            return page.GetVisualTreeDescendants().OfType<Button>().First( b => b.Text == text );
         }
 
         private static T DeviceDispatcherInvoke<T>( Func<T> action )
