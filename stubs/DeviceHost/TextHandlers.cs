@@ -2,9 +2,7 @@
 // view, so the app's elements get a Handler and a MauiContext, and navigation completes, as on the phone;
 // and the note editor's handler, standing in for the phone's (Handlers/NoteEditorHandler.cs).
 
-using System.Net;
 using System.Reflection;
-using System.Text;
 using Microsoft.Maui.Handlers;
 using IxroVo.UI.Views;
 using IxroVo.Utilities;
@@ -105,7 +103,7 @@ namespace IxroVo.DeviceHost
         /// </summary>
         private void MapText()
         {
-            if ( VirtualView.Text == Html() )
+            if ( VirtualView.Text == new NoteHelper().GetMentionHtml( _text, _mentions ) )
             {
                 return;
             }
@@ -140,26 +138,8 @@ namespace IxroVo.DeviceHost
             _mentions.Add( new MentionReference { Location = _mentionStart, Length = mention.Name.Length + 1, Identifier = mention.Identifier, Name = mention.Name } );
             _mentionStart = -1;
 
-            VirtualView.SetValueFromRenderer( Editor.TextProperty, Html() );
+            VirtualView.SetValueFromRenderer( Editor.TextProperty, new NoteHelper().GetMentionHtml( _text, _mentions ) );
             VirtualView.ClearMentions();
-        }
-
-        /// <summary>
-        /// The note's HTML: its text, each mention as the app reads it (<see cref="NoteHelper.ParseNoteHtml"/>).
-        /// </summary>
-        private string Html()
-        {
-            var html = new StringBuilder();
-            var end = 0;
-
-            foreach ( var mention in _mentions.OrderBy( m => m.Location ) )
-            {
-                html.Append( WebUtility.HtmlEncode( _text[end..mention.Location] ) )
-                    .Append( $"<span class=\"mention\" data-identifier=\"{WebUtility.HtmlEncode( mention.Identifier )}\">{WebUtility.HtmlEncode( _text.Substring( mention.Location, mention.Length ) )}</span>" );
-                end = mention.Location + mention.Length;
-            }
-
-            return html.Append( WebUtility.HtmlEncode( _text[end..] ) ).ToString();
         }
     }
 }

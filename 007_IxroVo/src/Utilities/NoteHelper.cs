@@ -1,3 +1,4 @@
+using System.Net;
 using System.Text;
 using AngleSharp;
 using AngleSharp.Dom;
@@ -28,6 +29,27 @@ namespace IxroVo.Utilities
             AppendNode( body, text, mentions );
 
             return (text.ToString().TrimEnd( '\n' ), mentions);
+        }
+
+        /// <summary>
+        /// Gets the HTML of a note from its plain text and the mentions in it, the reverse of <see cref="ParseNoteHtml"/>.
+        /// </summary>
+        /// <param name="text">The plain text of the note.</param>
+        /// <param name="mentions">The mentions by position in the text.</param>
+        /// <returns>The text, HTML encoded, with each mention as a mention span.</returns>
+        public string GetMentionHtml( string text, List<MentionReference> mentions )
+        {
+            var html = new StringBuilder();
+            var end = 0;
+
+            foreach ( var mention in mentions.OrderBy( m => m.Location ) )
+            {
+                html.Append( WebUtility.HtmlEncode( text[end..mention.Location] ) )
+                    .Append( $"<span class=\"mention\" data-identifier=\"{WebUtility.HtmlEncode( mention.Identifier )}\">{WebUtility.HtmlEncode( text.Substring( mention.Location, mention.Length ) )}</span>" );
+                end = mention.Location + mention.Length;
+            }
+
+            return html.Append( WebUtility.HtmlEncode( text[end..] ) ).ToString();
         }
 
         private static void AppendNode( INode node, StringBuilder text, List<MentionReference> mentions )
