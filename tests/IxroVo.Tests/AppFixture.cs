@@ -160,6 +160,17 @@ namespace IxroVo.Tests
         }
 
         /// <summary>
+        /// Signs in as one of the seed's people (password "NAME-pass"), unless that person is signed in already.
+        /// </summary>
+        public void SignInAs( string userName )
+        {
+            if ( AppState.Current.CurrentPerson?.Email != $"{userName}@example.org" )
+            {
+                SignIn( userName, $"{userName}-pass" );
+            }
+        }
+
+        /// <summary>
         /// The number of the first item whose line holds the text, or (for a label) of the first item after it.
         /// </summary>
         private int Number( string text, bool after = false )

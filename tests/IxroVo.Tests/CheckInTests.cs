@@ -20,7 +20,7 @@ namespace IxroVo.Tests
         [Fact]
         public void CheckInChecksTheChildrenIn()
         {
-            SignIn( "anna" );
+            _app.SignInAs( "anna" );
             _app.Open( CheckInPage );
             _app.Tap( "[ Check-in 3 people ]" );
             _app.Tap( "Sunday 9:00 AM" );
@@ -37,7 +37,7 @@ namespace IxroVo.Tests
         [Fact]
         public void CheckInOffersOnlyLocationsWithRoomLeft()
         {
-            SignIn( "anna" );
+            _app.SignInAs( "anna" );
             _app.Open( CheckInPage );
             Array.ForEach( new[] { "Lena Berg", "Noah Berg", "Maja Berg", "Anna Berg", "Erik Berg" }, p => _app.Tap( p ) );
             _app.Tap( "[ Check-in 2 people ]" );
@@ -48,7 +48,7 @@ namespace IxroVo.Tests
             Assert.Contains( "Erik Berg: Greeting Team, Side Entrance, Sunday 11:00 AM", _app.Tap( "[ Side Entrance ]" ) );
 
             // Paul's family is Paul alone, so he is chosen without asking.
-            SignIn( "paul" );
+            _app.SignInAs( "paul" );
             _app.Open( CheckInPage );
             _app.Tap( "Sunday 11:00 AM" );
             _app.Tap( "[ Next ]" );
@@ -61,7 +61,7 @@ namespace IxroVo.Tests
         [Fact]
         public void CheckInWithNobodyChosenStaysOnThePeople()
         {
-            SignIn( "anna" );
+            _app.SignInAs( "anna" );
             _app.Open( CheckInPage );
             Array.ForEach( new[] { "Lena Berg", "Noah Berg", "Maja Berg" }, p => _app.Tap( p ) );
 
@@ -71,7 +71,7 @@ namespace IxroVo.Tests
         [Fact]
         public void IndividualCheckInChecksTheTappedPersonIn()
         {
-            SignIn( "anna" );
+            _app.SignInAs( "anna" );
             _app.Open( IndividualCheckInPage );
 
             // Tapping a person starts their check-in alone; then come area, group, location and time.
@@ -87,7 +87,7 @@ namespace IxroVo.Tests
         [Fact]
         public void AddPersonAddsAFamilyMember()
         {
-            SignIn( "anna" );
+            _app.SignInAs( "anna" );
             _app.Open( CheckInPage );
             _app.Tap( "[  ]" );
             _app.Tap( "[ Immediate Family ]" );
@@ -98,14 +98,6 @@ namespace IxroVo.Tests
 
             // Not chosen: an adult is not checked in by default.
             Assert.Matches( "icon: circle / .*Oskar Berg", _app.Tap( "[ Done ]" ) );
-        }
-
-        private void SignIn( string user )
-        {
-            if ( AppState.Current.CurrentPerson?.Email != $"{user}@example.org" )
-            {
-                _app.SignIn( user, $"{user}-pass" );
-            }
         }
     }
 }

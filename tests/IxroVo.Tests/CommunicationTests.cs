@@ -29,7 +29,7 @@ namespace IxroVo.Tests
         [Fact]
         public void EmailIsSentToTheRecipients()
         {
-            SignIn( "paul" );
+            _app.SignInAs( "paul" );
             var recipients = Regex.Match( _app.Open( EntryPage ), @"(\d+) Recipients" ).Groups[1].Value;
             _app.Type( "Subject", "Picnic" );
             _app.Type( "Message", "Join us for the picnic on Saturday." );
@@ -41,7 +41,7 @@ namespace IxroVo.Tests
         [Fact]
         public void TextIsSentFromTheChosenNumber()
         {
-            SignIn( "paul" );
+            _app.SignInAs( "paul" );
             _app.Open( EntryPage );
             _app.Tap( "[ Text ]" );
             _app.Select( "From", "Youth Ministry (555) 000-0002" );
@@ -54,7 +54,7 @@ namespace IxroVo.Tests
         [Fact]
         public void EmptyMessageIsNotSent()
         {
-            SignIn( "paul" );
+            _app.SignInAs( "paul" );
             _app.Open( EntryPage );
             var screen = _app.Tap( "[ Send ]" );
 
@@ -66,7 +66,7 @@ namespace IxroVo.Tests
         [Fact]
         public void RemovedRecipientIsLeftOut()
         {
-            SignIn( "paul" );
+            _app.SignInAs( "paul" );
             var count = int.Parse( Regex.Match( _app.Open( EntryPage ), @"(\d+) Recipients" ).Groups[1].Value );
             _app.Tap( "Recipients / icon: chevron-right" );
             var screen = _app.Tap( "swipe: icon: trash-alt" );
@@ -80,7 +80,7 @@ namespace IxroVo.Tests
         [Fact]
         public void SubscriptionAndPreferenceAreSaved()
         {
-            SignIn( "anna" );
+            _app.SignInAs( "anna" );
             _app.Open( ListsPage );
             _app.Tap( "Volunteer Updates" );
             _app.Open( ListsPage );
@@ -94,7 +94,7 @@ namespace IxroVo.Tests
         [Fact]
         public void ConversationListSwitchesNumbers()
         {
-            SignIn( "paul" );
+            _app.SignInAs( "paul" );
             var screen = _app.Open( ConversationsPage );
 
             Assert.Contains( "Church Office / icon: chevron-down", screen );
@@ -112,7 +112,7 @@ namespace IxroVo.Tests
         [Fact]
         public void NewMessageStartsAConversationWithThePersonFound()
         {
-            SignIn( "paul" );
+            _app.SignInAs( "paul" );
             _app.Open( ConversationsPage );
             _app.Tap( "icon: plus" );
             _app.Type( "icon: search", "Anna" );
@@ -125,7 +125,7 @@ namespace IxroVo.Tests
         [Fact]
         public void MessageIsSentWithASnippet()
         {
-            SignIn( "paul" );
+            _app.SignInAs( "paul" );
             _app.Open( ErikConversationPage );
             _app.Tap( "icon: sticky-note" );
             _app.Tap( "{{ Person.NickName }}, thanks" );
@@ -137,7 +137,7 @@ namespace IxroVo.Tests
         [Fact]
         public void PhotoIsSentAsAnAttachment()
         {
-            SignIn( "paul" );
+            _app.SignInAs( "paul" );
             _app.Open( ErikConversationPage );
             ProfileTests.PickPhoto( _app, SkiaSharp.SKColors.Yellow, () => _app.Tap( "icon: camera" ) );
 
@@ -150,7 +150,7 @@ namespace IxroVo.Tests
         [Fact]
         public void IncomingTextShowsInTheOpenConversation()
         {
-            SignIn( "paul" );
+            _app.SignInAs( "paul" );
             _app.Open( ErikConversationPage );
 
             using var client = new HttpClient();
@@ -170,7 +170,7 @@ namespace IxroVo.Tests
         [Fact]
         public void ScrollingUpLoadsOlderMessages()
         {
-            SignIn( "paul" );
+            _app.SignInAs( "paul" );
             Assert.DoesNotContain( "Hello, is this the church office?", _app.Open( ErikConversationPage ) );
 
             var screen = _app.Run( "scroll up" );
@@ -182,7 +182,7 @@ namespace IxroVo.Tests
         [Fact]
         public void OpenedMessageIsShownAndDeletedWhenRead()
         {
-            SignIn( "paul" );
+            _app.SignInAs( "paul" );
             _app.Open( NotificationsPage );
             var screen = _app.Tap( "Service time" );
 
@@ -195,7 +195,7 @@ namespace IxroVo.Tests
         [Fact]
         public void MarkAllReadMarksTheUnreadMessages()
         {
-            SignIn( "anna" );
+            _app.SignInAs( "anna" );
             Assert.Contains( "fa-bell-slash", _app.Open( NotificationsPage ) );
 
             _app.Tap( "[  ]" );
@@ -203,17 +203,6 @@ namespace IxroVo.Tests
             _app.Tap( "[ Yes ]" );
 
             Assert.DoesNotContain( "fa-bell-slash", _app.Open( NotificationsPage ) );
-        }
-
-        /// <summary>
-        /// Signs in as the person (user name = first name in lower case, password = name-pass) unless they are signed in.
-        /// </summary>
-        private void SignIn( string userName )
-        {
-            if ( AppState.Current.CurrentPerson?.FirstName.ToLower() != userName )
-            {
-                _app.SignIn( userName, $"{userName}-pass" );
-            }
         }
 
         /// <summary>

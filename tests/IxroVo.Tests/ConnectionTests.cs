@@ -21,11 +21,7 @@ namespace IxroVo.Tests
         public ConnectionTests( AppFixture app )
         {
             _app = app;
-
-            if ( AppState.Current.CurrentPerson?.FirstName != "Paul" )
-            {
-                _app.SignIn( "paul", "paul-pass" );
-            }
+            _app.SignInAs( "paul" );
         }
 
         [Fact]

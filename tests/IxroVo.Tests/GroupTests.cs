@@ -60,7 +60,7 @@ namespace IxroVo.Tests
         [Fact]
         public void RegistrationAddsThePersonAndChosenFamily()
         {
-            SignIn( "anna" );
+            _app.SignInAs( "anna" );
             _app.Open( $"{RegistrationPage}?GroupGuid={YoungFamilies}" );
             _app.Tap( "Lily Berg" );
 
@@ -73,7 +73,7 @@ namespace IxroVo.Tests
         [Fact]
         public void RegistrationCatchesAMissingEmailAndTooManyPeople()
         {
-            SignIn( "anna" );
+            _app.SignInAs( "anna" );
             _app.Open( $"{RegistrationPage}?GroupGuid={MensPrayer}" );
             _app.Type( "Email", string.Empty );
 
@@ -88,7 +88,7 @@ namespace IxroVo.Tests
         [Fact]
         public void MemberListAppliesTheFilters()
         {
-            SignIn( "paul" );
+            _app.SignInAs( "paul" );
             var screen = _app.Open( $"{MembersPage}?GroupGuid={BibleStudy}" );
 
             Assert.Contains( "Ruth Okafor", screen );
@@ -111,7 +111,7 @@ namespace IxroVo.Tests
         [Fact]
         public void MemberViewShowsTheMember()
         {
-            SignIn( "paul" );
+            _app.SignInAs( "paul" );
             var screen = _app.Open( $"{MemberPage}?GroupMemberGuid=131496da-5196-4e11-8b92-46c9b6996179" );
 
             Assert.Contains( "Member in Tuesday Bible Study (Active)", screen );
@@ -121,7 +121,7 @@ namespace IxroVo.Tests
         [Fact]
         public void MemberEditSavesAndRemovesTheMember()
         {
-            SignIn( "paul" );
+            _app.SignInAs( "paul" );
             _app.Open( $"{MemberPage}?GroupMemberGuid=b29d460e-fb8f-4bbd-92a4-b619b7f24345" );
             _app.Tap( "[ Edit ]" );
             _app.Select( "Role", "Leader" );
@@ -142,7 +142,7 @@ namespace IxroVo.Tests
         [Fact]
         public void MemberEditCatchesAMissingRequiredAttribute()
         {
-            SignIn( "paul" );
+            _app.SignInAs( "paul" );
             _app.Open( $"{MemberEditPage}?GroupMemberGuid=131496da-5196-4e11-8b92-46c9b6996179" );
             _app.Type( "Emergency Contact", string.Empty );
 
@@ -152,23 +152,12 @@ namespace IxroVo.Tests
         [Fact]
         public void FamilyMembersListsThePersonsFamily()
         {
-            SignIn( "anna" );
+            _app.SignInAs( "anna" );
             var screen = _app.Open( "48ebab97-14a4-45fc-b11f-dc2980890ef3" );
 
             Assert.Contains( "Berg Family", screen );
             Assert.Contains( "Erik Berg (Adult)", screen );
             Assert.Contains( "Lily Berg (Child)", screen );
-        }
-
-        /// <summary>
-        /// Signs in as the seed's person (anna or paul) unless they are signed in already.
-        /// </summary>
-        private void SignIn( string user )
-        {
-            if ( AppState.Current.CurrentPerson?.Email != $"{user}@example.org" )
-            {
-                _app.SignIn( user, $"{user}-pass" );
-            }
         }
     }
 }

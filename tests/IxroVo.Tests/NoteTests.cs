@@ -28,7 +28,7 @@ namespace IxroVo.Tests
         [Fact]
         public void MyNotesShowsOwnNotesAndSavesAnEdit()
         {
-            SignIn( "anna" );
+            _app.SignInAs( "anna" );
             var screen = _app.Open( MyNotesPage );
 
             Assert.Contains( "Pastoral Note: Erik Berg", screen );
@@ -43,7 +43,7 @@ namespace IxroVo.Tests
         [Fact]
         public void MyNotesLinksANoteToAPersonPickedInTheSheet()
         {
-            SignIn( "anna" );
+            _app.SignInAs( "anna" );
             _app.Open( MyNotesPage );
             _app.TapNear( "Book the hall", "fa fa-user" );
             _app.Tap( "person: Select Individual" );
@@ -57,7 +57,7 @@ namespace IxroVo.Tests
         [Fact]
         public void NotesAddsAReplyToANote()
         {
-            SignIn( "anna" );
+            _app.SignInAs( "anna" );
             _app.Open( $"{PersonNotesPage}?PersonGuid={Erik}" );
             _app.Tap( "Erik asked for prayer" );
             _app.Tap( "icon: plus" );
@@ -73,7 +73,7 @@ namespace IxroVo.Tests
         [Fact]
         public void MentionTypedInANoteIsSavedWithIt()
         {
-            SignIn( "anna" );
+            _app.SignInAs( "anna" );
             _app.Open( $"{PersonNotesPage}?PersonGuid={Erik}" );
             _app.Tap( "icon: plus" );
             _app.Select( "Note Type", "Pastoral Note" );
@@ -89,7 +89,7 @@ namespace IxroVo.Tests
         [Fact]
         public void NotesTemplateShowsTheNotesAboutThePerson()
         {
-            SignIn( "anna" );
+            _app.SignInAs( "anna" );
             var screen = _app.Open( $"{TemplateNotesPage}?PersonGuid={Ruth}" );
 
             Assert.Contains( "Ruth is new here; invite her to the Young Adults group.", screen );
@@ -99,7 +99,7 @@ namespace IxroVo.Tests
         [Fact]
         public void QuickNoteSavesANoteAboutThePerson()
         {
-            SignIn( "anna" );
+            _app.SignInAs( "anna" );
             var screen = _app.Open( $"{QuickNotePage}?PersonGuid={Ruth}" );
 
             // Without text there is nothing to send.
@@ -109,14 +109,6 @@ namespace IxroVo.Tests
             _app.Tap( "icon: arrow-up" );
 
             Assert.Contains( "Ruth asked about the choir.", _app.Open( $"{TemplateNotesPage}?PersonGuid={Ruth}" ) );
-        }
-
-        private void SignIn( string user )
-        {
-            if ( AppState.Current.CurrentPerson?.Email != $"{user}@example.org" )
-            {
-                _app.SignIn( user, $"{user}-pass" );
-            }
         }
     }
 }

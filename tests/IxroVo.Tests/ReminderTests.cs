@@ -28,7 +28,7 @@ namespace IxroVo.Tests
         [Fact]
         public void DashboardCountsThePersonsRemindersAndListsThem()
         {
-            SignIn( "paul" );
+            _app.SignInAs( "paul" );
             var screen = _app.Open( DashboardPage );
 
             Assert.Contains( "icon: bell / 0 / Due", screen );
@@ -42,7 +42,7 @@ namespace IxroVo.Tests
         [Fact]
         public void ListCompletesAndDeletesReminders()
         {
-            SignIn( "anna" );
+            _app.SignInAs( "anna" );
             _app.Open( ListPage );
             _app.TapNear( "Ask how the interview went.", "icon: circle", true );
             _app.TapNear( "Thank Paul for leading worship.", "trash-alt" );
@@ -56,7 +56,7 @@ namespace IxroVo.Tests
         [Fact]
         public void EditRequiresADateAndSavesTheReminder()
         {
-            SignIn( "anna" );
+            _app.SignInAs( "anna" );
             _app.Open( $"{EditPage}?EntityTypeGuid={PersonAliasEntityType}&EntityGuid={ErikAlias}" );
 
             Assert.Contains( "Reminder Date is required.", _app.Tap( "[ Save ]" ) );
@@ -72,7 +72,7 @@ namespace IxroVo.Tests
         [Fact]
         public void EditInASheetFromANoteRemindsOfAPickedPerson()
         {
-            SignIn( "anna" );
+            _app.SignInAs( "anna" );
             _app.Open( MyNotesPage );
             _app.TapNear( "Call the youth leaders", "fa fa-bell" );
             _app.Tap( "[ Choose Person ]" );
@@ -82,14 +82,6 @@ namespace IxroVo.Tests
 
             Assert.Contains( "Reminder Note: Call the youth leaders about the retreat.", _app.Tap( "[ Save ]" ) );
             Assert.Contains( "Call the youth leaders about the retreat.", _app.Open( ListPage ) );
-        }
-
-        private void SignIn( string user )
-        {
-            if ( AppState.Current.CurrentPerson?.Email != $"{user}@example.org" )
-            {
-                _app.SignIn( user, $"{user}-pass" );
-            }
         }
     }
 }

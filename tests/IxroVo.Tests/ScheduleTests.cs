@@ -26,7 +26,7 @@ namespace IxroVo.Tests
         [Fact]
         public void ToolboxConfirmsDeclinesWithAReasonAndSetsPending()
         {
-            SignIn( "anna" );
+            _app.SignInAs( "anna" );
             _app.Open( ToolboxPage );
 
             Assert.DoesNotContain( "  Pending", _app.Tap( "[ Accept ]" ) );
@@ -43,7 +43,7 @@ namespace IxroVo.Tests
         public void SignUpSchedulesThePersonForAnOpenTime()
         {
             var day = Sunday( 0 );
-            SignIn( "anna" );
+            _app.SignInAs( "anna" );
             _app.Open( SignUpPage );
             _app.Tap( "[ Tech Team ]" );
 
@@ -56,13 +56,13 @@ namespace IxroVo.Tests
         public void SignUpNoLongerOffersATimeFilledToItsMaximum()
         {
             var day = Sunday( 1 ).ToString( "dddd, MMMM d, yyyy", CultureInfo.InvariantCulture );
-            SignIn( "paul" );
+            _app.SignInAs( "paul" );
             _app.Open( SignUpPage );
             _app.Tap( "[ Tech Team ]" );
             _app.Tap( day );
             CloseToast();
 
-            SignIn( "anna" );
+            _app.SignInAs( "anna" );
             _app.Open( SignUpPage );
 
             Assert.DoesNotContain( day, _app.Tap( "[ Tech Team ]" ) );
@@ -71,7 +71,7 @@ namespace IxroVo.Tests
         [Fact]
         public void PreferencesSaveTheReminderAndAnAssignment()
         {
-            SignIn( "anna" );
+            _app.SignInAs( "anna" );
             _app.Open( PreferencePage );
             _app.Tap( "[ Greeters ]" );
             _app.Select( "Send Reminders", "4 days before" );
@@ -90,7 +90,7 @@ namespace IxroVo.Tests
         public void UnavailabilityIsAddedForAFamilyMemberAndDeleted()
         {
             var start = DateTime.Today.AddDays( 60 );
-            SignIn( "anna" );
+            _app.SignInAs( "anna" );
             _app.Open( UnavailabilityPage );
             _app.Tap( "[ Add unavailability ]" );
             _app.Type( "Start Date", start.ToString( "yyyy-MM-dd" ) );
@@ -126,17 +126,6 @@ namespace IxroVo.Tests
             var day = DateTime.Today.AddDays( ( 7 - ( int ) DateTime.Today.DayOfWeek ) % 7 );
 
             return ( day.AddHours( 11 ) <= DateTime.Now ? day.AddDays( 7 ) : day ).AddDays( 7 * index );
-        }
-
-        /// <summary>
-        /// Signs in as the seed's person (anna or paul) unless they are signed in already.
-        /// </summary>
-        private void SignIn( string user )
-        {
-            if ( AppState.Current.CurrentPerson?.Email != $"{user}@example.org" )
-            {
-                _app.SignIn( user, $"{user}-pass" );
-            }
         }
     }
 }
