@@ -64,7 +64,7 @@ namespace IxroVo.Blocks
             {
                 // A missing or non-numeric CacheDuration attribute is converted by AsInteger, and
                 // a zero result gives a zero-length cache window; for example "30" keeps the
-                // fetched items for thirty seconds under the "Items" key.
+                // fetched items for thirty seconds, each page under its own "Items-{page}" key.
                 var cacheTimeSpan = TimeSpan.FromSeconds( GetAttributeValue( "CacheDuration" ).AsInteger() );
                 // The fetch delegate runs only when no cached value is available within the
                 // window, so a cached list can be shown without calling GetItems.

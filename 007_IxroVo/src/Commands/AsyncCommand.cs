@@ -202,7 +202,7 @@ namespace IxroVo.Commands
         /// <summary>
         /// Raises the can execute changed event.
         /// </summary>
-        protected void RaiseCanExecuteChanged()
+        public void RaiseCanExecuteChanged()
         {
             _weakEventManager.HandleEvent( this, EventArgs.Empty, nameof( CanExecuteChanged ) );
         }

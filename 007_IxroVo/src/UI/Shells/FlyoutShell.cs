@@ -418,10 +418,9 @@ namespace IxroVo.UI.Shells
             }
             else
             {
-                // For Show and Push, pages at index 1 are removed until the stack is two pages
-                // long. For example, [root, A, B, C] becomes [root, C], so only the root and the
-                // new page remain.
-                while ( navigationPage.Navigation.NavigationStack.Count >= ( mode == NavigateMode.Replace ? 10 : 3 ) )
+                // Pages at index 1 are removed until Push leaves at most nine pages and Show two.
+                // For example, Show turns [root, A, B, C] into [root, C].
+                while ( navigationPage.Navigation.NavigationStack.Count >= ( mode == NavigateMode.Push ? 10 : 3 ) )
                 {
                     // The title view is cleared before removal so the removed page lets go of its
                     // toolbar view.

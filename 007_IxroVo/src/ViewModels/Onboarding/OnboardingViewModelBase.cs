@@ -50,7 +50,11 @@ namespace IxroVo.ViewModels.Onboarding
         public bool IsNextButtonEnabled
         {
             get => GetValue<bool>();
-            set => SetValue( value );
+            set
+            {
+                SetValue( value );
+                ( NextScreenCommand as AsyncCommand )?.RaiseCanExecuteChanged();
+            }
         }
 
         /// <summary>
@@ -81,7 +85,7 @@ namespace IxroVo.ViewModels.Onboarding
         }
 
         /// <summary>
-        /// Gets the command that raises <see cref="NextScreen"/>.
+        /// Gets the command that raises <see cref="NextScreen"/> while <see cref="IsNextButtonEnabled"/> is set.
         /// </summary>
         public ICommand NextScreenCommand { get; }
 
@@ -96,7 +100,8 @@ namespace IxroVo.ViewModels.Onboarding
         protected OnboardingViewModelBase()
         {
             NextButtonText = "Next";
-            NextScreenCommand = new AsyncCommand( () => NextScreen.Raise( this, EventArgs.Empty ) );
+            IsNextButtonEnabled = true;
+            NextScreenCommand = new AsyncCommand( () => NextScreen.Raise( this, EventArgs.Empty ), _ => IsNextButtonEnabled );
             BackScreenCommand = new AsyncCommand( () => BackScreen.Raise( this, EventArgs.Empty ) );
         }
     }
