@@ -49,6 +49,7 @@ namespace IxroVo.Tests
             var screen = _app.Tap( "[ Send ]" );
 
             Assert.Contains( "Your text message has been sent to", screen );
+            Assert.Contains( CommandTests.ServerData( _app, "Communications" ).AsObject(), c => ( string ) c.Value["Message"] == "Picnic on Saturday at noon." && ( string ) c.Value["FromNumber"] == "(555) 000-0002" );
         }
 
         [Fact]

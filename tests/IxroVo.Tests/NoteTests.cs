@@ -84,6 +84,11 @@ namespace IxroVo.Tests
 
             Assert.Contains( "Thank you @Paul Otieno", _app.Tap( "[ Done ]" ) );
             Assert.Contains( CommandTests.ServerData( _app, "NotesAreaStore" )["Notes"].AsArray(), n => ( ( string ) n["Text"] ).StartsWith( "Thank you <span class=\"mention\" data-identifier=\"p11\">@Paul Otieno</span>" ) );
+
+            var myNotes = _app.Open( MyNotesPage );
+
+            Assert.Contains( "Thank you @Paul Otieno", myNotes );
+            Assert.DoesNotContain( "<span", myNotes );
         }
 
         [Fact]
