@@ -113,6 +113,12 @@ namespace IxroVo.Tests
 
                 Assert.Contains( "=== Menu ===", _app.Tap( "(menu)" ) );
                 Assert.Contains( "=== App Features ===", _app.Tap( "App Features" ) );
+
+                // A push keeps the pages below it, so back goes to the page that pushed.
+                _app.Tap( "[ Navigation ]" );
+                _app.Tap( "[ Push Target ]" );
+                _app.Tap( "[ Push Target Again ]" );
+                Assert.Contains( "Opened by push", _app.Run( "back" ) );
             }
             finally
             {
