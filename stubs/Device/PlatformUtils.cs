@@ -136,21 +136,28 @@ namespace IxroVo
         }
 
         /// <summary>
-        /// Asks for push notifications: this device has no push service, so they stay off.
+        /// Asks for push notifications: granted, as a user who allows the OS prompts does.
         /// </summary>
         public Task<bool> RequestPushPermissionAsync()
         {
-            AppState.Current.AppValues["core_NotificationsAreEnabled"] = false;
+            AppState.Current.AppValues["core_NotificationsAreEnabled"] = true;
             AppState.Current.AppValues["core_PushNotificationHasBeenRequested"] = true;
-            return Task.FromResult( false );
+            return Task.FromResult( true );
         }
 
         /// <summary>
-        /// Gets the push token: none without a push service.
+        /// Gets the push token of this phone's push stand-in (the device host): made once per phone
+        /// and kept in the phone's folder.
         /// </summary>
         public Task<string> GetPushTokenAsync()
         {
-            return Task.FromResult<string>( null );
+            var path = Path.Combine( Path.GetDirectoryName( FileSystem.AppDataDirectory ), "push-token" );
+            if ( !File.Exists( path ) )
+            {
+                File.WriteAllText( path, Guid.NewGuid().ToString( "N" ) );
+            }
+
+            return Task.FromResult( File.ReadAllText( path ) );
         }
 
         /// <summary>

@@ -19,6 +19,7 @@ namespace IxroVo.DeviceHost
         private MauiContext _context;
         private HostServices _services;
         private Task _restart = Task.CompletedTask;
+        private PushService _push;
 
         /// <summary>
         /// Creates the host for the settings.
@@ -63,6 +64,7 @@ namespace IxroVo.DeviceHost
                 return true;
             } );
 
+            _push = new PushService( App, Screen );
             AttemptApplicationStart();
             Settle();
         }
@@ -114,10 +116,14 @@ namespace IxroVo.DeviceHost
 
                 return true;
             } );
+
+            // MainActivity.OnStart.
+            _push.Start();
         }
 
         /// <summary>
-        /// Waits until the UI thread and the network are quiet, a restart of the app has ended,
+        /// Waits until the UI thread and the network are quiet for 300 ms (longer than the short delays the app awaits
+        /// before it goes on, e.g. the reload command's 250 ms), a restart of the app has ended,
         /// animations have ended (waiting 3 s at most for them), and every shown element has its handler.
         /// </summary>
         public void Settle( int maxMilliseconds = 30000 )
@@ -133,7 +139,7 @@ namespace IxroVo.DeviceHost
                 {
                     quiet = 0;
                 }
-                else if ( ++quiet >= 4 )
+                else if ( ++quiet >= 6 )
                 {
                     if ( _ui.Invoke( () => Screen.Draw().Attached ) == 0 )
                     {
@@ -155,7 +161,7 @@ namespace IxroVo.DeviceHost
         }
 
         /// <summary>
-        /// Carries out one command line (tap N, type N text, pick N choice, scroll [up], back, link URL, show), lets
+        /// Carries out one command line (tap N, type N text, pick N choice, scroll [up], back, link URL, push, show), lets
         /// the app settle, and returns what the screen shows then (after a message, if any).
         /// </summary>
         public string Command( string line )
@@ -172,19 +178,15 @@ namespace IxroVo.DeviceHost
                 "back" => Screen.Back(),
                 "link" => Link( parts.ElementAtOrDefault( 1 ) ),
                 "resume" => Resume(),
+                "push" => _push.Deliver( line.Trim()[4..] ),
                 "show" or null => null,
-                _ => "commands: tap N | type N text | pick N choice | scroll [up] | back | link URL | resume | show | quit"
+                _ => "commands: tap N | type N text | pick N choice | scroll [up] | back | link URL | resume | push (Title | Message | Key=Value ...) | show | quit"
             } );
 
             if ( verb == "type" && message == null )
             {
                 // A person pauses after typing; the app's "stopped typing" timers (1 s) fire meanwhile.
                 Thread.Sleep( 1500 );
-            }
-            else if ( verb == "link" && message == null )
-            {
-                // The app waits 250 ms before it follows a link, as the phone's link handling settles.
-                Thread.Sleep( 300 );
             }
 
             Settle();

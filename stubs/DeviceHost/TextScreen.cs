@@ -43,6 +43,12 @@ namespace IxroVo.DeviceHost
         public Window Window { get; set; }
 
         /// <summary>
+        /// Gets the notifications in the phone's notification shade, drawn above everything: tapping one takes it
+        /// away and opens it.
+        /// </summary>
+        public List<(string Text, Action Open)> Notifications { get; } = new List<(string Text, Action Open)>();
+
+        /// <summary>
         /// Draws the screen: returns its text and how many elements got a handler now. Call on the UI thread.
         /// </summary>
         public (string Text, int Attached) Draw()
@@ -51,6 +57,7 @@ namespace IxroVo.DeviceHost
             _lists.Clear();
             _text = new StringBuilder();
             _attached = 0;
+            Notifications.ForEach( n => Action( 0, $"notification: {n.Text}", () => { Notifications.Remove( n ); n.Open(); } ) );
 
             if ( _dialogs.Count > 0 )
             {
@@ -61,7 +68,11 @@ namespace IxroVo.DeviceHost
                 Attach( Window.Page );
                 var modal = Window.Navigation.ModalStack.LastOrDefault();
                 Attach( modal );
-                if ( modal is PopupPage popup )
+
+                // Mopups shows its popups over the pages and their modal pages.
+                var popup = MopupService.Instance.PopupStack.LastOrDefault();
+                Attach( popup );
+                if ( popup != null )
                 {
                     Line( 0, "=== popup ===" );
                     if ( popup.CloseWhenBackgroundIsClicked )
@@ -141,7 +152,7 @@ namespace IxroVo.DeviceHost
                 return "(the app has not started)";
             }
 
-            if ( Window.Navigation.ModalStack.LastOrDefault() is PopupPage popup && MopupService.Instance.PopupStack.Contains( popup ) )
+            if ( MopupService.Instance.PopupStack.LastOrDefault() is PopupPage popup )
             {
                 if ( !popup.SendBackButtonPressed() )
                 {

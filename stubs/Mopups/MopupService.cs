@@ -1,6 +1,7 @@
-// Stand-in for the Mopups library (not served here): the popup navigation service. Popups go on
-// the modal stack of the app's current window, on top of the current page, and the service keeps
-// its own list of the popups it has shown.
+// Stand-in for the Mopups library (not served here): the popup navigation service. As Mopups does,
+// it keeps its popups on a stack of its own, apart from the window's modal stack: a popup's parent is
+// the page of the app's current window (so its bindings and alerts find the window), it is told that
+// it appears and disappears, and it is shown on top of the current page and its modal pages.
 
 using Mopups.Events;
 using Mopups.Pages;
@@ -35,9 +36,9 @@ namespace Mopups.Services
         public IReadOnlyList<PopupPage> PopupStack => _popupStack.ToList();
 
         /// <summary>
-        /// Gets the navigation of the app's current window, or <c>null</c> when there is none.
+        /// Gets the page of the app's current window, or <c>null</c> when there is none.
         /// </summary>
-        private static INavigation Navigation => Application.Current?.Windows.LastOrDefault()?.Navigation;
+        private static Page WindowPage => Application.Current?.Windows.LastOrDefault()?.Page;
 
         /// <summary>
         /// Shows a popup on top of the current page.
@@ -51,11 +52,8 @@ namespace Mopups.Services
             var animation = animate ? page.Animation : null;
             animation?.Preparing( page.Content, page );
             _popupStack.Add( page );
-
-            if ( Navigation != null )
-            {
-                await Navigation.PushModalAsync( page, false );
-            }
+            page.Parent = WindowPage;
+            page.SendAppearing();
 
             if ( animation != null )
             {
@@ -73,11 +71,19 @@ namespace Mopups.Services
         }
 
         /// <summary>
-        /// Hides a popup, wherever it is in the stack.
+        /// Hides a popup, wherever it is in the stack, on the UI thread.
         /// </summary>
         /// <param name="page">The popup.</param>
         /// <param name="animate">Whether to play the popup's animation.</param>
-        public async Task RemovePageAsync( PopupPage page, bool animate = true )
+        public Task RemovePageAsync( PopupPage page, bool animate = true )
+        {
+            return MainThread.IsMainThread ? RemoveAsync( page, animate ) : MainThread.InvokeOnMainThreadAsync( () => RemoveAsync( page, animate ) );
+        }
+
+        /// <summary>
+        /// Hides a popup; runs on the UI thread.
+        /// </summary>
+        private async Task RemoveAsync( PopupPage page, bool animate )
         {
             if ( !_popupStack.Contains( page ) )
             {
@@ -92,28 +98,8 @@ namespace Mopups.Services
                 await page.Animation.Disappearing( page.Content, page );
             }
 
-            var navigation = Navigation;
-
-            if ( navigation == null )
-            {
-                return;
-            }
-
-            // A window's modal stack only pops from the top, so a popup covered by another page
-            // is hidden now and leaves the stack once it is on top again.
-            if ( navigation.ModalStack.LastOrDefault() != page )
-            {
-                page.IsVisible = false;
-
-                return;
-            }
-
-            await navigation.PopModalAsync( false );
-
-            while ( navigation.ModalStack.LastOrDefault() is PopupPage covered && !_popupStack.Contains( covered ) )
-            {
-                await navigation.PopModalAsync( false );
-            }
+            page.SendDisappearing();
+            page.Parent = null;
         }
     }
 }

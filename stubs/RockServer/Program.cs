@@ -89,6 +89,23 @@ app.MapPost( "/api/mobile/Interactions", async ( HttpRequest request ) =>
     }
 } );
 
+// The app's push registration (its push token) and whether its notifications are on, kept on its personal device.
+app.MapPut( "/api/Mobile/UpdateDeviceRegistrationByGuid/{guid:guid}", ( Guid guid, string registration, bool notificationsEnabled ) =>
+{
+    lock ( data )
+    {
+        if ( data.Table( "PersonalDevices" )[guid.ToString()] is not JsonObject device )
+        {
+            return BlockActions.Error( 404, "The personal device was not found." );
+        }
+
+        device["DeviceRegistrationId"] = registration;
+        device["NotificationsEnabled"] = notificationsEnabled;
+
+        return Results.Ok();
+    }
+} );
+
 app.MapPost( "/api/Mobile/Login", async ( HttpContext http ) =>
 {
     var form = await http.Request.ReadFormAsync();

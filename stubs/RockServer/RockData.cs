@@ -27,11 +27,6 @@ public class RockData
     private readonly Dictionary<string, string> _sessions = new();
 
     /// <summary>
-    /// Device identifier to its personal device guid.
-    /// </summary>
-    private readonly Dictionary<string, Guid> _devices = new();
-
-    /// <summary>
     /// Initializes a new instance of the <see cref="RockData"/> class from a seed file
     /// and the other JSON files beside it, whose lists (top level and in "Package") are added to the seed's.
     /// </summary>
@@ -202,21 +197,24 @@ public class RockData
     }
 
     /// <summary>
-    /// Gets the personal device guid of a device, registering the device the first time.
+    /// Gets the personal device guid of a device, registering the device the first time
+    /// (in the "PersonalDevices" table, by personal device guid).
     /// </summary>
     /// <param name="deviceIdentifier">The device identifier the app sends.</param>
     /// <returns>The personal device guid.</returns>
     public Guid GetPersonalDeviceGuid( string deviceIdentifier )
     {
         deviceIdentifier ??= string.Empty;
+        var devices = Table( "PersonalDevices" );
+        var device = devices.Select( d => d.Value ).FirstOrDefault( d => ( string ) d["DeviceIdentifier"] == deviceIdentifier );
 
-        if ( !_devices.TryGetValue( deviceIdentifier, out var guid ) )
+        if ( device == null )
         {
-            guid = Guid.NewGuid();
-            _devices[deviceIdentifier] = guid;
+            var guid = Guid.NewGuid().ToString();
+            devices[guid] = device = new JsonObject { ["PersonalDeviceGuid"] = guid, ["DeviceIdentifier"] = deviceIdentifier };
         }
 
-        return guid;
+        return Guid.Parse( ( string ) device["PersonalDeviceGuid"] );
     }
 
     /// <summary>

@@ -55,9 +55,7 @@ namespace IxroVo.Tests
             _app.Open( CommandsPage );
 
             _app.Tap( "[ Set Campus ]" );
-            _app.Tap( "[ Reload ]" );
-            Thread.Sleep( 300 );
-            Assert.Contains( "Campus context: d512653e-4579-4167-a734-e1b88877457b", _app.Run( "show" ) );
+            Assert.Contains( "Campus context: d512653e-4579-4167-a734-e1b88877457b", _app.Tap( "[ Reload ]" ) );
             Assert.Contains( "Campus: d512653e-4579-4167-a734-e1b88877457b", _app.Open( LavaPage ) );
             _app.Open( CommandsPage );
             _app.Tap( "[ Clear Campus ]" );
@@ -99,7 +97,7 @@ namespace IxroVo.Tests
             Assert.Contains( ">> browser: https://church.example/pass.pkpass", printed );
             Assert.Contains( ">> haptics: Click", printed );
 
-            Assert.Contains( "you didn't allow push notifications", _app.Tap( "[ Push Notifications ]" ) );
+            Assert.Contains( "You're all set to receive push notifications.", _app.Tap( "[ Push Notifications ]" ) );
             _app.Tap( "[ OK ]" );
             Assert.Contains( ">> calendar: Picnic 2030-06-01 12:00 to 2030-06-01 14:00 at Park", Printed( "[ Calendar ]" ) );
             _app.Tap( "[ OK ]" );

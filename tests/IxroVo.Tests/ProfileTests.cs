@@ -71,6 +71,10 @@ namespace IxroVo.Tests
             var code = _app.ServerOutput.Last( l => l?.StartsWith( "Onboarding code for 555-0777" ) == true ).Split( ' ' ).Last();
             _app.Type( "Verification Code", code );
             _app.Type( "First Name", "Olga" );
+
+            // Next stays on the name screen while the last name is empty.
+            Assert.Contains( "Last Name", _app.Tap( "[ Confirm ]" ) );
+
             _app.Type( "Last Name", "Sand" );
             _app.Tap( "Female" );
             _app.Type( "Birthday", "1993-02-01" );
@@ -141,6 +145,22 @@ namespace IxroVo.Tests
             var years = DateTime.Today.Year - 2010 - ( DateTime.Today < new DateTime( DateTime.Today.Year, 6, 1 ) ? 1 : 0 );
             Assert.Contains( $"Married {years} years", screen );
             Assert.Contains( "Paul Otieno", screen );
+        }
+
+        [Fact]
+        public void PersonProfileEditWithoutAFirstNameShowsTheErrorAndClosesTheSheet()
+        {
+            _app.SignIn( "paul", "paul-pass" );
+            _app.Open( PersonProfilePage );
+            _app.Tap( "[ Edit ]" );
+            Enter( "First Name", "type", string.Empty );
+
+            // The error toast shows over the page, and the app closes the edit sheet under it.
+            Assert.Contains( "A first and last name are required.", _app.Tap( "[ Save ]" ) );
+
+            var screen = _app.Tap( "window-close" );
+            Assert.Contains( "Paul Otieno", screen );
+            Assert.DoesNotContain( "[ Save ]", screen );
         }
 
         [Fact]
