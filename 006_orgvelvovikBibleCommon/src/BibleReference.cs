@@ -39,6 +39,11 @@ namespace org.velvovik.Bible.Common
 
         private BibleReference(Match reference)
         {
+            if (!reference.Success)
+            {
+                throw new ArgumentException( "The text is not a recognised reference.", "reference" );
+            }
+
             // Group 1 is the book, group 2 the chapter list and group 3 the optional verse list
             // after the colon.
             Book = reference.Groups[1].Value;
