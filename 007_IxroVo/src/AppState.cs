@@ -274,7 +274,7 @@ namespace IxroVo
                     // When no version was stored, or the stored text is unparsable, it falls back
                     // to 1.12.0.0. That is below the 1.14 realtime threshold, so realtime stays
                     // off.
-                    if ( !Version.TryParse( LocalSettingService.GetCurrentSettings().RockServerVersion, out var rockServerVersion ) )
+                    if ( !Version.TryParse( LocalSettingService.GetCurrentSettings()?.RockServerVersion, out var rockServerVersion ) )
                     {
                         rockServerVersion = new Version( 1, 12, 0, 0 );
                     }
