@@ -95,7 +95,7 @@ namespace IxroVo.Blocks.Cms
         private void UpdateUserValuesTimer( object state )
         {
             // This runs on a thread-pool thread, not the main thread.
-            UpdateUserValues();
+            MainThread.BeginInvokeOnMainThread( UpdateUserValues );
         }
 
         #region OnLoadAsync()
