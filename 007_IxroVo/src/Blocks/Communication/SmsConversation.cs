@@ -1444,7 +1444,7 @@ namespace IxroVo.Blocks.Communication
         /// <param name="e">The e.</param>
         private void Page_Appearing( object sender, EventArgs e )
         {
-            if ( _viewModel.Messages.Any( m => !m.IsRead ) )
+            if ( _viewModel.Messages != null && _viewModel.Messages.Any( m => !m.IsRead ) )
             {
                 _ = Task.Run( MarkConversationAsRead );
             }
