@@ -200,10 +200,14 @@ namespace IxroVo.Blocks.Connection
             if ( _contentContainer != null )
             {
                 var view = GetXamlView( content );
-                // A blank result keeps the previous list rather than clearing it.
+                // A blank result clears the previous list.
                 if ( view != null )
                 {
                     _contentContainer.Content = view;
+                }
+                else
+                {
+                    _contentContainer.Content = null;
                 }
             }
         }
