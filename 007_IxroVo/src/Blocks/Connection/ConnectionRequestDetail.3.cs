@@ -569,9 +569,10 @@ namespace IxroVo.Blocks.Connection
                 var message = deleteActivityResult.ErrorMessage ?? "Unable to delete that specific activity.";
 
                 await this.GetXamPage().DisplayAlert( "Error", message, "OK" );
+                return;
             }
 
-            // This still runs after an error alert, and then gets null data.
+            // This runs only when the server returned the updated request.
             ConfigureViewContent( deleteActivityResult.Data );
         }
 
