@@ -156,6 +156,8 @@ namespace IxroVo.Blocks.Core
             // not set, so Save then does nothing.
             if ( fieldType == null )
             {
+                _currentAttribute = null;
+
                 var notificationStackLayout = new StackLayout();
 
                 notificationStackLayout.Add( new NotificationBox()
