@@ -366,7 +366,8 @@ namespace IxroVo.Blocks.Core
 
             if ( noteContext != null )
             {
-                // noteTypes is null here if _editableNoteTypes was never set.
+                // noteTypes is null here if _editableNoteTypes was never set, so an empty list is used.
+                noteTypes = noteTypes ?? new List<NoteType>();
                 noteType = noteTypes.FirstOrDefault( a => a.Guid == noteContext.NoteTypeGuid );
 
                 // If the note type is not user selectable then replace it with one that is.
@@ -432,6 +433,7 @@ namespace IxroVo.Blocks.Core
                 editNoteView.ErrorMessage = null;
 
                 Note note;
+                var saved = false;
 
                 try
                 {
@@ -440,12 +442,13 @@ namespace IxroVo.Blocks.Core
                         // NoteTypeGuid.Value throws if no type is picked. That error lands in the
                         // bare catch as "Unable to save note."
                         note = await SaveNoteAsync( noteContext?.Guid, parentNoteGuid, editNoteView.Text, editNoteView.NoteTypeGuid.Value, editNoteView.IsAlert, editNoteView.IsPrivate );
+                        saved = true;
                     }
                     catch ( ApiException ex )
                     {
                         editNoteView.ErrorMessage = ex.Message;
-                        // The return runs after the finally block, so the sheet is still popped
-                        // and the button re-enabled, even on failure.
+                        // The finally block still runs before the return, so the button is
+                        // re-enabled while the sheet stays open on failure.
                         return;
                     }
                     catch
@@ -464,10 +467,10 @@ namespace IxroVo.Blocks.Core
 
                         Reason: Back button allows ending main thread logic.
                     */
-                    if ( CoverSheetHelper.IsSheetOpen )
+                    if ( saved && CoverSheetHelper.IsSheetOpen )
                     {
-                        // The sheet is popped only if it is still open, because the user may have
-                        // closed it with back during the save.
+                        // The sheet is popped only after a successful save and if it is still open,
+                        // because the user may have closed it with back during the save.
                         await this.GetXamPage().Navigation.PopModalAsync();
                     }
 
