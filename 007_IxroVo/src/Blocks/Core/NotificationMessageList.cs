@@ -203,6 +203,7 @@ namespace IxroVo.Blocks.Core
                 if ( propertyName == nameof( AllMessages ) || isFilterProperty )
                 {
                     VisibleMessages = new ObservableCollection<NotificationMessageBagViewModel>( GetFilteredMessages() );
+                    OnPropertyChanged( nameof( AnyUnreadMessages ) );
                 }
 
                 if ( isFilterProperty )
@@ -328,6 +329,8 @@ namespace IxroVo.Blocks.Core
                         }
                     }
                 }
+
+                OnPropertyChanged( nameof( AnyUnreadMessages ) );
             }
 
             private void Message_PropertyChanged( object sender, PropertyChangedEventArgs e )
