@@ -323,7 +323,7 @@ public class QuickNote : BlockBase<Configuration, ViewModels.BlockViewModel<Conf
             State = QuickNoteState.Sending;
 
             // The save runs off the calling thread and is not awaited. State, IsTextEditEnabled
-            // and Text are then set from that background task, not from the dispatcher.
+            // and Text are then set through the dispatcher once the save completes.
             _ = Task.Run( async () =>
             {
                 await SaveCommand.ExecuteAsync();
@@ -331,9 +331,12 @@ public class QuickNote : BlockBase<Configuration, ViewModels.BlockViewModel<Conf
                 // Sent is set before Text is cleared. The TextChanged handler then sees empty text
                 // while in Sent and leaves the check mark in place. Reversing these two lines
                 // would drop the icon to None.
-                State = QuickNoteState.Sent;
-                IsTextEditEnabled = true;
-                Text = string.Empty;
+                Dispatcher.Dispatch( () =>
+                {
+                    State = QuickNoteState.Sent;
+                    IsTextEditEnabled = true;
+                    Text = string.Empty;
+                } );
             } );
         }
 
