@@ -39,10 +39,10 @@ namespace IxroVo.Blocks.Crm
             {
                 base.OnPaintSurface( e );
 
-                // The check comes before Clear, so empty data returns without clearing the
-                // surface.
+                // Empty data clears the surface and returns without drawing.
                 if ( ImageData == null || ImageData.Length == 0 )
                 {
+                    e.Surface.Canvas.Clear();
                     return;
                 }
 
