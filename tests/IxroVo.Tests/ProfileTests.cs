@@ -148,19 +148,20 @@ namespace IxroVo.Tests
         }
 
         [Fact]
-        public void PersonProfileEditWithoutAFirstNameShowsTheErrorAndClosesTheSheet()
+        public void PersonProfileEditWithoutAFirstNameShowsTheErrorAndKeepsTheSheet()
         {
             _app.SignIn( "paul", "paul-pass" );
             _app.Open( PersonProfilePage );
             _app.Tap( "[ Edit ]" );
             Enter( "First Name", "type", string.Empty );
 
-            // The error toast shows over the page, and the app closes the edit sheet under it.
+            // The error toast shows over the edit sheet, which stays open with the edits.
             Assert.Contains( "A first and last name are required.", _app.Tap( "[ Save ]" ) );
 
             var screen = _app.Tap( "window-close" );
-            Assert.Contains( "Paul Otieno", screen );
-            Assert.DoesNotContain( "[ Save ]", screen );
+            Assert.Contains( "[ Save ]", screen );
+            Assert.Contains( "Otieno", screen );
+            Assert.Contains( "Paul Otieno", _app.Tap( "[ Cancel ]" ) );
         }
 
         [Fact]

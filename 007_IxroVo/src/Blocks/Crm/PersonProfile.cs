@@ -94,6 +94,11 @@ namespace IxroVo.Blocks.Crm
             // Get the data we need to display.
             await GetPersonProfileDataAsync();
 
+            if ( _viewModel.PersonEditViewModel == null )
+            {
+                return;
+            }
+
             // This runs after the data load because it reads ViewModel.PersonProfileBag. A failed
             // load only shows a toast and does not set that bag.
             ConfigureContent();
@@ -1116,6 +1121,8 @@ namespace IxroVo.Blocks.Crm
                 {
                     await ToastHelper.ShowToastAsync( "There was an error updating the person profile.", ToastHelper.ToastDuration.Short, 0 );
                 }
+
+                return;
             }
 
             // The reload that follows rebuilds the whole page from the server. It also resets
@@ -1313,6 +1320,10 @@ namespace IxroVo.Blocks.Crm
                 // Ask the user to crop the photo.
                 using ( var croppedPhotoStream = await AskUserToCropPhoto( fileStream, this.GetXamPage() ) )
                 {
+                    if ( croppedPhotoStream == null )
+                    {
+                        return;
+                    }
                     _viewModel.UploadedPhoto.FileName = photo.FileName;
                     // Assigning the bytes raises a change that swaps the photo image for the
                     // canvas preview.
