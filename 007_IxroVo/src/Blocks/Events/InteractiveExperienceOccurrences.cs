@@ -119,16 +119,20 @@ namespace IxroVo.Blocks.Events
             // Send the request across the REST wire.
             var response = await this.InvokeBlockActionAsync<CallbackResponse>( "GetContent", data );
 
-            // On failure the previous content is replaced by the warning, but LastContent is left
-            // unchanged, so a later success with the same XAML as before will not re-render and
-            // the warning stays.
+            // On failure the previous content is replaced by the warning and LastContent is
+            // cleared, so a later success re-renders even when its XAML matches the earlier content.
             if ( !response.IsSuccess )
             {
-                Content = new NotificationBox
+                await Dispatcher.DispatchAsync( () =>
                 {
-                    NotificationType = NotificationType.Warning,
-                    Text = response.ErrorMessage
-                };
+                    Content = new NotificationBox
+                    {
+                        NotificationType = NotificationType.Warning,
+                        Text = response.ErrorMessage
+                    };
+                } );
+
+                this.LastContent = null;
 
                 return;
             }
@@ -154,7 +158,10 @@ namespace IxroVo.Blocks.Events
             {
                 // Empty or whitespace XAML clears the block to a blank view rather than showing an
                 // error.
-                Content = new ContentView();
+                await Dispatcher.DispatchAsync( () =>
+                {
+                    Content = new ContentView();
+                } );
                 return;
             }
 
@@ -166,12 +173,15 @@ namespace IxroVo.Blocks.Events
             try
             {
                 // Clear this so it is fully reset for the blocks name scope.
-                if ( GetValue( NameScope.NameScopeProperty ) != null )
+                await Dispatcher.DispatchAsync( () =>
                 {
-                    // The old name scope is cleared so names from the previous XAML do not clash
-                    // with the same names in the new XAML.
-                    SetValue( NameScope.NameScopeProperty, null );
-                }
+                    if ( GetValue( NameScope.NameScopeProperty ) != null )
+                    {
+                        // The old name scope is cleared so names from the previous XAML do not clash
+                        // with the same names in the new XAML.
+                        SetValue( NameScope.NameScopeProperty, null );
+                    }
+                } );
 
                 await Dispatcher.DispatchAsync( () =>
                 {
@@ -317,6 +327,8 @@ namespace IxroVo.Blocks.Events
         /// <inheritdoc/>
         public void OnAttachedToWindow()
         {
+            _stopRefreshing = false;
+
             // Get the page we are attached to so we can refresh the content
             // whenever it appears.
             var page = this.GetXamPage();
@@ -341,8 +353,8 @@ namespace IxroVo.Blocks.Events
         /// <inheritdoc/>
         public void OnDetachedFromWindow()
         {
-            // _stopRefreshing is never reset, so if the block is reattached the new timer loop
-            // exits at once and only Appearing refreshes remain.
+            // _stopRefreshing is reset by OnAttachedToWindow, so a reattached block starts its
+            // timer loop again.
             _stopRefreshing = true;
 
             if ( _attachedToPageRef != null && _attachedToPageRef.TryGetTarget( out Page page ) )
