@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Threading.Tasks;
 
 using Microsoft.Maui.Devices;
@@ -102,9 +103,9 @@ namespace IxroVo.Blocks.Events
 
             if ( location != null )
             {
-                // The coordinates use the current culture's number format.
-                url = url.AppendQueryString( "latitude", location.Latitude.ToString() );
-                url = url.AppendQueryString( "longitude", location.Longitude.ToString() );
+                // The coordinates use the invariant culture's number format.
+                url = url.AppendQueryString( "latitude", location.Latitude.ToString( CultureInfo.InvariantCulture ) );
+                url = url.AppendQueryString( "longitude", location.Longitude.ToString( CultureInfo.InvariantCulture ) );
             }
 
             // The token is escaped because it is placed inside the URL; a URL without the
