@@ -459,7 +459,7 @@ namespace IxroVo.Blocks.Groups
                 }
             }
 
-            _namedLocations = namedLocations.ToDictionary( n => n.Guid, n => n.Location );
+            _namedLocations = namedLocations?.ToDictionary( n => n.Guid, n => n.Location ) ?? new Dictionary<Guid, GroupFinderLocation>();
 
             if ( ViewModel.ConfigurationValues.ShowLocationFilter )
             {
