@@ -281,7 +281,7 @@ namespace IxroVo.Blocks.Groups
             // Add the default empty item.
             schedulePicker.Items.Add( new PickerItem() );
 
-            foreach ( var schedule in _viewModel.ScheduleTemplates )
+            foreach ( var schedule in _viewModel.ScheduleTemplates ?? new List<ListItemViewModel>() )
             {
                 schedulePicker.Items.Add( new PickerItem( schedule.Text, schedule.Value ) );
             }
