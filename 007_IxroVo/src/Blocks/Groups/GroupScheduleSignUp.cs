@@ -140,10 +140,10 @@ namespace IxroVo.Blocks.Groups
 
             var response = await InvokeBlockActionAsync<GroupScheduleSignUpResponseBag>( "GetScheduleSignUpData", parameters );
 
-            // On failure, IsLoadingMore stays true and GetSignUpData returns at its first check on
-            // every later call, so scrolling never retries the fetch.
+            // On failure, IsLoadingMore is cleared so a later scroll can retry the fetch.
             if ( !response.IsSuccess || response.Data == null )
             {
+                _viewModel.IsLoadingMore = false;
                 await ToastHelper.ShowToastAsync( "There was an error getting the group scheduling data.", ToastHelper.ToastDuration.Short );
                 return;
             }
@@ -174,7 +174,7 @@ namespace IxroVo.Blocks.Groups
 
             // Sort the returned sign-ups by date and time.
             var groupedItemsByScheduledDate = response.Data.Schedules
-                .OrderBy( scheduleGroups => scheduleGroups.ScheduledDateTime.TimeOfDay )
+                .OrderBy( scheduleGroups => scheduleGroups.ScheduledDateTime )
                 .GroupBy( sg => sg.ScheduledDateTime.Date );
 
             // Start from the rows already loaded so each page is appended; assigning a new list
@@ -393,6 +393,9 @@ namespace IxroVo.Blocks.Groups
             }
 
             var parameters = new Dictionary<string, object> { { "Schedule", schedule } };
+
+            // The preference has been copied into the request, so it does not carry over.
+            _viewModel.SelectedLocationPreference = null;
 
             var response = await InvokeBlockActionAsync( "SaveSignUpSchedule", parameters );
             if ( !response.IsSuccess && response.StatusCode == HttpStatusCode.BadRequest )
@@ -813,12 +816,17 @@ namespace IxroVo.Blocks.Groups
 
             var response = await InvokeBlockActionAsync( "DeleteSchedule", parameters );
 
-            // Only BadRequest errors are shown. Any other failure still shows the success toast.
+            // BadRequest errors show the server's message; any other failure shows a general error.
             if ( !response.IsSuccess && response.StatusCode == HttpStatusCode.BadRequest )
             {
                 // Display a helpful message if the user is not eligible to 
                 // schedule because of the group's requirements
                 await ShowToastAsync( response.ErrorMessage, ToastHelper.ToastDuration.Short );
+                return;
+            }
+            else if ( !response.IsSuccess )
+            {
+                await ShowToastAsync( "There was an unexpected error when deleting your schedule.", ToastHelper.ToastDuration.Short );
                 return;
             }
 
