@@ -517,7 +517,7 @@ public class RegisterAccount : BlockBase
 
         var response = await InvokeBlockActionAsync<MobileLoginResult>( "MobileLogin", data );
 
-        if ( response.IsSuccess && response.Data.Person != null )
+        if ( response.IsSuccess && response.Data?.Person != null )
         {
             AppState.Current.UpdateCurrentPerson( response.Data.Person );
 
