@@ -507,13 +507,13 @@ namespace IxroVo.Blocks.Reminders
                 // The highlight color becomes the base of a calculated color pair. Blank colors
                 // fall back to the palette's "app-primary" entry, or "#007bff" when the palette
                 // has none, so every reminder type gets an icon color.
-                frame.SetBinding( FrameWithColorPairIcon.BaseColorProperty, new Binding( nameof( ReminderTypeInfoBag.HighlightColor ), converter: new CustomValueConverter<string, string>( s => s.IsNotNullOrWhiteSpace() ? s : AppState.Current.ColorPalette.GetValueOrDefault( "app-primary", "#007bff" ).AsColorOrDefault( "" ).ToStringSafe() ) ) );
+                frame.SetBinding( FrameWithColorPairIcon.BaseColorProperty, new Binding( nameof( ReminderTypeInfoBag.HighlightColor ), converter: new CustomValueConverter<string, string>( s => s.IsNotNullOrWhiteSpace() ? s : AppState.Current.ColorPalette.GetValueOrDefault( "app-primary", "#007bff" ).AsColorOrDefault( "" )?.ToHex() ) ) );
             }
             else
             {
                 // Without color pair calculation the highlight color is used directly as the frame
                 // background, with the same fallback for blank values.
-                frame.SetBinding( VisualElement.BackgroundColorProperty, new Binding( nameof( ReminderTypeInfoBag.HighlightColor ), converter: new CustomValueConverter<string, string>( s => s.IsNotNullOrWhiteSpace() ? s : AppState.Current.ColorPalette.GetValueOrDefault( "app-primary", "#007bff" ).AsColorOrDefault( "" ).ToStringSafe() ) ) );
+                frame.SetBinding( VisualElement.BackgroundColorProperty, new Binding( nameof( ReminderTypeInfoBag.HighlightColor ), converter: new CustomValueConverter<string, string>( s => s.IsNotNullOrWhiteSpace() ? s : AppState.Current.ColorPalette.GetValueOrDefault( "app-primary", "#007bff" ).AsColorOrDefault( "" )?.ToHex() ) ) );
             }
 
             resultItem.Add( frame );
