@@ -129,8 +129,21 @@ namespace IxroVo.Blocks.Reminders
             // if we are editing or creating a reminder.
             await UpdateReminderData( ReminderGuid, EntityTypeGuid );
 
-            // This runs even when the data load fails or returns early. In that case ReminderTypes
-            // may still be null, and GetFields enumerates it.
+            // A failed or incomplete data load leaves ReminderTypes null, so a warning is shown
+            // in place of the form, since GetFields enumerates it.
+            if( _viewModel.ReminderTypes == null )
+            {
+                Content = new VerticalStackLayout
+                {
+                    new NotificationBox
+                    {
+                        Text = "There was an error loading this reminder. Please contact an administrator.",
+                        NotificationType = NotificationType.Warning
+                    }
+                };
+                return;
+            }
+
             ConfigureContent();
         }
 
