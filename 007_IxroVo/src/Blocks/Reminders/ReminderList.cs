@@ -11,6 +11,7 @@ using System.Windows.Input;
 using CommunityToolkit.Maui.Markup;
 
 using Microsoft.Maui;
+using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Devices;
 using Microsoft.Maui.Graphics;
@@ -743,7 +744,7 @@ namespace IxroVo.Blocks.Reminders
             if ( ShouldRemoveReminder( bag ) )
             {
                 // Run this task without awaiting so that the completion toggle appears immediately.
-                Task.Run( async () => await DelayAndRemoveReminder( bag.ReminderTypeName, bag.Guid ) );
+                _ = MainThread.InvokeOnMainThreadAsync( () => DelayAndRemoveReminder( bag.ReminderTypeName, bag.Guid ) );
             }
         }
 
