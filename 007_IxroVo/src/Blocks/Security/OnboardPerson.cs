@@ -629,7 +629,7 @@ namespace IxroVo.Blocks.Security
                         MobilePhone = _viewModel.ContactInformation.MobilePhone,
                         Email = _viewModel.ContactInformation.EmailAddress,
                         CampusGuid = _viewModel.Campus.CampusGuid,
-                        Interests = _viewModel.Interests.TopicAreas.Where( a => a.IsInterested ).Select( a => a.Key ).ToList(),
+                        Interests = _viewModel.Interests.TopicAreas?.Where( a => a.IsInterested ).Select( a => a.Key ).ToList(),
                         PushToken = _viewModel.Notifications.Token,
                         UserName = _viewModel.CreateLogin.Username,
                         Password = _viewModel.CreateLogin.Password
@@ -710,7 +710,7 @@ namespace IxroVo.Blocks.Security
                 ["details"] = new
                 {
                     CampusGuid = _viewModel.Campus.CampusGuid,
-                    Interests = _viewModel.Interests.TopicAreas.Where( a => a.IsInterested ).Select( a => a.Key ).ToList(),
+                    Interests = _viewModel.Interests.TopicAreas?.Where( a => a.IsInterested ).Select( a => a.Key ).ToList(),
                     PushToken = _viewModel.Notifications.Token
                 }
             };
@@ -722,7 +722,7 @@ namespace IxroVo.Blocks.Security
             //
             // Update AppState and leave.
             //
-            if ( response.IsSuccess && response.Data.Person != null )
+            if ( response.IsSuccess && response.Data?.Person != null )
             {
                 AppState.Current.UpdateCurrentPerson( response.Data.Person );
 
