@@ -203,7 +203,20 @@ namespace IxroVo.Blocks
             // LoadFirstForm moves back to the main thread to update the view.
             Task.Run( async () =>
             {
-                await LoadFirstForm( code );
+                try
+                {
+                    await LoadFirstForm( code );
+                }
+                catch ( Exception ex )
+                {
+                    await MainThread.InvokeOnMainThreadAsync( () =>
+                    {
+                        MessageView.Content = ex.GetNotificationBox( "An error occurred trying to display this content." );
+                        MessageView.IsVisible = true;
+                    } );
+
+                    await ShowScanner();
+                }
             } );
         }
 
@@ -470,6 +483,10 @@ namespace IxroVo.Blocks
                 // The spouse's validation controls are added or removed here, based on whether the
                 // spouse fields are visible.
                 SetSpouseEntryVisible( personEntry.SpouseEntryOption == VisibilityTriState.Show );
+            }
+            else
+            {
+                PersonEntrySpouseView = null;
             }
 
             // With Optional, the field is shown but not required. It is only required with Show.
