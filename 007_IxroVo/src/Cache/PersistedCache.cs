@@ -251,6 +251,11 @@ namespace IxroVo.Cache
             {
                 // Runs on a timer thread; the lock keeps it from interleaving with reads and
                 // writes.
+                if ( _connection == null )
+                {
+                    return;
+                }
+
                 _connection.Table<CachedItem>().Delete( a => a.HardExpireDateTime < now );
             }
         }
