@@ -46,7 +46,17 @@ namespace IxroVo.Cms
                     }
                 }
 
+                if ( _commands is INotifyCollectionChanged oldObservable )
+                {
+                    oldObservable.CollectionChanged -= Commands_CollectionChanged;
+                }
+
                 _commands = value;
+
+                if ( _commands is INotifyCollectionChanged newObservable )
+                {
+                    newObservable.CollectionChanged += Commands_CollectionChanged;
+                }
 
                 if ( _commands != null )
                 {
