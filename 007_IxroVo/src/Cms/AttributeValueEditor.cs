@@ -71,7 +71,7 @@ namespace IxroVo.Cms
 
             // Before SetupField has made an editor, changes to Value are only stored; SetupField
             // applies them later.
-            if ( valueEditor._fieldType != null )
+            if ( valueEditor._fieldType != null && valueEditor._rockField != null )
             {
                 // A null ConfigurationValues is treated as an empty dictionary here and in
                 // SetupField.
