@@ -326,6 +326,13 @@ namespace IxroVo.Cms
         /// </summary>
         private async Task PlayAudioAsync()
         {
+            // The player may have been released by a detach or a cover sheet dismissal; a fresh
+            // one is created so playback can start again.
+            if ( _audioPlayer == null )
+            {
+                UpdateContent();
+            }
+
             // A duration of zero or less means nothing has been loaded yet, so the audio URL must
             // be fetched before playing; otherwise playback resumes from the pause point.
             if ( _audioPlayer.Duration <= 0 )
