@@ -181,17 +181,19 @@ namespace IxroVo.Cms
             // built.
             Content = null;
 
+            // Cancelling the previous render makes its dispatcher callback skip the Content
+            // assignment.
+            _updateContentCts?.Cancel();
+
             if ( reading == null )
             {
                 return;
             }
 
-            // Cancelling the previous render makes its dispatcher callback skip the Content
-            // assignment.
-            _updateContentCts?.Cancel();
             _updateContentCts = new CancellationTokenSource();
+            var updateContentToken = _updateContentCts.Token;
 
-            _ = Task.Run( async () => await UpdateContentAsync( reading, _updateContentCts.Token ) );
+            _ = Task.Run( async () => await UpdateContentAsync( reading, updateContentToken ) );
         }
 
         /// <summary>
