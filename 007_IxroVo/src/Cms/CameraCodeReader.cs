@@ -221,7 +221,7 @@ namespace IxroVo.Cms
                         // scanned data.
                         foreach ( var workflowPageParameter in workflowPageQueryParameters )
                         {
-                            queryParameters.Add( workflowPageParameter.Key, workflowPageParameter.Value );
+                            queryParameters.AddOrReplace( workflowPageParameter.Key, workflowPageParameter.Value );
                         }
 
                         // The guid from the scanned code always wins over any WorkflowTypeGuid
