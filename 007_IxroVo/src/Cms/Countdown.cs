@@ -104,6 +104,8 @@ namespace IxroVo.Cms
 
         protected override void OnParentSet()
         {
+            base.OnParentSet();
+
             // Once a start date has been found, re-parenting neither rebuilds the fields nor
             // starts a second timer. With no date, each later parent change tries again.
             if ( _startDate.HasValue )
