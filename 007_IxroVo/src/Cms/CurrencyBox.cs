@@ -12,7 +12,7 @@ namespace IxroVo.Cms
             var decimalSeparator = currency.NumberFormat.CurrencyDecimalSeparator;
             var decimalDigits = currency.NumberFormat.CurrencyDecimalDigits;
             Keyboard = Keyboard.Numeric;
-            ValidationExpression = $@"^\-?\d+(\{decimalSeparator}\d{{1,{decimalDigits}}})?$";
+            ValidationExpression = decimalDigits > 0 ? $@"^\-?\d+(\{decimalSeparator}\d{{1,{decimalDigits}}})?$" : @"^\-?\d+$";
             ValidationExpressionMessage = "must be a valid number.";
         }
     }
