@@ -46,17 +46,22 @@ namespace IxroVo.Cms
         public async Task Authenticate()
         {
             this.IsAuthenticating = true;
-            var jwt = await _platformProvider.Authenticate();
-            if(jwt == null)
+            try
+            {
+                var jwt = await _platformProvider.Authenticate();
+                if(jwt == null)
+                {
+                    return;
+                }
+
+                // The flag is cleared only after the follow-up command finishes, so bound progress
+                // indicators cover both the provider login and the token handling.
+                await this.AuthenticatedCommand.ExecuteAsync( jwt );
+            }
+            finally
             {
                 this.IsAuthenticating = false;
-                return;
             }
-
-            // The flag is cleared only after the follow-up command finishes, so bound progress
-            // indicators cover both the provider login and the token handling.
-            await this.AuthenticatedCommand.ExecuteAsync( jwt );
-            this.IsAuthenticating = false;
         }
     }
 }
