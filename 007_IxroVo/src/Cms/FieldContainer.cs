@@ -518,6 +518,8 @@ namespace IxroVo.Cms
         {
             // Rebuilding from scratch keeps repeated layout changes from stacking up several
             // headers and cards.
+            RemoveBinding( BindableLayout.ItemsSourceProperty );
+            BindableLayout.SetItemsSource( this, null );
             Clear();
 
             this.RemoveCssClass( "spacing-24" );
@@ -559,7 +561,7 @@ namespace IxroVo.Cms
                 {
                     // The caller's title takes precedence over all others.
                     new Binding( nameof( Title ), source: this ),
-                    new Binding( nameof( IRockField.Label ), converter: new CustomValueConverter<IList<IRockField>, IRockField>( list => list.FirstOrDefault() ), source: Fields )
+                    new Binding( "[0]." + nameof( IRockField.Label ), source: Fields )
                 }
             );
 
