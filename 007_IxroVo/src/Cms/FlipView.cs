@@ -152,6 +152,8 @@ namespace IxroVo.Cms
         {
             // Visibility follows the current flip state, so a view assigned after IsFlipped still
             // shows the correct side.
+            if (oldValue is View oldView && bindable is FlipView owner)
+                owner._contentLayout.Children.Remove(oldView);
             if (newValue is View view && bindable is FlipView flipView)
             {
                 flipView._contentLayout.Children.Add(view);
@@ -161,6 +163,8 @@ namespace IxroVo.Cms
 
         static void BackViewPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
+            if (oldValue is View oldView && bindable is FlipView owner)
+                owner._contentLayout.Children.Remove(oldView);
             if (newValue is View view && bindable is FlipView flipView)
             {
                 flipView._contentLayout.Children.Add(view);
@@ -211,7 +215,7 @@ namespace IxroVo.Cms
         {
             // If the back is already showing, a repeated request returns without replaying the
             // rotation.
-            if (BackView.IsVisible && !FrontView.IsVisible)
+            if (BackView?.IsVisible == true && FrontView?.IsVisible != true)
                 return;
 
             if (_isOnScreen && animate)
@@ -229,7 +233,7 @@ namespace IxroVo.Cms
 
         async Task FlipFromBackToFrontAsync(bool animate)
         {
-            if (FrontView.IsVisible && !BackView.IsVisible)
+            if (FrontView?.IsVisible == true && BackView?.IsVisible != true)
                 return;
 
             if (_isOnScreen && animate)
