@@ -301,6 +301,7 @@ public class GeoBoundaryView : ContentView, IAttachedListener
             _locationQueryTimer = new Timer( _ => MainThread.InvokeOnMainThreadAsync( async () =>
                 {
                     await CheckInsideFence();
+                    ConfigureContent();
                 } ), null, 0, GeolocationCheckInterval );
         }
         else
@@ -388,8 +389,8 @@ public class GeoBoundaryView : ContentView, IAttachedListener
 
             var isInside = GeoHelper.IsPointWithinFences( location.Latitude, location.Longitude, Fences );
 
-            // Assigns only on a real change, so a steady location does not call ConfigureContent
-            // again on every tick.
+            // Assigns only on a real change, so a steady location raises no property notification
+            // on every tick.
             if ( isInside != IsInsideFence )
             {
                 IsInsideFence = isInside;
@@ -430,6 +431,7 @@ public class GeoBoundaryView : ContentView, IAttachedListener
 
             if ( !permissionGranted )
             {
+                _currentPermissionStatus = PermissionStatus.Denied;
                 return null;
             }
 
