@@ -10,6 +10,8 @@ namespace IxroVo.Cms
     public class GridItemsLayout : ItemsLayout
     {
         Grid _grid;
+        // Orientation under which the cells of _grid were last assigned.
+        ItemsLayoutOrientation _gridOrientation;
 
         public static readonly BindableProperty HorizontalItemSpacingProperty =
             BindableProperty.Create(nameof(HorizontalItemSpacing), typeof(double), typeof(GridItemsLayout), 0.0, validateValue: (bindable, value) => (double)value >= 0);
@@ -72,6 +74,7 @@ namespace IxroVo.Cms
         {
             // Only the most recently created grid is kept, so only that one is rearranged.
             _grid = new Grid();
+            _gridOrientation = this.Orientation;
             // Spacing is bound rather than copied, so later changes reach the grid without a
             // relayout.
             _grid.SetBinding(Grid.ColumnSpacingProperty, new Binding(nameof(HorizontalItemSpacing), source: this));
@@ -101,7 +104,7 @@ namespace IxroVo.Cms
             // The order is read from the current cells before they are cleared, because cell
             // position is the only record of item order kept here.
             List<IView> items;
-            if (this.Orientation == ItemsLayoutOrientation.Vertical)
+            if (_gridOrientation == ItemsLayoutOrientation.Vertical)
             {
                 items = _grid.Children
                                        .OrderBy(v => _grid.GetRow(v))
@@ -117,6 +120,7 @@ namespace IxroVo.Cms
             }
 
             _grid.Children.Clear();
+            _gridOrientation = this.Orientation;
             // Definitions are cleared so that none sized for the old span or direction remain.
             _grid.RowDefinitions.Clear();
             _grid.ColumnDefinitions.Clear();
