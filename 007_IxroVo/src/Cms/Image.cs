@@ -432,6 +432,14 @@ public class Image : ContentView
                 if ( MainThread.IsMainThread )
                 {
                     setImage( image );
+
+                    // Only invalidate if we aren't reserving layout room for
+                    // the main source image.
+                    if ( image != null || isMainImage )
+                    {
+                        ( ( SKCanvasView ) Content ).InvalidateSurface();
+                        InvalidateMeasure();
+                    }
                 }
                 else
                 {
