@@ -54,7 +54,7 @@ namespace IxroVo.Cms
 
             // The left and top padding cover only a shadow that falls in a negative direction, and
             // are clamped at zero.
-            return new Rect( Math.Max( -dx + shadowSize, 0 ), Math.Max( -dy + shadowSize, 0 ), dx + shadowSize, dy + shadowSize );
+            return new Rect( Math.Max( -dx + shadowSize, 0 ), Math.Max( -dy + shadowSize, 0 ), Math.Max( dx + shadowSize, 0 ), Math.Max( dy + shadowSize, 0 ) );
         }
 
         /// <inheritdoc />
