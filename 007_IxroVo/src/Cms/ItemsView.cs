@@ -258,7 +258,17 @@ namespace IxroVo.Cms
              */
             _ = Task.Run( async () =>
               {
-                  var newItems = await LoadMoreItemsAsync();
+                  IEnumerable newItems;
+                  try
+                  {
+                      newItems = await LoadMoreItemsAsync();
+                  }
+                  catch ( Exception ex )
+                  {
+                      System.Diagnostics.Debug.WriteLine( ex );
+                      MainThread.BeginInvokeOnMainThread( () => _requestingItems = false );
+                      return;
+                  }
 
                   // Go back to main thread and add items.
                   MainThread.BeginInvokeOnMainThread( () =>
@@ -420,6 +430,7 @@ namespace IxroVo.Cms
             // Content is cleared first so that any early return leaves nothing on screen instead
             // of a view from an earlier configuration.
             Content = null;
+            _layoutView = null;
             if (ItemsSource == null || ItemTemplate == null || ItemsLayout == null)
                 return;
 
