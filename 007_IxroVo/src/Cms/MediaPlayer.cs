@@ -533,6 +533,11 @@ namespace IxroVo.Cms
         {
             if ( positionResumed )
             {
+                if ( play )
+                {
+                    this.Play();
+                }
+
                 return;
             }
 
