@@ -109,6 +109,7 @@ namespace IxroVo.Cms
                 IsReadOnly = IsReadOnly
             };
             PhoneNumberView.SetBinding( Entry.TextProperty, new Binding( nameof( PhoneNumber ), source: this ) );
+            PhoneNumberView.SetBinding( InputView.IsReadOnlyProperty, new Binding( nameof( IsReadOnly ), source: this ) );
             PhoneNumberView.Unfocused += PhoneNumberView_Unfocused;
             stackLayout.Children.Add( PhoneNumberView );
 
