@@ -488,9 +488,17 @@ namespace IxroVo.Cms
 
             // The whole file is read into memory because RestSharp's AddFile overload used below
             // takes a byte array.
-            using ( var stream = await photo.OpenReadAsync() )
+            try
             {
-                fileBytes = stream.ReadBytesToEnd();
+                using ( var stream = await photo.OpenReadAsync() )
+                {
+                    fileBytes = stream.ReadBytesToEnd();
+                }
+            }
+            catch
+            {
+                Content = _grid;
+                throw;
             }
 
             var request = new RestRequest( "ImageUploader.ashx", Method.POST );
@@ -532,11 +540,19 @@ namespace IxroVo.Cms
             // reported by the picker.
             PhotoFileName = fileName;
 
-            var json = JObject.Parse( response.Content );
+            try
+            {
+                var json = JObject.Parse( response.Content );
 
-            // The response body must be a JSON object with a "Guid" property. A missing or
-            // non-Guid value makes this cast throw.
-            StoredImageGuid = ( Guid ) json.GetValue( "Guid" );
+                // The response body must be a JSON object with a "Guid" property. A missing or
+                // non-Guid value makes this cast throw.
+                StoredImageGuid = ( Guid ) json.GetValue( "Guid" );
+            }
+            catch
+            {
+                Content = _grid;
+                throw;
+            }
 
             // The display URL is derived from the stored Guid, e.g. BaseUrl +
             // "/GetImage.ashx?Guid=" + the Guid in its default hyphenated form.
