@@ -162,9 +162,9 @@ namespace IxroVo.Cms
         /// </summary>
         public Picker()
         {
-            // The default source must be an ObservableCollection because InsertBlankItem casts
-            // ItemsSource to that type; a different source type with ShowBlankItem on would throw
-            // at the cast.
+            // The default source is an ObservableCollection so that InsertBlankItem can insert the
+            // blank item into it and raise CollectionChanged; other writable source types get the
+            // blank item in Items instead.
             ItemsSource = new ObservableCollection<PickerItem>();
 
             // Items display PickerText rather than Text so that an empty or null text still
@@ -185,7 +185,7 @@ namespace IxroVo.Cms
             // and derived values are only refreshed while attached.
             if ( Parent != null )
             {
-                if ( ShowBlankItem )
+                if ( ShowBlankItem && Items != null )
                 {
                     InsertBlankItem();
                 }
@@ -251,7 +251,7 @@ namespace IxroVo.Cms
                     coll.CollectionChanged += Items_CollectionChanged;
                 }
 
-                if ( ShowBlankItem )
+                if ( ShowBlankItem && Items != null )
                 {
                     InsertBlankItem();
                 }
@@ -282,7 +282,14 @@ namespace IxroVo.Cms
             // Inserting into the source raises CollectionChanged, which re-runs UpdateSelectedItem
             // when attached.
             _blankItem = new PickerItem( string.Empty );
-            ((ObservableCollection<PickerItem>)ItemsSource ).Insert( 0, _blankItem );
+            if ( ItemsSource is ObservableCollection<PickerItem> source )
+            {
+                source.Insert( 0, _blankItem );
+            }
+            else if ( !Items.IsReadOnly )
+            {
+                Items.Insert( 0, _blankItem );
+            }
         }
 
         /// <summary>
