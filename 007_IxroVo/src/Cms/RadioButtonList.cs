@@ -65,6 +65,11 @@ namespace IxroVo.Cms
         /// </summary>
         private bool _isUpdatingChecked = false;
 
+        /// <summary>
+        /// The options that currently have <see cref="OnOptionPropertyChanged"/> attached.
+        /// </summary>
+        private readonly List<Parameter> _subscribedOptions = new List<Parameter>();
+
         #endregion Fields
 
         #region Bindable Properties
@@ -151,6 +156,36 @@ namespace IxroVo.Cms
             {
                 SetupView();
             }
+            else
+            {
+                UnsubscribeOptions();
+            }
+        }
+
+        /// <summary>
+        /// Detaches the option change handler from every option it was attached to.
+        /// </summary>
+        private void UnsubscribeOptions()
+        {
+            foreach ( var option in _subscribedOptions )
+            {
+                option.PropertyChanged -= OnOptionPropertyChanged;
+            }
+
+            _subscribedOptions.Clear();
+        }
+
+        /// <summary>
+        /// Rebuilds the view when an option's name or value changes.
+        /// </summary>
+        private void OnOptionPropertyChanged( object sender, PropertyChangedEventArgs e )
+        {
+            if ( e.PropertyName == nameof( Parameter.Name ) || e.PropertyName == nameof( Parameter.Value ) )
+            {
+                // Refresh the view to reflect any updated display name or value.
+                // Note that this re-draws all radio button controls in the group.
+                SetupView();
+            }
         }
 
         /// <summary>
@@ -161,6 +196,8 @@ namespace IxroVo.Cms
             // Create a parent container to lay out the radio buttons in a given direction
             // (presently this is either a simple vertical arrangement, or a grid arrangement).
             var container = new Grid();
+
+            UnsubscribeOptions();
 
             // The inner grid follows this view's layout options through bindings, so later changes
             // to HorizontalOptions or VerticalOptions carry through without a rebuild.
@@ -184,18 +221,10 @@ namespace IxroVo.Cms
             // and add them to the group.
             foreach ( var option in Options )
             {
-                // A handler is added on every SetupView call and never removed, so each rebuild
-                // adds one more subscription per option and a single name change triggers as many
-                // rebuilds.
-                option.PropertyChanged += new PropertyChangedEventHandler( ( sender, e ) =>
-                {
-                    if ( e.PropertyName == nameof( Parameter.Name ) || e.PropertyName == nameof( Parameter.Value ) )
-                    {
-                        // Refresh the view to reflect any updated display name or value.
-                        // Note that this re-draws all radio button controls in the group.
-                        SetupView();
-                    }
-                } );
+                // Previous handlers are removed at the start of each SetupView call, so each
+                // option holds a single subscription.
+                option.PropertyChanged += OnOptionPropertyChanged;
+                _subscribedOptions.Add( option );
 
                 // IsChecked compares against option.Value.ToString(), so a null option value
                 // throws here; the comparison is exact and case-sensitive.
