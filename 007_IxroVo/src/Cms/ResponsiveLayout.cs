@@ -18,7 +18,12 @@ namespace IxroVo.Cms
                 typeof( int ),
                 typeof( ResponsiveLayout ),
                 12,
-                BindingMode.OneWay );
+                BindingMode.OneWay,
+                propertyChanged: ( bindable, oldValue, newValue ) =>
+                {
+                    ( ( ResponsiveLayout ) bindable ).MeasureCache.Clear();
+                    ( ( ResponsiveLayout ) bindable ).InvalidateMeasure();
+                } );
 
         /// <summary>
         /// Identifies the <see cref="ColumnSpacing"/> bindable property.
@@ -31,6 +36,7 @@ namespace IxroVo.Cms
                 BindingMode.OneWay,
                 propertyChanged: ( bindable, oldValue, newValue ) =>
                 {
+                    ( ( ResponsiveLayout ) bindable ).MeasureCache.Clear();
                     ( ( ResponsiveLayout ) bindable ).InvalidateMeasure();
                 } );
 
@@ -45,6 +51,7 @@ namespace IxroVo.Cms
                 BindingMode.OneWay,
                 propertyChanged: ( bindable, oldValue, newValue ) =>
                 {
+                    ( ( ResponsiveLayout ) bindable ).MeasureCache.Clear();
                     ( ( ResponsiveLayout ) bindable ).InvalidateMeasure();
                 } );
 
