@@ -75,10 +75,16 @@ namespace IxroVo.Cms
 
         private void DetachedFrom( View view )
         {
-            // PlatformView throws if the view has no handler at this point.
-            PlatformView.LayoutChange -= Container_LayoutChange;
-            PlatformView.SetOnApplyWindowInsetsListener( null );
-            _windowInsetsListener.Dispose();
+            view.HandlerChanged -= View_HandlerChanged;
+            // The platform view is only unhooked if the view still has a handler at this point.
+            if ( _virtualView?.Handler?.PlatformView is Android.Views.View platformView )
+            {
+                platformView.LayoutChange -= Container_LayoutChange;
+                platformView.SetOnApplyWindowInsetsListener( null );
+            }
+            _windowInsetsListener?.Dispose();
+            _windowInsetsListener = null;
+            _virtualView = null;
         }
 
         private void View_HandlerChanged( object sender, EventArgs e )
