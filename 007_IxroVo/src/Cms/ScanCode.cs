@@ -318,12 +318,21 @@ namespace IxroVo.Cms
                 _passiveCameraView.IsScanning = false;
             }
 
-            if ( _fullscreenCameraPage != null )
+            var fullscreenPage = _fullscreenCameraPage;
+
+            if ( fullscreenPage != null )
             {
-                _fullscreenCameraPage.IsScanning = false;
+                _fullscreenCameraPage = null;
+                fullscreenPage.IsScanning = false;
+                var navigation = this.GetXamPage().Navigation;
+                var topModal = navigation.ModalStack.LastOrDefault();
+
                 // Awaited so the modal is dismissed before Command runs, letting Command navigate
                 // from the page underneath.
-                await this.GetXamPage().Navigation.PopModalAsync();
+                if ( topModal == fullscreenPage || ( topModal as NavigationPage )?.RootPage == fullscreenPage )
+                {
+                    await navigation.PopModalAsync();
+                }
             }
 
             // Runs without checking CanExecute; a null Command is skipped.
