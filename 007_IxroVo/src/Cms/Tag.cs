@@ -183,6 +183,18 @@ namespace IxroVo.Cms
             {
                 UpdateCornerRadius( Width, Height );
             }
+            else if ( propertyName == nameof( TextColor ) )
+            {
+                // An explicit text color overrides the type colors; clearing it restores them.
+                if ( TextColor != null )
+                {
+                    _label.TextColor = TextColor;
+                }
+                else
+                {
+                    _label.ClearValue( Label.TextColorProperty );
+                }
+            }
         }
 
         /// <summary>
