@@ -134,7 +134,11 @@ namespace IxroVo.Cms
                 return;
             }
 
-            FrameView.ToggleCssClass( "checked" );
+            FrameView.RemoveCssClass( "checked" );
+            if ( IsChecked )
+            {
+                FrameView.AddCssClass( "checked" );
+            }
 
             IconView.IconClass = IsChecked ? "check-circle" : "circle";
 
