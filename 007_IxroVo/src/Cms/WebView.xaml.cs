@@ -70,14 +70,17 @@ public class WebView : ContentView
             
             // Property change events fire only when the computed address really changed, so an
             // equal source does not reload the page.
-            if ( webView._webViewSource != webViewSource )
+            MainThread.BeginInvokeOnMainThread( () =>
             {
-                webView.OnPropertyChanging( nameof( webView.WebViewSource ) );
+                if ( ( string ) newValue == webView.Source && webView._webViewSource != webViewSource )
+                {
+                    webView.OnPropertyChanging( nameof( webView.WebViewSource ) );
 
-                webView._webViewSource = webViewSource;
+                    webView._webViewSource = webViewSource;
 
-                webView.OnPropertyChanged( nameof( webView.WebViewSource ) );
-            }
+                    webView.OnPropertyChanged( nameof( webView.WebViewSource ) );
+                }
+            } );
         } );
     }
 
