@@ -98,9 +98,9 @@ namespace IxroVo.Commands
                 parameters = logoutParameters.Parameters.ToDictionary( p => p.Name, p => p.Value.ToString(), StringComparer.OrdinalIgnoreCase );
             }
 
-            // ReloadPage wins over PageGuid when both are set; rockPage is null when the
-            // originating page is not a RockPage.
-            if ( logoutParameters?.ReloadPage == true )
+            // ReloadPage wins over PageGuid when both are set and the originating page is a
+            // RockPage; rockPage is null when the originating page is not a RockPage.
+            if ( logoutParameters?.ReloadPage == true && rockPage != null )
             {
                 // Reloaded current page.
                 await rockPage.PageContent.ReloadPage();
