@@ -52,11 +52,12 @@ namespace IxroVo.Commands
         /// </param>
         protected async Task LocateOnNativeMap( string address )
         {
-            // The address is concatenated unencoded; Uri escapes spaces, so "1 Main St" becomes
-            // "1%20Main%20St" in AbsoluteUri.
+            // '%', '&', '#' and '+' would end or change the q value, so they are percent-encoded
+            // first; Uri escapes spaces, so "1 Main St" becomes "1%20Main%20St" in AbsoluteUri.
+            var query = address.Replace( "%", "%25" ).Replace( "&", "%26" ).Replace( "#", "%23" ).Replace( "+", "%2B" );
             var uri = DeviceInfo.Platform == DevicePlatform.iOS ?
-                new Uri( "maps://https://maps.apple.com/?q=" + address )
-                : new Uri( "http://maps.google.com/?q=" + address );
+                new Uri( "maps://https://maps.apple.com/?q=" + query )
+                : new Uri( "http://maps.google.com/?q=" + query );
 
             try
             {
