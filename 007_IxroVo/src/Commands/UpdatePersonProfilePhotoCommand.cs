@@ -102,6 +102,12 @@ namespace IxroVo.Commands
             await Task.Delay( 50 ); /* this appears necessary on Android or the image doesn't show. Without it the crop image screen displays slowly. */
             // Returns null when the user closes the crop sheet without saving.
             using var imageStream = await AskUserToCropPhoto( fileStream, OriginatingPage );
+
+            if ( imageStream == null )
+            {
+                return string.Empty;
+            }
+
             var apiClient = ApplicationApi.GetClient();
             // Posts to the REST API with filename and person guid as query parameters.
             var request = new RestSharp.RestRequest( "People/UpdatePersonProfilePhoto", RestSharp.Method.POST );
