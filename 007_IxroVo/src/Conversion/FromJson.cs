@@ -119,9 +119,9 @@ namespace IxroVo.Conversion
                 var listForGroup = items.Where( dm =>
                 {
                     // Every item is cast to DictionaryModel, so the list must hold only JSON
-                    // objects; a match needs the value's string form to equal the group name, and
-                    // the name is cast to string.
-                    if ( ( ( DictionaryModel ) dm ).TryGetValue( groupByProperty, out var groupProperty ) && groupProperty.ToStringSafe().IsNotNullOrWhiteSpace() && groupProperty.ToString() == ( string ) group.GroupName )
+                    // objects; a match needs the value's string form to equal the group name's
+                    // string form.
+                    if ( ( ( DictionaryModel ) dm ).TryGetValue( groupByProperty, out var groupProperty ) && groupProperty.ToStringSafe().IsNotNullOrWhiteSpace() && groupProperty.ToString() == group.GroupName.ToStringSafe() )
                     {
                         return true;
                     }
