@@ -879,8 +879,8 @@ namespace IxroVo
 
             // These two entries bind straight to PersonPicker's own properties, without going
             // through a handler in this class.
-            AddStyle( typeof( IxroVo.Cms.PersonPicker ), "color", typeof( CustomCss ), nameof( IxroVo.Cms.PersonPicker.TextColorProperty ) );
-            AddStyle( typeof( IxroVo.Cms.PersonPicker ), "rock-placeholder-text-color", typeof( CustomCss ), nameof( IxroVo.Cms.PersonPicker.PlaceholderColorProperty ) );
+            AddStyle( typeof( IxroVo.Cms.PersonPicker ), "color", typeof( IxroVo.Cms.PersonPicker ), nameof( IxroVo.Cms.PersonPicker.TextColorProperty ) );
+            AddStyle( typeof( IxroVo.Cms.PersonPicker ), "rock-placeholder-text-color", typeof( IxroVo.Cms.PersonPicker ), nameof( IxroVo.Cms.PersonPicker.PlaceholderColorProperty ) );
         }
 
         #region Blur Effect
