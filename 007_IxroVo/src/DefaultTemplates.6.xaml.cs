@@ -30,6 +30,7 @@ namespace IxroVo {
                         // the switch instead of overlapping it. The Auto columns size to their
                         // content.
                         __Grid_1.ColumnDefinitions = new global::Microsoft.Maui.Controls.ColumnDefinitionCollection{new global::Microsoft.Maui.Controls.ColumnDefinition(global::Microsoft.Maui.GridLength.Star), new global::Microsoft.Maui.Controls.ColumnDefinition(global::Microsoft.Maui.GridLength.Auto), new global::Microsoft.Maui.Controls.ColumnDefinition(global::Microsoft.Maui.GridLength.Auto)};
+                        __Grid_1.RowDefinitions = new global::Microsoft.Maui.Controls.RowDefinitionCollection{new global::Microsoft.Maui.Controls.RowDefinition(global::Microsoft.Maui.GridLength.Auto), new global::Microsoft.Maui.Controls.RowDefinition(global::Microsoft.Maui.GridLength.Auto)};
                         global::Microsoft.Maui.Controls.Label __Label_1 = new global::Microsoft.Maui.Controls.Label();
                         __Label_1.SetBinding(global::Microsoft.Maui.Controls.Label.TextProperty, __Binding_1);
                         // The style classes are applied in this order. Which class wins when two
