@@ -59,10 +59,14 @@ namespace IxroVo.Droid.Effects
         {
             var control = Control ?? Container;
 
-            // Built once and then reused. Later attaches only add their handlers.
-            if (_keyboardDetector == null)
+            // Built once per decor view and then reused. Later attaches only add their handlers.
+            var decorView = ((Activity)control.RootView.FindViewById(Android.Resource.Id.Content).Context).Window.DecorView;
+            if (_keyboardDetector == null || !_keyboardDetector.DecorView.Equals(decorView))
             {
-                var decorView = ((Activity)control.RootView.FindViewById(Android.Resource.Id.Content).Context).Window.DecorView;
+                if (_keyboardDetector != null && _keyboardDetector.DecorView.ViewTreeObserver.IsAlive)
+                {
+                    _keyboardDetector.DecorView.ViewTreeObserver.RemoveOnPreDrawListener(_keyboardDetector);
+                }
                 // Expects the content frame's first child to be a RootContentLayout. Otherwise the
                 // cast gives null.
                 var contentLayout = decorView.FindViewById<ViewGroup>(Android.Resource.Id.Content).GetChildAt(0) as RootContentLayout;
@@ -73,6 +77,9 @@ namespace IxroVo.Droid.Effects
                 decorView.ViewTreeObserver.AddOnPreDrawListener(_keyboardDetector);
             }
 
+            _keyboardDetector.KeyboardWillShow -= KeyboardDetector_KeyboardWillShow;
+            _keyboardDetector.KeyboardWillHide -= KeyboardDetector_KeyboardWillHide;
+            _keyboardDetector.KeyboardWillChange -= KeyboardDetector_KeyboardWillChange;
             _keyboardDetector.KeyboardWillShow += KeyboardDetector_KeyboardWillShow;
             _keyboardDetector.KeyboardWillHide += KeyboardDetector_KeyboardWillHide;
             _keyboardDetector.KeyboardWillChange += KeyboardDetector_KeyboardWillChange;
@@ -109,8 +116,11 @@ namespace IxroVo.Droid.Effects
             private int _previousHeight = -1;
             private bool _isKeyboardVisible;
 
+            public AView DecorView { get; }
+
             public KeyboardDetector(global::Android.Views.View decorView, RootContentLayout contentLayout)
             {
+                DecorView = decorView;
                 _contentLayout = contentLayout;
 
                 // Reads the system navigation_bar_height dimension. If it is not found, the height
