@@ -206,7 +206,13 @@ namespace IxroVo.Droid.Handlers
             _dialog.SetButton("Done", (sender, e) =>
             {
                 // Reads the dialog's picker at the moment Done is tapped.
-                DatePicker.SelectedDate = _dialog.DatePicker.DateTime;
+                var pickedDate = _dialog.DatePicker.DateTime;
+                DatePicker.SelectedDate = pickedDate;
+                DatePicker.Date = pickedDate;
+                ((IElementController)DatePicker).SetValueFromRenderer(Microsoft.Maui.Controls.DatePicker.IsFocusedProperty, false);
+                // Clearing focus lets the next tap raise FocusChange again and reopen the dialog.
+                PlatformView.ClearFocus();
+                _dialog = null;
             });
             _dialog.SetButton2("Clear", (sender, e) =>
             {
