@@ -144,6 +144,8 @@ namespace IxroVo.Droid
             // are saved on push.
             InitializePopup();
 
+            InitializeMedia();
+
             try
             {
                 CastContext.GetSharedInstance( this );
@@ -209,6 +211,13 @@ namespace IxroVo.Droid
                 UnbindService( _mediaPlayerServiceConnection );
                 _mediaPlayerServiceConnection = null;
                 _mediaPlayerServiceIntent = null;
+            }
+
+            if ( _popupInitialized )
+            {
+                MopupService.Instance.Pushing -= Popup_Pushing;
+                MopupService.Instance.Popping -= Popup_Popping;
+                _popupInitialized = false;
             }
 
             base.OnDestroy();
