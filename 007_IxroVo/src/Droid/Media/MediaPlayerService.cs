@@ -208,11 +208,18 @@ namespace IxroVo.Droid.Media
         #region Service Implementation
 
         // Maps the custom actions onto transport controls, which arrive in MediaSessionCallback.
-        // PrepareSession must have run first so _mediaController exists. Unknown actions only fall
+        // PrepareSession is called first so _mediaController exists. Unknown actions only fall
         // through to the base result.
         [return: GeneratedEnum]
         public override StartCommandResult OnStartCommand( Intent intent, [GeneratedEnum] StartCommandFlags flags, int startId )
         {
+            if ( intent == null )
+            {
+                return base.OnStartCommand( intent, flags, startId );
+            }
+
+            PrepareSession();
+
             if ( intent.Action == ActionPlay )
             {
                 _mediaController.GetTransportControls().Play();
@@ -346,7 +353,7 @@ namespace IxroVo.Droid.Media
                 var keyEvent = ( KeyEvent ) intent.GetParcelableExtra( Intent.ExtraKeyEvent );
                 // Only key-down is handled, so one press, which also sends an up event, fires one
                 // action.
-                if ( keyEvent.Action != KeyEventActions.Down )
+                if ( keyEvent == null || keyEvent.Action != KeyEventActions.Down )
                     return;
 
                 string action;
