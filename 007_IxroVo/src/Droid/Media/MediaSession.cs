@@ -23,7 +23,7 @@ namespace IxroVo.Droid.Media
         /// <summary>
         /// Every read and write of _activeSession happens while holding _semaphore.
         /// </summary>
-        private static readonly WeakReference<MediaSession> _activeSession = new WeakReference<MediaSession>( null );
+        private static readonly WeakReference<MediaSession> _activeSession = new WeakReference<MediaSession>( null, true );
 
         private static readonly SemaphoreSlim _semaphore = new SemaphoreSlim( 1, 1 );
 
