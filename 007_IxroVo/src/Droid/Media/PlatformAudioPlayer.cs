@@ -147,7 +147,11 @@ namespace IxroVo.Droid.Media
                 return;
             }
 
-            DeletePlayer();
+            if ( disposing )
+            {
+                DeletePlayer();
+            }
+
             _isDisposed = true;
         }
 
@@ -193,7 +197,7 @@ namespace IxroVo.Droid.Media
                 try
                 {
                     var context = Android.App.Application.Context;
-                    _player?.SetDataSource( context, Android.Net.Uri.Parse( Android.Net.Uri.Encode( _cacheFilename ) ) );
+                    _player?.SetDataSource( context, Android.Net.Uri.FromFile( new Java.IO.File( _cacheFilename ) ) );
                 }
                 catch
                 {
@@ -338,8 +342,9 @@ namespace IxroVo.Droid.Media
             if ( IsPlaying )
             {
                 Pause();
-                Seek( 0 );
             }
+
+            Seek( 0 );
 
             IsFinished = true;
 
