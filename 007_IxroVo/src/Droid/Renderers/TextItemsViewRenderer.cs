@@ -1,3 +1,4 @@
+using Android.Util;
 using Android.Views;
 using Android.Widget;
 using AndroidX.RecyclerView.Widget;
@@ -81,9 +82,10 @@ namespace IxroVo.Droid.Renderers
             {
                 var context = parent.Context;
 
-                // A single font is computed per holder from the view's settings, but nothing here
-                // applies it to either text view.
+                // A single font is computed per holder from the view's settings and applied to the
+                // item text view.
                 var font = Font.OfSize( ItemsView.FontFamily, ItemsView.FontSize );
+                var fontManager = ( IFontManager ) Microsoft.Maui.Controls.Application.Current.Handler.MauiContext.Services.GetService( typeof( IFontManager ) );
 
                 var linearLayout = new global::Android.Widget.LinearLayout( context );
 
@@ -96,6 +98,8 @@ namespace IxroVo.Droid.Renderers
                 // Zero width with weight 1 lets the text take whatever space is left, which keeps
                 // the chevron pinned to the right edge.
                 textView.LayoutParameters = new LinearLayout.LayoutParams( 0, ViewGroup.LayoutParams.WrapContent ) { Weight = 1, Gravity = global::Android.Views.GravityFlags.CenterVertical };
+                textView.Typeface = Microsoft.Maui.Controls.Platform.FontExtensions.ToTypeface( font, fontManager );
+                textView.SetTextSize( ComplexUnitType.Sp, ( float ) font.Size );
 
                 linearLayout.AddView( textView );
 
@@ -107,6 +111,8 @@ namespace IxroVo.Droid.Renderers
                 };
                 // If the icon lookup fails, this is null and the chevron is blank.
                 chevronView.Text = MaterialChevronRight;
+                chevronView.Typeface = Microsoft.Maui.Controls.Platform.FontExtensions.ToTypeface( Font.OfSize( MaterialFontFamily, ItemsView.FontSize ), fontManager );
+                chevronView.SetTextSize( ComplexUnitType.Sp, ( float ) font.Size );
 
                 linearLayout.AddView( chevronView );
 
