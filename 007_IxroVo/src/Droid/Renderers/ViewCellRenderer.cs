@@ -24,12 +24,12 @@ namespace IxroVo.Droid.Renderers
 
         /// <summary>
         /// Remembers the cell's own background so it can be put back when selection clears;
-        /// recycling a view resets the local selection flag.
+        /// recycling a view takes the local selection flag from the list's selected item.
         /// </summary>
         protected override View GetCellCore( Cell item, View convertView, ViewGroup parent, Context context )
         {
             cellCore = base.GetCellCore( item, convertView, parent, context );
-            selected = false;
+            selected = item.Parent is ListView listView && listView.SelectedItem != null && Equals( listView.SelectedItem, item.BindingContext );
             unselectedBackground = cellCore.Background;
 
             return cellCore;
