@@ -175,7 +175,15 @@ namespace IxroVo.Droid
                     {
                         // Configuration must finish loading before MainActivity starts, because
                         // the main activity expects it to be ready.
-                        await ( Microsoft.Maui.Controls.Application.Current as App ).LoadApplicationConfigurationAsync();
+                        try
+                        {
+                            await ( Microsoft.Maui.Controls.Application.Current as App ).LoadApplicationConfigurationAsync();
+                        }
+                        catch ( Exception ex )
+                        {
+                            ShowStartupError( ex.Message );
+                            return;
+                        }
 
                         // We want the app to start up as if it's the first time launched
                         // because the main activity will relaunch even if the splash activity is re-launched.
