@@ -35,6 +35,8 @@ namespace IxroVo.Droid
         readonly Action _action;
         // time when the multi-touch event started
         long _startDownTime = 0;
+        // down time of the first finger, which identifies the gesture
+        long _gestureDownTime = 0;
         // coordinates of each finger on screen when event started
         Tuple<float, float>[] _startCoordinates = null;
 
@@ -64,8 +66,8 @@ namespace IxroVo.Droid
             }
 
             // A gesture whose down time is more than 1500 ms from the stored one is treated as
-            // new. Because _startDownTime is 0 after a reset, the first event always resets.
-            if ( System.Math.Abs( _startDownTime - motionEvent.DownTime ) > 1500 )
+            // new.
+            if ( System.Math.Abs( _gestureDownTime - motionEvent.DownTime ) > 1500 )
             {
                 // Every time a 2 pointer event is occurred, this will ensure a fresh timing check
                 Reset();
@@ -78,7 +80,9 @@ namespace IxroVo.Droid
                 // Began 2 point event - initialize the coordinates of each pointer
                 if ( motionEvent.Action == MotionEventActions.Pointer2Down )
                 {
-                    _startDownTime = motionEvent.DownTime;
+                    // The hold is timed from the second finger's down event.
+                    _gestureDownTime = motionEvent.DownTime;
+                    _startDownTime = motionEvent.EventTime;
                     // Start points are indexed by pointer index, and the later check compares
                     // against them by that same index.
                     _startCoordinates = new Tuple<float, float>[motionEvent.PointerCount];
@@ -96,7 +100,7 @@ namespace IxroVo.Droid
             else
             {
                 // Cancel checks (e.g. the second finger is suddenly lifted)
-                if ( motionEvent.Action == MotionEventActions.Cancel )
+                if ( motionEvent.ActionMasked == MotionEventActions.Cancel || motionEvent.ActionMasked == MotionEventActions.PointerUp )
                 {
                     Reset();
                     return;
