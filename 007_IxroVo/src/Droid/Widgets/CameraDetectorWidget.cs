@@ -149,9 +149,9 @@ namespace IxroVo.Droid.Widgets
 
             for ( int i = 0; i < ChildCount; i++ )
             {
-                // Layout takes right and bottom edges, so when there is a Y offset the child's
-                // height comes out as childHeight minus the offset.
-                GetChildAt( i ).Layout( childXOffset, childYOffset, childWidth, childHeight );
+                // Layout takes right and bottom edges, so the offsets are added to keep the
+                // child's size at childWidth by childHeight.
+                GetChildAt( i ).Layout( childXOffset, childYOffset, childXOffset + childWidth, childYOffset + childHeight );
             }
 
             int[] location = new int[2];
