@@ -263,6 +263,15 @@ namespace IxroVo.Droid.Widgets
         /// </summary>
         private void HandleStandardTransition( WindowInsets insets, bool fullScreen )
         {
+            lock ( _contentPaddingAnimatorLock )
+            {
+                if ( _contentInsetsAnimator != null )
+                {
+                    _contentInsetsAnimator.Cancel();
+                    _contentInsetsAnimator = null;
+                }
+            }
+
             // Make the bottom of content area shrink to fit UNLESS
             // the navigation bar is hidden
             var layoutParams = NavigationBarBackgroundView.LayoutParameters;
