@@ -234,6 +234,22 @@ namespace IxroVo.Droid.Widgets
             {
                 _castSession = objectSession as CastSession;
             }
+
+            if ( _source != null && _castSession?.RemoteMediaClient != null )
+            {
+                _castSession.RemoteMediaClient.RemoveProgressListener( this );
+                _castSession.RemoteMediaClient.UnregisterCallback( _callbackListener );
+
+                // A source that kept casting through a suspension was already started; starting
+                // it again would reload the media.
+                if ( !wasSuspended )
+                {
+                    _source.CastSessionStarted();
+                }
+
+                _castSession.RemoteMediaClient.RegisterCallback( _callbackListener );
+                _castSession.RemoteMediaClient.AddProgressListener( this, 1000 );
+            }
         }
 
         public void OnSessionResuming( Java.Lang.Object objectSession, string sessionId )
