@@ -16,7 +16,7 @@ namespace IxroVo.ExtensionMethods
             {
                 throw new ArgumentNullException( nameof( view ) );
             }
-            if ( bounds.IsEmpty )
+            if ( bounds == Rect.Zero )
             {
                 throw new ArgumentNullException( nameof( bounds ) );
             }
