@@ -174,9 +174,9 @@ namespace IxroVo.ExtensionMethods
                     yield break;
                 }
 
-                // The cast to IEnumerable<T> is null for most layouts, whose Children are typed as
-                // views rather than as T, and then nothing is yielded.
-                var childrenCollection = children.GetValue( element ) as IEnumerable<T>;
+                // Children is read as a plain enumerable, since most layouts type it as views
+                // rather than as T; only the children that are T are yielded.
+                var childrenCollection = children.GetValue( element ) as System.Collections.IEnumerable;
 
                 if ( childrenCollection is null )
                 {
