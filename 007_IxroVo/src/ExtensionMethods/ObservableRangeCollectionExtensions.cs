@@ -26,10 +26,20 @@ namespace IxroVo.ExtensionMethods
             for ( int i = 0; i < sorted.Count; i++ )
             {
                 // Each item is moved to its final index in turn, so observers get move
-                // notifications rather than a reset. IndexOf makes this quadratic in the item
+                // notifications rather than a reset. The search makes this quadratic in the item
                 // count.
-                collection.Move( collection.IndexOf( sorted[i] ), i );
+                collection.Move( IndexOfFrom( collection, sorted[i], i ), i );
             }
+        }
+
+        private static int IndexOfFrom<T>( ObservableRangeCollection<T> collection, T item, int start )
+        {
+            for ( int j = start; j < collection.Count; j++ )
+            {
+                if ( EqualityComparer<T>.Default.Equals( collection[j], item ) )
+                    return j;
+            }
+            return -1;
         }
     }
 }
