@@ -264,9 +264,10 @@ namespace IxroVo.FieldTypes
         /// <returns></returns>
         public override string FormatValue( Dictionary<string, string> configurationValues, string value )
         {
-            // This matches the whole stored string against single keys, so an input that equals no
-            // configured key gives an empty string.
-            return GetConfiguredValues( configurationValues )?.FirstOrDefault( i => i.Value == value )?.Text ?? string.Empty;
+            // The stored JSON object's comma-joined keys (or a bare key) are matched against the
+            // configured keys, so an input that matches no configured key gives an empty string.
+            var keys = ( value?.FromJsonOrNull<ClientValue>()?.Value ?? value ).SplitDelimitedValues( true );
+            return GetConfiguredValues( configurationValues ).Where( i => keys.Contains( i.Value ) ).Select( i => i.Text ).JoinStrings( ", " );
         }
 
         /// <inheritdoc />
