@@ -118,8 +118,13 @@ namespace IxroVo.FieldTypes
         {
             var listValues = GetConfiguredListValues( configurationValues.GetValueOrNull( MultiSelectFieldType.ConfigurationKeys.Values.ToString() ) );
 
-            // A null value throws here. Unknown values are dropped silently, and the output
+            // A null value gives an empty string. Unknown values are dropped silently, and the output
             // follows the configured option order rather than the order of the stored value.
+            if ( value == null )
+            {
+                return string.Empty;
+            }
+
             var values = value.Split( ',' );
 
             return string.Join( ", ", listValues.Where( v => values.Contains( v.Value ) ).Select( v => v.Text ) );
