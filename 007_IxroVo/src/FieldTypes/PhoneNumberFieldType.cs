@@ -68,7 +68,7 @@ namespace IxroVo.FieldTypes
                     value = value.Substring( 1 );
 
                     // The longest matching prefix wins. For "+1242 555" with codes "1" and "1242",
-                    // the code is "1242" and the number is " 555".
+                    // the code is "1242" and the number is "555".
                     countryCode = AppState.Current.PhoneFormats
                         .Select( fmt => fmt.CountryCode )
                         .Distinct()
@@ -78,15 +78,14 @@ namespace IxroVo.FieldTypes
 
                     if ( countryCode != null )
                     {
-                        value = value.Substring( countryCode.Length );
+                        value = value.Substring( countryCode.Length ).TrimStart();
                     }
                 }
 
                 // If no code matches, the first configured format's code is used. If there are no
                 // formats, the code is an empty string.
                 phoneField.CountryCode = countryCode ?? AppState.Current.PhoneFormats.FirstOrDefault()?.CountryCode ?? string.Empty;
-                // Any space after the code is kept in the number, because only the code's
-                // characters are removed.
+                // Any space after the code is removed from the number.
                 phoneField.PhoneNumber = value;
             }
         }
