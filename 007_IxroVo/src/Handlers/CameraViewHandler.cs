@@ -31,9 +31,9 @@ namespace IxroVo.Handlers
 
             if (border != null)
             {
-                // The Border may not have a handler yet; the check guards only the platform view
-                // type.
-                if (border.Handler.PlatformView is ViewGroup group)
+                // The Border may not have a handler yet; the check skips it in that case and
+                // guards the platform view type.
+                if (border.Handler?.PlatformView is ViewGroup group)
                 {
                     group.SetLayerType( LayerType.None, null );
                 }
