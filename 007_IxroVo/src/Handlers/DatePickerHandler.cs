@@ -40,9 +40,12 @@ namespace IxroVo.Handlers
 
         private Android.App.DatePickerDialog _dialog;
 
+        private Android.Content.Res.ColorStateList _defaultTextColors;
+
         protected override Microsoft.Maui.Platform.MauiDatePicker CreatePlatformView()
         {
             var textView = base.CreatePlatformView();
+            _defaultTextColors = textView.TextColors;
 
             textView.Background = GetArrowDrawable();
 
@@ -206,6 +209,10 @@ namespace IxroVo.Handlers
                 };
 
                 PlatformView.SetTextColor(new Android.Content.Res.ColorStateList(s_colorStates, textColors));
+            }
+            else if (_defaultTextColors != null)
+            {
+                PlatformView.SetTextColor(_defaultTextColors);
             }
 
             PlatformView.Background = GetArrowDrawable();
