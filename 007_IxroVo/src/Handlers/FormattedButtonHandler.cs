@@ -18,9 +18,10 @@ namespace IxroVo.Handlers
         /// <summary>
         /// Custom PropertyMapper
         /// </summary>
-        public static PropertyMapper<FormattedButton, FormattedButtonHandler> RockMapper = new PropertyMapper<FormattedButton, FormattedButtonHandler>(ViewMapper)
+        public static PropertyMapper<FormattedButton, FormattedButtonHandler> RockMapper = new PropertyMapper<FormattedButton, FormattedButtonHandler>(Mapper)
         {
             [nameof( FormattedButton.FormattedText )] = MapFormattedText,
+            [nameof( IText.Text )] = MapFormattedText,
             [nameof( IView.Background )] = MapBackground,
             [nameof( IPadding.Padding )] = MapPadding,
             [nameof( IButtonStroke.StrokeThickness )] = MapStrokeThickness,
