@@ -210,6 +210,7 @@ namespace IxroVo.Handlers
             {
                 ExitFullScreen();
             }
+            _fullScreenRequestCameFromBtn = false;
             _updatingFullScreen = false;
         }
 
