@@ -79,8 +79,10 @@ namespace IxroVo.Handlers
                 if ( toolbar != null )
                 {
                     // Uses a background tint rather than replacing the background drawable.
-                    toolbar.BackgroundTintList = ColorStateList.ValueOf( NavigationPage.BarBackgroundColor.ToAndroid() );
-                    toolbar.SetTitleTextColor( NavigationPage.BarTextColor.ToAndroid() );
+                    if ( NavigationPage.BarBackgroundColor != null )
+                        toolbar.BackgroundTintList = ColorStateList.ValueOf( NavigationPage.BarBackgroundColor.ToAndroid() );
+                    if ( NavigationPage.BarTextColor != null )
+                        toolbar.SetTitleTextColor( NavigationPage.BarTextColor.ToAndroid() );
                 }
             }
         }
