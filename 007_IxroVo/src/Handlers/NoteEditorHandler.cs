@@ -207,6 +207,9 @@ namespace IxroVo.Handlers
             // The layer was added to the decor view, so it must be removed here or it outlives the
             // handler.
             _coverSheetFrameLayout?.RemoveFromParent();
+            _accessoryView?.RemoveFromParent();
+
+            VirtualView.SelectMention -= VirtualView_SelectMention;
 
             base.DisconnectHandler( platformView );
         }
@@ -393,6 +396,11 @@ namespace IxroVo.Handlers
             {
                 var spanStart = PlatformView.EditableText.GetSpanStart( span );
                 var spanEnd = PlatformView.EditableText.GetSpanEnd( span );
+
+                if ( spanStart < 0 )
+                {
+                    continue;
+                }
 
                 if ( spanEnd - spanStart > span.Name.Length + 1 )
                 {
