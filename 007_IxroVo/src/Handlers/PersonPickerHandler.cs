@@ -71,10 +71,6 @@ namespace IxroVo.Handlers
             // content exists the text view ends up at child index 1, which is where
             // GetBaseTextView looks for it.
             UpdateLeftView();
-            // This reads the text color through GetBaseTextView when TextColor is null, and the
-            // text view is not added yet at this point, so the child lookup can return null or the
-            // left content rather than the text view.
-            UpdateRightView();
 
             // The text view is disabled so it does not take the touch; taps fall to the container,
             // where the touch listener from MapPersonSelectedCommand is set.
@@ -83,14 +79,18 @@ namespace IxroVo.Handlers
                 LayoutParameters = new LinearLayout.LayoutParams( ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent, 1 ),
                 Enabled = false
             };
-            // The right padding is derived from the arrow width measured by UpdateRightView, so
-            // this must run after that call; with a 24 pixel arrow the right padding is 40.
-            UpdatePadding( basicTextView );
             basicTextView.SetBackgroundColor( Android.Graphics.Color.Transparent );
 
             // Appended last, so its index is 1 only when a left view was added first; with no left
             // content it sits at index 0.
             _container.AddView( basicTextView );
+
+            // This reads the text color through GetBaseTextView when TextColor is null, so it runs
+            // after the text view is added.
+            UpdateRightView();
+            // The right padding is derived from the arrow width measured by UpdateRightView, so
+            // this must run after that call; with a 24 pixel arrow the right padding is 40.
+            UpdatePadding( basicTextView );
 
             return _container;
         }
@@ -260,9 +260,8 @@ namespace IxroVo.Handlers
         /// <returns></returns>
         private AndroidX.AppCompat.Widget.AppCompatTextView GetBaseTextView()
         {
-            // Index 1 is the text view only when left content is present; otherwise child 1 does
-            // not exist and the cast yields null.
-            return _container.GetChildAt( 1 ) as AppCompatTextView;
+            // The text view is at index 1 when left content is present; otherwise it is at index 0.
+            return _container.GetChildAt( _leftContent is not null ? 1 : 0 ) as AppCompatTextView;
         }
 
         #endregion
