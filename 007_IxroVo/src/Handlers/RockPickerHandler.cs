@@ -124,9 +124,10 @@ namespace IxroVo.Handlers
         private static void MapRockBackground( IViewHandler handler, IPicker picker )
         {
             // These mappings are installed on the shared PickerHandler mapper, so other picker
-            // handlers reach here too and are left unchanged.
+            // handlers reach here too and get the default background.
             if ( handler is not RockPickerHandler pickerHandler )
             {
+                ViewHandler.MapBackground( handler, picker );
                 return;
             }
 
@@ -142,6 +143,11 @@ namespace IxroVo.Handlers
         {
             if ( handler is not RockPickerHandler pickerHandler )
             {
+                if ( handler is IPickerHandler defaultHandler )
+                {
+                    PickerHandler.MapTextColor( defaultHandler, picker );
+                }
+
                 return;
             }
 
