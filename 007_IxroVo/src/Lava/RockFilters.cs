@@ -22,10 +22,10 @@ namespace IxroVo.Lava
             var colorScheme = ColorScheme.Light;
             var scheme = string.Empty;
 
-            // Only the second argument is read as the scheme.
-            if ( !arguments.At( 1 ).IsNil() )
+            // Only the first argument is read as the scheme.
+            if ( !arguments.At( 0 ).IsNil() )
             {
-                scheme = arguments.At( 1 ).ToStringValue();
+                scheme = arguments.At( 0 ).ToStringValue();
             }
 
             // Any explicit scheme other than "dark" keeps Light. When no scheme is given, the
@@ -170,9 +170,9 @@ namespace IxroVo.Lava
 
         public static FluidValue Date( FluidValue input, FilterArguments arguments, TemplateContext context )
         {
-            if ( input == null )
+            if ( input == null || input.IsNil() )
             {
-                return null;
+                return input;
             }
 
             // This filter overrides the built-in "date" filter, which is a subset of 'strftime' capabilities, so we'll use the Rock vesion instead.
