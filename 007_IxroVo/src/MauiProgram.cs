@@ -397,7 +397,7 @@ namespace IxroVo
         public PlatformUtils()
         {
             var darkMode = Microsoft.Maui.ApplicationModel.Platform.AppContext.Resources.Configuration.UiMode;
-            var systemUiVisibility = (int)Microsoft.Maui.ApplicationModel.Platform.CurrentActivity?.Window?.DecorView.SystemUiVisibility;
+            var systemUiVisibility = (int?)Microsoft.Maui.ApplicationModel.Platform.CurrentActivity?.Window?.DecorView.SystemUiVisibility ?? 0;
 
             _darkMode = ( darkMode & Android.Content.Res.UiMode.NightYes ) == Android.Content.Res.UiMode.NightYes;
             _statusBarText = ( systemUiVisibility & ( int ) SystemUiFlags.LightStatusBar ) != 0 ? StatusBarStyle.Dark : StatusBarStyle.Light;
