@@ -34,7 +34,7 @@ namespace IxroVo.Services
 
         private void Bindable_DescendantAdded(object sender, ElementEventArgs e)
         {
-            (sender as Element).SetupBindingContextInheritance();
+            e.Element.SetupBindingContextInheritance();
         }
     }
 }
