@@ -14,6 +14,7 @@ namespace IxroVo.UI.Behaviors
 	{
 		private int _attemptCount;
 		private int _maxAttempts = 3;
+		private OnAttachedListenerEffect _effect;
 
 		protected override void OnAttachedTo( BindableObject bindable )
 		{
@@ -34,11 +35,23 @@ namespace IxroVo.UI.Behaviors
 			// Check if we haven't attached the effect yet.
 			if ( !inputView.Effects.Any( e => e is OnAttachedListenerEffect ) )
 			{
-				inputView.Effects.Add( new OnAttachedListenerEffect
+				_effect = new OnAttachedListenerEffect
 				{
 					OnAttachedToWindow = () => ShowKeyboard( inputView )
-				} );
+				};
+				inputView.Effects.Add( _effect );
 			}
+		}
+
+		protected override void OnDetachingFrom( BindableObject bindable )
+		{
+			if ( bindable is InputView inputView && _effect != null )
+			{
+				inputView.Effects.Remove( _effect );
+				_effect = null;
+			}
+
+			base.OnDetachingFrom( bindable );
 		}
 
 		private void ShowKeyboard( InputView inputView )
