@@ -1,5 +1,6 @@
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
+using System.Runtime.CompilerServices;
 
 using IxroVo.Cms;
 
@@ -21,6 +22,9 @@ public static class ContextMenuEffect
             default,
             propertyChanged: OnItemsPropertyChanged,
             defaultValueCreator: OnCreateDefaultItems);
+
+    // Views of caller-supplied lists, so their changes can update the effect and binding contexts.
+    private static readonly ConditionalWeakTable<object, View> ItemsViews = new ConditionalWeakTable<object, View>();
 
     private static void AddOrRemoveEffect(View view, IList<ContextMenuItem> items)
     {
@@ -96,11 +100,13 @@ public static class ContextMenuEffect
         if (oldValue is INotifyCollectionChanged oldObs)
         {
             oldObs.CollectionChanged -= Items_CollectionChanged;
+            ItemsViews.Remove(oldObs);
         }
 
         if (newValue is INotifyCollectionChanged newObs)
         {
             newObs.CollectionChanged += Items_CollectionChanged;
+            ItemsViews.AddOrUpdate(newObs, view);
         }
 
         AddOrRemoveEffect(view, newValue as IList<ContextMenuItem>);
@@ -114,7 +120,7 @@ public static class ContextMenuEffect
     {
         if (sender is View view)
         {
-            foreach (var item in GetItems(view))
+            foreach (var item in GetItems(view) ?? Array.Empty<ContextMenuItem>())
             {
                 item.BindingContext = view.BindingContext;
             }
@@ -123,16 +129,22 @@ public static class ContextMenuEffect
 
     private static void Items_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
     {
-        if (sender is ContextObservableCollection obs)
+        var view = (sender as ContextObservableCollection)?.View;
+        if (view == null && sender != null)
         {
-            AddOrRemoveEffect(obs.View, obs);
+            ItemsViews.TryGetValue(sender, out view);
+        }
+
+        if (view != null && sender is IList<ContextMenuItem> obs)
+        {
+            AddOrRemoveEffect(view, obs);
 
             // Apply the binding context to new items
             if (e.NewItems != null)
             {
                 foreach (ContextMenuItem item in e.NewItems)
                 {
-                    item.BindingContext = obs.View.BindingContext;
+                    item.BindingContext = view.BindingContext;
                 }
             }
         }
