@@ -353,11 +353,13 @@ public static class CoverSheetHelper
             // always show the cancel/complete buttons.
             Microsoft.Maui.Controls.NavigationPage.SetTitleView(Page, null);
 
-            // Both handlers are added on every call. SetTitleView can run twice for a sheet,
-            // before showing and again when content appears, but Current_ModalPopped removes each
-            // only once.
+            // SetTitleView can run twice for a sheet, before showing and again when content
+            // appears, so each handler is removed before being added to keep a single
+            // subscription.
+            PlatformUtils.Current.DarkModeChanged -= PlatformUtils_DarkModeChanged;
             PlatformUtils.Current.DarkModeChanged += PlatformUtils_DarkModeChanged;
 
+            Microsoft.Maui.Controls.Application.Current.ModalPopped -= Current_ModalPopped;
             Microsoft.Maui.Controls.Application.Current.ModalPopped += Current_ModalPopped;
 
             if (originatingPage is RockPage rockPage)
@@ -400,6 +402,12 @@ public static class CoverSheetHelper
 
                 Microsoft.Maui.Controls.NavigationPage.SetHasNavigationBar(Page, Parameters.ShowNavigationBar);
                 Microsoft.Maui.Controls.NavigationPage.SetTitleView(Page, CoverSheetHelper.GetCoverSheetTitleView(Parameters.PrimaryActionButton, Parameters.SecondaryActionButton, sheetTitle));
+
+                if (DisplayPage != null)
+                {
+                    DisplayPage.PrimaryActionButton = Parameters.PrimaryActionButton;
+                    DisplayPage.SecondaryActionButton = Parameters.SecondaryActionButton;
+                }
             }
             else
             {
