@@ -56,11 +56,10 @@ namespace IxroVo.UI
             }
 
             // Each value is wrapped in a new AnimatedItem with its own Guid, so rows with equal
-            // data are still told apart. A null ItemsSource throws here, because the cast result
-            // is enumerated straight away.
-            helper._viewModel.Items = new ObservableCollection<AnimatedItem>( ( ( IEnumerable ) newValue ).OfType<object>().Select( a => new AnimatedItem( a ) ) );
-            // Leaving rows are not cleared here, so any still listed in LeavingItems keep shifting
-            // indexes for the new collection.
+            // data are still told apart. A null ItemsSource gives an empty list.
+            helper._viewModel.Items = new ObservableCollection<AnimatedItem>( ( ( IEnumerable ) newValue ?? Array.Empty<object>() ).OfType<object>().Select( a => new AnimatedItem( a ) ) );
+            // Leaving rows are cleared here too, so none listed in LeavingItems shift indexes for
+            // the new collection.
             helper.ClearAnimations();
         }
 
@@ -142,11 +141,11 @@ namespace IxroVo.UI
             // Each row that is still sliding out stays in Items, so every leaving row at or before
             // the index pushes the match one place further. Example: rows leaving at 1 and 3,
             // source index 2 gives 3 after the first, and the second (3 <= 3) then gives 4. The
-            // list is walked in insertion order, so this only holds while entries were added in
-            // ascending index order.
-            for ( int i = 0; i < _viewModel.LeavingItems.Count; i++ )
+            // list is walked in ascending index order, whatever order the entries were added in.
+            var leavingItems = _viewModel.LeavingItems.OrderBy( a => a.Index ).ToList();
+            for ( int i = 0; i < leavingItems.Count; i++ )
             {
-                if ( _viewModel.LeavingItems[i].Index <= itemsSourceIndex )
+                if ( leavingItems[i].Index <= itemsSourceIndex )
                 {
                     itemsSourceIndex++;
                 }
@@ -166,6 +165,7 @@ namespace IxroVo.UI
             // again.
             _viewModel.CurrentAnimationGroup = Guid.NewGuid();
             _viewModel.CurrentAnimationCount = 0;
+            _viewModel.LeavingItems.Clear();
         }
 
         /// <summary>
@@ -412,9 +412,9 @@ namespace IxroVo.UI
                     // This one isn't loaded, remove it right away.
                     else
                     {
-                        // Like the iOS branch, this uses the unadjusted index rather than
-                        // itemIndex.
-                        _viewModel.Items.RemoveAt( e.OldStartingIndex + i );
+                        // Unlike the iOS branch, this uses the adjusted itemIndex.
+                        _viewModel.Items.RemoveAt( itemIndex );
+                        EndRowAnimation( animationGroup );
                     }
                 }
             }
@@ -448,7 +448,7 @@ namespace IxroVo.UI
 
             protected override DataTemplate OnSelectTemplate( object item, BindableObject container )
             {
-                var originalTemplate = _originalSelector.SelectTemplate( item, container );
+                var originalTemplate = _originalSelector.SelectTemplate( item is AnimatedItem animatedItem ? animatedItem.Item : item, container );
                 if ( originalTemplate == null )
                 {
                     return null;
