@@ -133,6 +133,7 @@ namespace IxroVo.UI.Pages
             };
 
             pageContainer.Children.Add( pickerContainer );
+            pageContainer.Children.Add( btn );
             Content = pageContainer;
         }
 
