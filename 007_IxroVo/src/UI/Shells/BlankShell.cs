@@ -109,17 +109,17 @@ namespace IxroVo.UI.Shells
                 await newPage.PageContent.WaitForReadyAsync();
             }
 
-            // If there is already a page in the navigation stack, we need to
-            // remove it before we can set the new root page.
-            var navigationStack = Navigation.NavigationStack;
+            // If there are already pages in the navigation stack, we need to
+            // remove them once the new root page is displayed.
+            var navigationStack = new List<Page>( Navigation.NavigationStack );
+
+            // Pushed without animation so the new root appears immediately.
+            await Navigation.PushAsync( newPage, false );
 
             for ( int i = 0; i < navigationStack.Count; i++ )
             {
                 Navigation.RemovePage( navigationStack[i] );
             }
-
-            // Pushed without animation so the new root appears immediately.
-            await Navigation.PushAsync( newPage, false );
         }
 
         /// <inheritdoc cref="IRockShell.PreparePage(CmsPage, bool, bool)"/>
