@@ -122,9 +122,9 @@ public class TabbedShell : TabbedPage, IRockShell
             // query string parameters.
             rootPage.PageContent.QueryStringParams = queryStringParameters ?? new Dictionary<string, string>();
 
-            // The ready task is started either way, but it is only awaited when the caller asks
+            // The reload is started either way, but it is only awaited when the caller asks
             // for it.
-            var reloadContentTask = rootPage.PageContent.WaitForReadyAsync();
+            var reloadContentTask = rootPage.PageContent.ReloadPage();
 
             if ( waitForReady )
             {
@@ -323,7 +323,7 @@ public class TabbedShell : TabbedPage, IRockShell
             // stacking a new page.
             var menuItem = ViewModel.MenuItems.FirstOrDefault( a => a.Guid == pageGuid );
 
-            if ( menuItem != null )
+            if ( menuItem != null && ViewModel.MenuItems.IndexOf( menuItem ) < Children.Count )
             {
                 await ReloadTabAsync( ViewModel.MenuItems.IndexOf( menuItem ), queryStringParameters, waitForReady );
 
@@ -368,8 +368,8 @@ public class TabbedShell : TabbedPage, IRockShell
 
         var isPush = mode == NavigateMode.Push;
         var hasBackButton = isPush;
-        // Only Show sets up the custom title view; Push and Replace skip the toolbar setup.
-        var showNavBar = mode == NavigateMode.Show;
+        // Show and Push set up the custom title view; Replace skips the toolbar setup.
+        var showNavBar = mode == NavigateMode.Show || isPush;
 
         // Push operations always have back.
         if ( mode == NavigateMode.Replace )
