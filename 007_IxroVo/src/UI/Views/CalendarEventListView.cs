@@ -146,7 +146,10 @@ namespace IxroVo.UI.Views
             }
 
             // Clear all previously generated headers
-            EventDateViews.Clear();
+            lock ( EventDateViews )
+            {
+                EventDateViews.Clear();
+            }
 
             // If no events, just clear the list and return
             if ( events.Count == 0 )
@@ -194,7 +197,15 @@ namespace IxroVo.UI.Views
                         viewReady.Set();
 
                         // Keep track of the date views for later access as well
-                        EventDateViews.Add( lastDate.Value, dateView );
+                        lock ( EventDateViews )
+                        {
+                            if ( cancellationToken.IsCancellationRequested )
+                            {
+                                return;
+                            }
+
+                            EventDateViews.Add( lastDate.Value, dateView );
+                        }
                     }
 
                     var itemView = ItemTemplate?.CreateContent() as View;
@@ -270,9 +281,12 @@ namespace IxroVo.UI.Views
         public View GetEventDateView( DateTime date )
         {
             // Only the date part is compared, so any time on the same day finds that day's header.
-            if ( EventDateViews.ContainsKey( date.Date ) )
+            lock ( EventDateViews )
             {
-                return EventDateViews[date.Date];
+                if ( EventDateViews.TryGetValue( date.Date, out var view ) )
+                {
+                    return view;
+                }
             }
 
             return null;
