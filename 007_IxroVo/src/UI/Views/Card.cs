@@ -563,11 +563,11 @@ namespace IxroVo.UI.Views
             layout.Children.Add( image,
                 yConstraint: Constraint.RelativeToParent( ( RelativeLayout parent ) =>
                 {
-                    return parent.Y;
+                    return 0;
                 } ),
                 xConstraint: Constraint.RelativeToParent( ( RelativeLayout parent ) =>
                 {
-                    return parent.X;
+                    return 0;
                 } ),
                 widthConstraint: Constraint.RelativeToParent( ( RelativeLayout parent ) =>
                 {
@@ -582,11 +582,11 @@ namespace IxroVo.UI.Views
             layout.Children.Add( maskSvg,
                 yConstraint: Constraint.RelativeToParent( ( RelativeLayout parent ) =>
                 {
-                    return parent.Y;
+                    return 0;
                 } ),
                 xConstraint: Constraint.RelativeToParent( ( RelativeLayout parent ) =>
                 {
-                    return parent.X;
+                    return 0;
                 } ),
                 widthConstraint: Constraint.RelativeToParent( ( RelativeLayout parent ) =>
                 {
@@ -663,16 +663,16 @@ namespace IxroVo.UI.Views
                 grid.ColumnDefinitions.Add( new ColumnDefinition { Width = new GridLength( 5, GridUnitType.Auto ) } );
             }
 
-            if ( DescriptionLeft.IsNotNull() )
+            if ( DescriptionLeftContentView is View leftView )
             {
                 // Left always goes in column 0 and right in column 1, even when the other side is
-                // empty. A non-null value that yields no view adds null here.
-                grid.Add( DescriptionLeftContentView, 0, 0 );
+                // empty. A non-null value that yields no view is skipped.
+                grid.Add( leftView, 0, 0 );
             }
 
-            if ( DescriptionRight.IsNotNull() )
+            if ( DescriptionRightContentView is View rightView )
             {
-                grid.Add( DescriptionRightContentView, 1, 0 );
+                grid.Add( rightView, 1, 0 );
             }
 
             return grid;
