@@ -81,6 +81,11 @@ namespace IxroVo.UI.Views
                     Children.Add( _leftContent );
                 }
 
+                if ( Parent != null )
+                {
+                    ConfigureContent();
+                }
+
                 OnPropertyChanged();
             }
         }
@@ -111,6 +116,11 @@ namespace IxroVo.UI.Views
                     Children.Add( _centerContent );
                 }
 
+                if ( Parent != null )
+                {
+                    ConfigureContent();
+                }
+
                 OnPropertyChanged();
             }
         }
@@ -139,6 +149,11 @@ namespace IxroVo.UI.Views
                     Children.Add( _rightContent );
                 }
 
+                if ( Parent != null )
+                {
+                    ConfigureContent();
+                }
+
                 OnPropertyChanged();
             }
         }
@@ -150,8 +165,8 @@ namespace IxroVo.UI.Views
         /// <inheritdoc/>
         protected override void OnParentSet()
         {
-            // Layout bounds are only applied when the view gets a parent, so contents set after
-            // that keep default bounds until the parent changes again.
+            // Layout bounds are applied when the view gets a parent, and again whenever a content
+            // slot is set while a parent is attached.
             base.OnParentSet();
 
             if ( Parent != null )
