@@ -380,7 +380,7 @@ internal class CheckInView : ContentView
     {
         // The stack's top is the screen on view, so this needs two entries: with one, Peek after
         // the Pop throws on an empty stack.
-        if ( SessionHistory != null && SessionHistory.Count > 0 )
+        if ( SessionHistory != null && SessionHistory.Count > 1 )
         {
             _animatePop = true;
             SessionHistory.Pop();
