@@ -200,7 +200,7 @@ namespace IxroVo.UI.Views
 
                 ConfigureContent();
             }
-            else if ( propertyName == nameof( Title ) )
+            else if ( propertyName == nameof( Title ) || propertyName == nameof( IsVisible ) )
             {
                 ConfigureContent();
             }
