@@ -42,9 +42,9 @@ namespace IxroVo.UI.Views
             // from an earlier icon or text never linger.
             var formattedString = new FormattedString();
 
-            // The icon is looked up as FontAwesome no matter what IconFamily holds; if the class
+            // The icon is looked up in the family that IconFamily holds; if the class
             // is empty or cannot be resolved, no icon span is added and only the text shows.
-            if ( IconClass.IsNotNullOrWhiteSpace() && FontHelper.TryGetFamilyAndText( IconFamily.FontAwesome, IconClass, out string family, out string text ) )
+            if ( IconClass.IsNotNullOrWhiteSpace() && FontHelper.TryGetFamilyAndText( IconFamily, IconClass, out string family, out string text ) )
             {
                 var iconSpan = new Span()
                 {
