@@ -321,7 +321,7 @@ namespace IxroVo.UI.Views
             // Only continue after we've verified this is the active gesture
             if ( _currentAction == CropAction.Scale )
             {
-                if ( e.Status == Microsoft.Maui.GestureStatus.Running )
+                if ( e.Status == Microsoft.Maui.GestureStatus.Running && _image != null )
                 {
                     var speedMultiplier = 2.0f;
                     var previousImageSize = new SKSize( _image.Width * _imageScaleFactor, _image.Height * _imageScaleFactor );
