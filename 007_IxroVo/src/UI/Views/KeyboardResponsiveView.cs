@@ -267,7 +267,7 @@ internal class KeyboardResponsiveView : ContentView
         // gives a 375 ms animation.
         anim.Commit( this, "KeyboardMarginAnimation", 16, ( uint ) ( animationDuration * 1500 ), finished: ( v, c ) =>
         {
-            if ( shown )
+            if ( shown && !c )
             {
                 // The command runs only after a show animation has ended. A hide, or an animation
                 // cut short by a newer one, does not run it.
@@ -323,6 +323,7 @@ internal class KeyboardResponsiveView : ContentView
         {
             // Just snap to the size
             Content.Margin = new Thickness( Content.Margin.Left, Content.Margin.Top, Content.Margin.Right, targetKeyboardHeight );
+            KeyboardShownCommand?.Execute( KeyboardShownCommandParameter );
         }
     }
 
