@@ -78,11 +78,12 @@ namespace IxroVo.UI.Views
                         // counts as current.
                         if ( value.Date == DateTime.Now.Date )
                         {
-                            StyledView.AddCssClass( "calendar-day-current" );
+                            StyledView.AddCssClass( "calendar-day-current bg-interface-soft" );
+                            Label.AddCssClass( "text-interface-stronger" );
                         }
                         else
                         {
-                            StyledView.RemoveCssClass( "calendar-day-current" );
+                            StyledView.RemoveCssClass( "calendar-day-current bg-interface-soft" );
                         }
 
                         Label.Text = value.Day.ToString();
@@ -105,13 +106,15 @@ namespace IxroVo.UI.Views
                     {
                         if ( value == true )
                         {
-                            // Both classes are added and removed as one string, so the adjacent
-                            // styling is switched on and off as a pair.
-                            StyledView.AddCssClass( "calendar-day-adjacent text-interface-medium" );
+                            // The adjacent class and the label's medium text class are switched
+                            // on and off as a pair.
+                            StyledView.AddCssClass( "calendar-day-adjacent" );
+                            Label.AddCssClass( "text-interface-medium" );
                         }
                         else
                         {
-                            StyledView.RemoveCssClass( "calendar-day-adjacent text-interface-medium" );
+                            StyledView.RemoveCssClass( "calendar-day-adjacent" );
+                            Label.RemoveCssClass( "text-interface-medium" );
                         }
                     }
 
@@ -807,7 +810,7 @@ namespace IxroVo.UI.Views
             }
 
             // Clear out any extra rows.
-            while ( ContentGrid.RowDefinitions.Count > row )
+            while ( ContentGrid.RowDefinitions.Count > row + 1 )
             {
                 ContentGrid.RowDefinitions.RemoveAt( ContentGrid.RowDefinitions.Count - 1 );
             }
