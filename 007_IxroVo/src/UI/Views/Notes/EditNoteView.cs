@@ -253,6 +253,7 @@ namespace IxroVo.UI.Views.Notes
                 NotificationType = NotificationType.Error
             };
             errorNotificationBox.SetBinding( NotificationBox.TextProperty, new Binding( nameof( ErrorMessage ), source: this ) );
+            container.RowDefinitions.Add( new RowDefinition( GridLength.Auto ) );
             container.Add( errorNotificationBox, 0, rowPosition++ );
 
             // When the host supplies its own save button, this view adds neither a button nor the
@@ -266,10 +267,10 @@ namespace IxroVo.UI.Views.Notes
                 container.RowDefinitions.Add( new RowDefinition() );
                 container.Add( new ContentView(), 0, rowPosition++ );
 
-                // Enabled only while the editor holds non-whitespace text. The text is read from
+                // Enabled only while IsSaveEnabled is true and the editor holds non-whitespace text. The text is read from
                 // the editor itself rather than from this view, so the button tracks each edit
                 // directly.
-                saveButton.SetBinding( Button.IsEnabledProperty, new MultiBindable<bool>( values => values.All( a => a ), new Binding( nameof( Text ), converter: new StringIsNotNullOrWhiteSpaceConverter(), source: editor ) ).Binding );
+                saveButton.SetBinding( Button.IsEnabledProperty, new MultiBindable<bool>( values => values.All( a => a ), new Binding( nameof( Text ), converter: new StringIsNotNullOrWhiteSpaceConverter(), source: editor ), new Binding( nameof( IsSaveEnabled ), source: this ) ).Binding );
 
                 container.RowDefinitions.Add( new RowDefinition( GridLength.Auto ) );
                 container.Add( saveButton, 0, rowPosition++ );
