@@ -778,6 +778,7 @@ internal class PersonSearchView : ContentView
 
         if ( _viewModel.SearchText.IsNullOrWhiteSpace() )
         {
+            _viewModel.IsLoading = false;
             return;
         }
 
@@ -793,10 +794,15 @@ internal class PersonSearchView : ContentView
         var response = await rockClient.ExecuteAsync<List<PersonSearchResult>>( request, cts.Token );
 
         // A newer search or a keystroke cancelled this request. Stopping here keeps stale results
-        // from overwriting the list for newer text. It also leaves loading state to the newer
-        // search.
+        // from overwriting the list for newer text. It also leaves loading state to a newer
+        // search, if one has started.
         if ( cts.Token.IsCancellationRequested )
         {
+            if ( cts == _cts )
+            {
+                _viewModel.IsLoading = false;
+            }
+
             return;
         }
 
