@@ -316,7 +316,7 @@ namespace IxroVo.UI.Views.SmsConversation
             // Outbound bubbles are pushed to the right edge. With bounds X 0, width 400, desired
             // width 300 and right margin 8, the frame starts at 92 and is 300 wide. Inbound
             // bubbles keep the frame computed from their layout options.
-            if ( Message.IsOutbound )
+            if ( Message?.IsOutbound == true )
             {
                 size.X = bounds.X + bounds.Width - DesiredSize.Width - Margin.Right;
                 size.Width = DesiredSize.Width;
