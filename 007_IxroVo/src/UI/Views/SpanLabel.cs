@@ -84,9 +84,13 @@ public class SpanLabel : Label
                 _oldSpanValues.Add( span, new ILabelTrackingSpan.SpanValues( span ) );
             }
 
-            // If a span was added without a FormattedText change, it has no saved entry and this
-            // lookup throws.
-            var oldValues = _oldSpanValues[span];
+            // If a span was added without a FormattedText change, it has no saved entry yet, so
+            // its current values are saved now.
+            if ( !_oldSpanValues.TryGetValue( span, out var oldValues ) )
+            {
+                oldValues = new ILabelTrackingSpan.SpanValues( span );
+                _oldSpanValues.Add( span, oldValues );
+            }
 
             // If the new style is a label tracking span, it can handle its own values independent of the Label its in
             if ( span is ILabelTrackingSpan labelTrackingSpan )
@@ -138,7 +142,7 @@ public class SpanLabel : Label
             span.FontFamily = oldValues.FontFamily;
         }
 
-        if ( label.FontSize != -1 )
+        if ( label.IsSet( Label.FontSizeProperty ) && label.FontSize != -1 )
         {
             span.FontSize = label.FontSize;
         }
