@@ -66,6 +66,12 @@ namespace IxroVo.UI.Views
                     .OrderBy( c => c.Row )
                     .ThenBy( c => c.Column );
 
+            // An empty layout takes no space and has no positions.
+            if ( !views.Any() )
+            {
+                return new LayoutSpec( 0, 0, new Dictionary<View, Rect>() );
+            }
+
             // First, determine how many columns there are
             var columnCount = views.Select( c => c.Column + c.ColSpan ).Max();
 
@@ -245,8 +251,8 @@ namespace IxroVo.UI.Views
         }
 
         /// <summary>
-        /// Measure computes the spec only while _layoutSpec is null and returns the stored size
-        /// after that. ArrangeChildren places children from that stored spec.
+        /// Measure computes the spec on every pass and stores it. ArrangeChildren places children
+        /// from that stored spec.
         /// </summary>
         class TableGridLayoutManager : Microsoft.Maui.Layouts.LayoutManager
         {
@@ -284,10 +290,7 @@ namespace IxroVo.UI.Views
 
             public override Size Measure( double widthConstraint, double heightConstraint )
             {
-                if ( _layoutSpec == null )
-                {
-                    _layoutSpec = TableGrid.CalculateLayout( widthConstraint, heightConstraint );
-                }
+                _layoutSpec = TableGrid.CalculateLayout( widthConstraint, heightConstraint );
 
                 return new SizeRequest( new Size( _layoutSpec.Width, _layoutSpec.Height ) );
             }
