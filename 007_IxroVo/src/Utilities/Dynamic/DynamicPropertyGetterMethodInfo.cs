@@ -31,10 +31,7 @@ namespace IxroVo.Utilities.Dynamic
         /// <inheritdoc/>
         public override ParameterInfo[] GetParameters()
         {
-            var result = new[]
-            {
-                new DynamicParameterInfo( Property, Property.PropertyType )
-            };
+            var result = new ParameterInfo[0];
 
             return result;
         }
