@@ -59,7 +59,7 @@ namespace IxroVo.Utilities.Dynamic
         public override PropertyAttributes Attributes => PropertyAttributes.None;
 
         /// <inheritdoc/>
-        public override System.Type DeclaringType => _type;
+        public override System.Type DeclaringType => _owner;
 
         /// <inheritdoc/>
         public override System.Type ReflectedType => _owner;
