@@ -34,7 +34,6 @@ namespace IxroVo.Utilities.Dynamic
         {
             var result = new[]
             {
-                new DynamicParameterInfo( Property, Property.DeclaringType ),
                 new DynamicParameterInfo( Property, Property.PropertyType ),
             };
 
