@@ -106,7 +106,7 @@ namespace IxroVo.Utilities.Html
 
                     blockParserContext.AddView( label );
 
-                    formattedString.Spans.Clear();
+                    formattedString = new FormattedString();
                 }
             }
         }
