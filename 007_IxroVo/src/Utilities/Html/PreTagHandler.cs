@@ -35,7 +35,7 @@ namespace IxroVo.Utilities.Html
                 //
                 // Determine the proper monospaced font name for the current platform.
                 //
-                if ( DeviceInfo.Platform == DevicePlatform.iOS )
+                if ( DeviceInfo.Platform == DevicePlatform.iOS || DeviceInfo.Platform == DevicePlatform.MacCatalyst || DeviceInfo.Platform == DevicePlatform.WinUI )
                 {
                     fontFamilyName = "Courier New";
                 }
@@ -44,28 +44,27 @@ namespace IxroVo.Utilities.Html
                     fontFamilyName = "Droid Sans Mono";
                 }
 
-                // On any other platform no font is chosen and the pre element adds no view.
-                if ( fontFamilyName != null )
+                // On any other platform no font is chosen and the label keeps the default font,
+                // so the text is still shown.
+
+                // Built directly rather than through PrepareSpan, so state-driven font
+                // attributes and modifiers are not applied.
+                var preTagSpan = new Span
                 {
-                    // Built directly rather than through PrepareSpan, so state-driven font
-                    // attributes and modifiers are not applied.
-                    var preTagSpan = new Span
-                    {
-                        FontFamily = fontFamilyName,
-                        Text = element.GetInnerText()
-                    };
+                    FontFamily = fontFamilyName,
+                    Text = element.GetInnerText()
+                };
 
-                    var spans = new FormattedString();
+                var spans = new FormattedString();
 
-                    spans.Spans.Add( preTagSpan );
+                spans.Spans.Add( preTagSpan );
 
-                    var label = new SpanLabel
-                    {
-                        FormattedText = spans
-                    }.AddCssClass( "paragraph" );
+                var label = new SpanLabel
+                {
+                    FormattedText = spans
+                }.AddCssClass( "paragraph" );
 
-                    blockParserContext.AddView( label );
-                }
+                blockParserContext.AddView( label );
             }
         }
     }
