@@ -1075,7 +1075,7 @@ namespace IxroVo.Utilities
                 }
 
                 // No need to download again, we have it cached.
-                if ( fullSizedCachedImage == null )
+                if ( fullSizedCachedImage == null || fullSizedCachedImage.Image == null )
                 {
                     // Check if we have a download already started/queued.
                     var downloadRequest = _downloadRequests.FirstOrDefault( a => a.Url == url );
