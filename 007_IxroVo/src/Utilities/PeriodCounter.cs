@@ -549,7 +549,7 @@ namespace IxroVo.Utilities
             {
                 // The gap between the old Length and the new position is filled with the minimum.
                 // With a zero minimum the new array's defaults already match.
-                for ( int i = _numberOfPeriodsUsed; i < position; i++ )
+                for ( int i = _numberOfPeriodsUsed; i <= position; i++ )
                 {
                     newHistory[i] = MinimumPeriodValue;
                 }
