@@ -104,16 +104,12 @@ namespace IxroVo.Utilities
                 return true;
             }
 
-            // Denied just means they denied the permission by hitting the
-            // "Don't ask again" button and it's likely the permission request
-            // won't actually prompt the user. This only occurs on Android
-            // since iOS always allows the permission request to prompt.
+            // On Android, Denied is reported both before the first request and after a
+            // refusal, and asking prompts in both cases; only after "Don't ask again" does
+            // the request return Denied without a prompt. iOS never prompts again once
+            // the permission was denied.
             return status == PermissionStatus.Denied
-                && DeviceInfo.Platform == DevicePlatform.Android
-                && !Permissions.ShouldShowRationale<TPermission>();
-            // ShouldShowRationale returns true if they have previously denied
-            // the request but have not hit the "Don't ask again" button. This means
-            // asking for permission will now prompt them.
+                && DeviceInfo.Platform == DevicePlatform.Android;
         }
     }
 }
