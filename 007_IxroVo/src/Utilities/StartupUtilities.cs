@@ -157,6 +157,11 @@ namespace IxroVo.Utilities
         {
             var updatePackage = await ApplicationApi.GetUpdatePackage( LatestVersionSettingsUrl );
 
+            if ( updatePackage == null )
+            {
+                return RockError.GetMessageFromErrorCode( IxroVo.Constants.RockErrorCode.NoServerResponse );
+            }
+
             // A package that needs an ABI newer than Version5 needs a newer app build. In that
             // case the update stops before the cache or database is touched.
             if ( updatePackage != null && updatePackage.RequiredAbiVersion > Rock.Common.Mobile.Enums.AssemblyAbiVersion.Version5 )
