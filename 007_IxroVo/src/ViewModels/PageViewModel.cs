@@ -113,9 +113,9 @@ public class PageViewModel : BaseViewModel
 
         if ( propertyName == nameof( RockPageView ) )
         {
-            // This call runs before the null check further down, so a null page view fails here
-            // before the null branch can clear the media commands.
-            var xamPage = RockPageView.GetXamPage();
+            // A null page view yields a null page here, and the null branch further down clears
+            // the media commands.
+            var xamPage = RockPageView?.GetXamPage();
 
             // Create the Navigation commands.
             PushPage = new NavigateToPageCommand( xamPage, NavigateMode.Push );
