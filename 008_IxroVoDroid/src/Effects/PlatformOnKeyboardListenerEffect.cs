@@ -22,9 +22,10 @@ namespace IxroVo.Droid.Effects
     public class PlatformOnKeyboardListenerEffect : PlatformEffect
     {
         /// <summary>
-        /// Shared by every instance of this effect. The first view to reach a window creates it and
-        /// adds it as a pre-draw listener on the decor view, and it is never removed. Each instance
-        /// only adds and removes its own handlers.
+        /// Shared by every instance of this effect. The first view to reach a window of an activity
+        /// creates it and adds it as a pre-draw listener on that decor view; it is replaced when a
+        /// view reaches another activity's window. Each instance only adds and removes its own
+        /// handlers.
         /// </summary>
         private static KeyboardDetector _keyboardDetector;
 
@@ -56,12 +57,19 @@ namespace IxroVo.Droid.Effects
 
         private void View_ViewAttachedToWindow( object sender, Android.Views.View.ViewAttachedToWindowEventArgs e )
         {
-            if ( _keyboardDetector == null )
+            var view = Control ?? Container;
+            var activity = view.RootView.FindViewById( Android.Resource.Id.Content );
+            var _window = ( activity.Context as Activity ).Window;
+            var _decorView = _window.DecorView;
+
+            // A new activity has a new decor view, so the detector is rebuilt for it.
+            if ( _keyboardDetector == null || !_keyboardDetector.DecorView.Equals( _decorView ) )
             {
-                var view = Control ?? Container;
-                var activity = view.RootView.FindViewById( Android.Resource.Id.Content );
-                var _window = ( activity.Context as Activity ).Window;
-                var _decorView = _window.DecorView;
+                if ( _keyboardDetector != null && _keyboardDetector.DecorView.ViewTreeObserver.IsAlive )
+                {
+                    _keyboardDetector.DecorView.ViewTreeObserver.RemoveOnPreDrawListener( _keyboardDetector );
+                }
+
                 // Heights are read from the RootContentLayout expected as the first child of the
                 // activity's content frame.
                 var _contentLayout = ( _decorView.FindViewById<ViewGroup>( Android.Resource.Id.Content ).GetChildAt( 0 ) as RootContentLayout );
@@ -71,6 +79,8 @@ namespace IxroVo.Droid.Effects
             }
 
             // Runs on every attach to a window; OnDetached removes these handlers.
+            _keyboardDetector.KeyboardWillShow -= KeyboardDetector_KeyboardWillShow;
+            _keyboardDetector.KeyboardWillHide -= KeyboardDetector_KeyboardWillHide;
             _keyboardDetector.KeyboardWillShow += KeyboardDetector_KeyboardWillShow;
             _keyboardDetector.KeyboardWillHide += KeyboardDetector_KeyboardWillHide;
         }
@@ -107,8 +117,11 @@ namespace IxroVo.Droid.Effects
 
             public event EventHandler<OnKeyboardListenerEffect.KeyboardEventArgs> KeyboardWillHide;
 
+            public Android.Views.View DecorView { get; }
+
             public KeyboardDetector( Android.Views.View decorView, RootContentLayout contentLayout )
             {
+                DecorView = decorView;
                 _contentLayout = contentLayout;
 
                 // If the platform dimension isn't found the height stays 0, so any non-zero
