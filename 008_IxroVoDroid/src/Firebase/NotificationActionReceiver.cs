@@ -26,7 +26,7 @@ namespace IxroVo.Droid.Firebase
                 {
                     // Cancel must get the tag the notification was posted with, because the id
                     // alone does not match a tagged notification.
-                    var tag = extras.GetString( "action_notification_tag", string.Empty );
+                    var tag = extras.GetString( "action_notification_tag" );
                     if ( tag == null )
                         manager.Cancel( id );
                     else
