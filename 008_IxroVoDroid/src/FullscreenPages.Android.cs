@@ -197,6 +197,12 @@ namespace IxroVo.Droid
                 }
 
                 rootView.RemoveView( renderer.View );
+                if ( rootView is SimpleSafeAreaFrameLayout && rootView.Parent is ViewGroup wrapperParent )
+                {
+                    // The safe-area wrapper was added only for this page, so it leaves with it.
+                    wrapperParent.RemoveView( rootView );
+                    rootView = wrapperParent as FrameLayout;
+                }
                 if ( renderer.Element != null )
                 {
                     // Undoes the Parent that was set on push.
