@@ -201,6 +201,13 @@ namespace IxroVo.Droid
                 _mediaPlayerServiceIntent = null;
             }
 
+            if ( _popupInitialized )
+            {
+                Rg.Plugins.Popup.Services.PopupNavigation.Instance.Pushing -= Popup_Pushing;
+                Rg.Plugins.Popup.Services.PopupNavigation.Instance.Popping -= Popup_Popping;
+                _popupInitialized = false;
+            }
+
             base.OnDestroy( );
         }
 
