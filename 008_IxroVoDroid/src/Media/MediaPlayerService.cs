@@ -187,17 +187,22 @@ namespace IxroVo.Droid.Media
         [return: GeneratedEnum]
         public override StartCommandResult OnStartCommand( Intent intent, [GeneratedEnum] StartCommandFlags flags, int startId )
         {
-            // These handlers use _mediaController, which exists only after PrepareSession, that
-            // is, after the first SetMetadata. Calling them earlier fails.
-            if ( intent.Action == ActionPlay )
+            // These handlers use _mediaController, which exists only after PrepareSession, so it
+            // is called first; a media button can arrive before the first SetMetadata.
+            if ( intent != null )
+            {
+                PrepareSession();
+            }
+
+            if ( intent?.Action == ActionPlay )
             {
                 _mediaController.GetTransportControls().Play();
             }
-            else if ( intent.Action == ActionPause )
+            else if ( intent?.Action == ActionPause )
             {
                 _mediaController.GetTransportControls().Pause();
             }
-            else if ( intent.Action == ActionPlayPause )
+            else if ( intent?.Action == ActionPlayPause )
             {
                 // The toggle follows the last state set through UpdatePlaybackState.
                 if ( _mediaPlayerState == PlaybackStateCompat.StatePlaying )
@@ -209,7 +214,7 @@ namespace IxroVo.Droid.Media
                     _mediaController.GetTransportControls().Play();
                 }
             }
-            else if ( intent.Action == ActionStop )
+            else if ( intent?.Action == ActionStop )
             {
                 _mediaController.GetTransportControls().Stop();
             }
@@ -322,9 +327,10 @@ namespace IxroVo.Droid.Media
 
                 if ( Build.VERSION.SdkInt >= BuildVersionCodes.O )
                 {
-                    // On API 26 and above this request has no listener set, so OnAudioFocusChange
-                    // runs only for focus that was requested on the older path.
+                    // On API 26 and above the listener is set on the request, so OnAudioFocusChange
+                    // runs on both paths.
                     var focusRequestClass = new AudioFocusRequestClass.Builder( AudioFocus.Gain )
+                        .SetOnAudioFocusChangeListener( this )
                         .SetWillPauseWhenDucked( false )
                         .Build();
 
