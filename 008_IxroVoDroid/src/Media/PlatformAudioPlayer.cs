@@ -232,8 +232,8 @@ namespace IxroVo.Droid.Media
         /// </summary>
         ~PlatformAudioPlayer()
         {
-            // The finalizer path passes false. Both paths only release the player, the cache file
-            // and the session.
+            // The finalizer path passes false, which releases nothing: the Java player and the
+            // session may already be finalized, and this runs off the UI thread.
             Dispose( false );
         }
 
@@ -247,7 +247,10 @@ namespace IxroVo.Droid.Media
             if ( !_isDisposed && _player != null )
             {
                 // Delete the player.
-                DeletePlayer();
+                if ( disposing )
+                {
+                    DeletePlayer();
+                }
 
                 // Set only when a player existed, so disposing an instance that was never loaded
                 // leaves the flag false.
@@ -311,9 +314,9 @@ namespace IxroVo.Droid.Media
                 try
                 {
                     var context = global::Android.App.Application.Context;
-                    // The second attempt passes the encoded file path as a Uri through the
+                    // The second attempt passes the file path as a file Uri through the
                     // application context.
-                    _player?.SetDataSource( context, global::Android.Net.Uri.Parse( global::Android.Net.Uri.Encode( _cacheFilename ) ) );
+                    _player?.SetDataSource( context, global::Android.Net.Uri.FromFile( new Java.IO.File( _cacheFilename ) ) );
                 }
                 catch
                 {
@@ -492,13 +495,13 @@ namespace IxroVo.Droid.Media
         /// </summary>
         public void Stop()
         {
-            // The rewind happens only while playing. When stop is called on paused audio, the
-            // position is left where it is.
+            // Playback is paused if running, and the position is always rewound to the start.
             if ( IsPlaying )
             {
                 Pause();
-                Seek( 0 );
             }
+
+            Seek( 0 );
 
             IsFinished = true;
 
