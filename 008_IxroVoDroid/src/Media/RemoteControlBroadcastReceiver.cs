@@ -25,7 +25,7 @@ namespace IxroVo.Droid.Media
 
             // Only key-down is handled. Acting on the matching key-up as well would toggle
             // play/pause twice for one press.
-            if ( keyEvent.Action != KeyEventActions.Down )
+            if ( keyEvent == null || keyEvent.Action != KeyEventActions.Down )
             {
                 return;
             }
