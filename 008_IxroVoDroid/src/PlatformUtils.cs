@@ -499,13 +499,13 @@ namespace IxroVo.Droid
             window.ClearFlags( WindowManagerFlags.TranslucentStatus );
             window.AddFlags( WindowManagerFlags.DrawsSystemBarBackgrounds );
 
-            // Light sets LightStatusBar and Dark clears it; any other style leaves that bit as it
+            // Dark sets LightStatusBar and Light clears it; any other style leaves that bit as it
             // was.
-            if ( _statusBarText == StatusBarStyle.Light )
+            if ( _statusBarText == StatusBarStyle.Dark )
             {
                 flags |= ( int ) SystemUiFlags.LightStatusBar;
             }
-            else if ( _statusBarText == StatusBarStyle.Dark )
+            else if ( _statusBarText == StatusBarStyle.Light )
             {
                 flags &= ~( int ) SystemUiFlags.LightStatusBar;
             }
