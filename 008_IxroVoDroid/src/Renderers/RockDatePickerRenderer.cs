@@ -220,7 +220,11 @@ namespace IxroVo.Droid.Renderers
             _dialog.SetButton("Done", (sender, e) =>
             {
                 // Setting SelectedDate makes OnElementPropertyChanged refresh the shown text.
+                Element.Date = _dialog.DatePicker.DateTime;
                 Element.SelectedDate = _dialog.DatePicker.DateTime;
+                ((IElementController)Element).SetValueFromRenderer(VisualElement.IsFocusedProperty, false);
+                Control.ClearFocus();
+                _dialog = null;
             });
 
             _dialog.SetButton2("Clear", (sender, e) =>
