@@ -121,11 +121,14 @@ namespace IxroVo.Droid.Renderers
 
             if ( e.PropertyName == nameof( RockMediaPlayer.Source ) )
             {
-                // This branch has no empty check, unlike OnElementChanged, so Uri.Parse gets
-                // whatever Element.Source holds.
-                Control.SetVideoUri( Android.Net.Uri.Parse( Element.Source ) );
+                // As in OnElementChanged, an empty or whitespace source sets no URI and fetches no
+                // metadata.
+                if ( Element.Source.IsNotNullOrWhiteSpace() )
+                {
+                    Control.SetVideoUri( Android.Net.Uri.Parse( Element.Source ) );
 
-                Task.Run( async () => await GetMetadataAsync( Element.Source ) );
+                    Task.Run( async () => await GetMetadataAsync( Element.Source ) );
+                }
             }
             else if ( e.PropertyName == nameof( RockMediaPlayer.BackgroundColor ) )
             {
