@@ -279,7 +279,17 @@ namespace IxroVo.Droid
                 Task.Run( async () =>
                 {
                     var app = new App();
-                    await app.LoadApplicationConfigurationAsync();
+
+                    try
+                    {
+                        await app.LoadApplicationConfigurationAsync();
+                    }
+                    catch ( Exception ex )
+                    {
+                        ShowStartupError( ex.Message );
+
+                        return;
+                    }
 
                     // The static is set before MainActivity starts, so the configuration is
                     // already loaded when that activity reads it.
