@@ -13,6 +13,7 @@ namespace IxroVo.Droid
         readonly float _density;
         readonly Action _action;
         long _startDownTime;
+        long _gestureDownTime;
         Tuple<float, float>[] _startCoordinates;
 
         public TwoFingerLongPressDetector( float density, Action action )
@@ -36,10 +37,9 @@ namespace IxroVo.Droid
                 return;
             }
 
-            // A gesture whose DownTime is more than 1500 ms away from the recorded start is
-            // treated as a new gesture. For example, a start at 1000 and an event with DownTime
-            // 3000 differ by 2000, so the state is reset.
-            if ( Math.Abs( _startDownTime - motionEvent.DownTime ) > 1500 )
+            // A gesture whose DownTime differs from the recorded gesture's DownTime is treated as
+            // a new gesture, so the state is reset.
+            if ( _gestureDownTime != motionEvent.DownTime )
             {
                 Reset();
             }
@@ -52,7 +52,8 @@ namespace IxroVo.Droid
                 // pointers then become the reference points.
                 if ( motionEvent.Action == MotionEventActions.Pointer2Down )
                 {
-                    _startDownTime = motionEvent.DownTime;
+                    _gestureDownTime = motionEvent.DownTime;
+                    _startDownTime = motionEvent.EventTime;
                     _startCoordinates = new Tuple<float, float>[2];
                     for ( int i = 0; i < 2; i++ )
                     {
@@ -63,7 +64,8 @@ namespace IxroVo.Droid
                 return;
             }
 
-            if ( motionEvent.Action == MotionEventActions.Cancel )
+            // A lifted finger ends the gesture, so a finger put down again starts a new hold.
+            if ( motionEvent.ActionMasked == MotionEventActions.Cancel || motionEvent.ActionMasked == MotionEventActions.PointerUp )
             {
                 Reset();
                 return;
