@@ -20,15 +20,14 @@ namespace IxroVo.Droid.Widgets
         private class AudioVolumeContentObserver : ContentObserver
         {
             private readonly AudioManager _audioManager;
-            private readonly int _lastVolume;
+            private int _lastVolume;
             private readonly Action<float> _volumeChanged;
 
             public AudioVolumeContentObserver( AudioManager audioManager, Action<float> volumeChanged ) : base( new Handler( Looper.MainLooper ) )
             {
                 _audioManager = audioManager;
-                // _lastVolume is captured once and never updated, so every change away from the
-                // starting level is reported, even repeated ones. OnVolumeChanged drops values
-                // that have not changed.
+                // _lastVolume holds the last level seen, so every change away from it is
+                // reported. OnVolumeChanged drops values that have not changed.
                 _lastVolume = audioManager.GetStreamVolume( Android.Media.Stream.Music );
                 _volumeChanged = volumeChanged;
             }
@@ -40,6 +39,7 @@ namespace IxroVo.Droid.Widgets
 
                 if ( volume != _lastVolume )
                 {
+                    _lastVolume = volume;
                     // The value is a fraction of the stream maximum; for example, 7 of 15 gives
                     // about 0.467.
                     _volumeChanged( (float)volume / (float)maxVolume );
