@@ -47,8 +47,10 @@ namespace IxroVo.Droid.Widgets
 
             public void SurfaceDestroyed( ISurfaceHolder holder )
             {
-                // Only the flag is cleared here, so the next start waits for a new surface.
+                // The camera is stopped and a start is requested again, so the next start waits for a new surface.
                 Widget.SurfaceAvailable = false;
+                Widget._cameraSource?.Stop();
+                Widget._startRequested = true;
             }
         }
 
@@ -240,10 +242,9 @@ namespace IxroVo.Droid.Widgets
             {
                 var child = GetChildAt( i );
 
-                // Layout takes right and bottom coordinates; these match childWidth and
-                // childHeight only because left is 0. When top is negative, the bottom edge sits
-                // above childHeight.
-                child.Layout( left, top, childWidth, childHeight );
+                // Layout takes right and bottom coordinates, so the offsets are added to keep the
+                // child's size at childWidth by childHeight.
+                child.Layout( left, top, left + childWidth, top + childHeight );
             }
 
             var twoInts = new int[2];
