@@ -603,6 +603,11 @@ namespace IxroVo.Droid.Widgets
                 SeekTo( seekBar.Progress );
             }
 
+            if ( IsPlaying )
+            {
+                StartCounter();
+            }
+
             AutoHideControls();
         }
 
