@@ -456,7 +456,7 @@ namespace IxroVo.Droid.Widgets
                         parentAddAfter = true;
                     }
 
-                    _detachedByFullscreen = true;
+                    _detachedByFullscreen = parentAddAfter;
                     parent.RemoveView( this );
 
                     if ( parentAddAfter )
