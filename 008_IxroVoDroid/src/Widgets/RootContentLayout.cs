@@ -94,6 +94,15 @@ namespace IxroVo.Droid.Widgets
 
             if ( PageWantsFullscreen )
             {
+                lock ( _contentPaddingAnimatorLock )
+                {
+                    if ( _contentInsetsAnimator != null )
+                    {
+                        _contentInsetsAnimator.Cancel();
+                        _contentInsetsAnimator = null;
+                    }
+                }
+
                 var navLp = NavigationBarBackgroundView.LayoutParameters;
                 navLp.Height = insets.SystemWindowInsetBottom;
                 NavigationBarBackgroundView.LayoutParameters = navLp;
@@ -118,6 +127,15 @@ namespace IxroVo.Droid.Widgets
                 var isNavBarGestures = currentToNewBottomDiff > 0 || Context.FromPixels( Math.Abs( currentToNewBottomDiff ) ) < 100;
                 if ( isNavBarGestures )
                 {
+                    lock ( _contentPaddingAnimatorLock )
+                    {
+                        if ( _contentInsetsAnimator != null )
+                        {
+                            _contentInsetsAnimator.Cancel();
+                            _contentInsetsAnimator = null;
+                        }
+                    }
+
                     var navLp = NavigationBarBackgroundView.LayoutParameters;
                     navLp.Height = insets.SystemWindowInsetBottom;
                     NavigationBarBackgroundView.LayoutParameters = navLp;
