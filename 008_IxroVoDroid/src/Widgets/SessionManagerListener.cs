@@ -209,8 +209,8 @@ namespace IxroVo.Droid.Widgets
         /// </summary>
         public void OnSessionEnded( Object objectSession, int error )
         {
-            _castSession.RemoteMediaClient?.RemoveProgressListener( this );
-            _castSession.RemoteMediaClient?.UnregisterCallback( _callbackListener );
+            _castSession?.RemoteMediaClient?.RemoveProgressListener( this );
+            _castSession?.RemoteMediaClient?.UnregisterCallback( _callbackListener );
 
             _castSession = null;
             _source?.CastSessionEnded();
@@ -226,6 +226,26 @@ namespace IxroVo.Droid.Widgets
 
         public void OnSessionResumed( Object objectSession, bool wasSuspended )
         {
+            if ( _castSession == null )
+            {
+                _castSession = objectSession as CastSession;
+            }
+
+            if ( _source != null && _castSession?.RemoteMediaClient != null )
+            {
+                _castSession.RemoteMediaClient.RemoveProgressListener( this );
+                _castSession.RemoteMediaClient.UnregisterCallback( _callbackListener );
+
+                // A source that kept casting through a suspension was already started; starting
+                // it again would reload the media.
+                if ( !wasSuspended )
+                {
+                    _source.CastSessionStarted();
+                }
+
+                _castSession.RemoteMediaClient.RegisterCallback( _callbackListener );
+                _castSession.RemoteMediaClient.AddProgressListener( this, 1000 );
+            }
         }
 
         public void OnSessionResuming( Object objectSession, string sessionId )
