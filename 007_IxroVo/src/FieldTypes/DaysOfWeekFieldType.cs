@@ -74,7 +74,7 @@ namespace IxroVo.FieldTypes
         /// <returns>A human-readable local value.</returns>
         public override string FormatValue( Dictionary<string, string> configurationValues, string value )
         {
-            string[] daysVal = value.Split( new[] { ',' }, StringSplitOptions.RemoveEmptyEntries );
+            string[] daysVal = ( value ?? string.Empty ).Split( new[] { ',' }, StringSplitOptions.RemoveEmptyEntries );
 
             // Entries that are not integers become 0 through AsInteger and show as Sunday; for
             // example "1,5" shows as "Monday, Friday".
