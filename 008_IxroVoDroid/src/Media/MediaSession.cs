@@ -26,7 +26,7 @@ namespace IxroVo.Droid.Media
         /// When the user requests a new media session, then we invalidate the
         /// previous one.
         /// </summary>
-        static readonly WeakReference<MediaSession> _activeSession = new WeakReference<MediaSession>( null );
+        static readonly WeakReference<MediaSession> _activeSession = new WeakReference<MediaSession>( null, true );
 
         /// <summary>
         /// A semaphore used to protext the _activeSession object when multiple actions
