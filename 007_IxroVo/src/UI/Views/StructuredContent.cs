@@ -507,7 +507,7 @@ namespace IxroVo.UI.Views
 
                 // A value of -1 for size and line height, or 0 for spacing, counts as unset on the
                 // label; the span then goes back to its earlier value.
-                if ( label.FontSize != -1 )
+                if ( label.IsSet( Microsoft.Maui.Controls.Label.FontSizeProperty ) && label.FontSize != -1 )
                 {
                     FontSize = label.FontSize;
                 }
