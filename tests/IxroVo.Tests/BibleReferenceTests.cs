@@ -29,5 +29,11 @@ namespace IxroVo.Tests
         {
             Assert.Throws<ArgumentOutOfRangeException>( () => new BibleReference( text ) );
         }
+
+        [Fact]
+        public void TextThatIsNoReferenceIsRefused()
+        {
+            Assert.Throws<ArgumentException>( () => new BibleReference( "text that is no reference" ) );
+        }
     }
 }

@@ -1,4 +1,6 @@
 using System.Text.RegularExpressions;
+using IxroVo.Stubs.Device;
+using IxroVo.UI.Views;
 
 namespace IxroVo.Tests
 {
@@ -165,6 +167,23 @@ namespace IxroVo.Tests
             _app.Type( "Name three gifts", "Rain, bread, friends" );
 
             Assert.Single( Regex.Matches( TapLastMark(), "Done: True" ) );
+        }
+
+        [Fact]
+        public void HtmlKeepsTheTextAroundAnImage()
+        {
+            var texts = DeviceDispatcher.Current.Invoke( () =>
+            {
+                var html = new Cms.Html
+                {
+                    Text = "<p>before <img src=\"/photo.png\"/> after</p>",
+                    BindingContext = new object()
+                };
+
+                return html.GetVisualTreeDescendants().OfType<SpanLabel>().Select( l => l.FormattedText.ToString().Trim() ).ToList();
+            } );
+
+            Assert.Equal( new[] { "before", "after" }, texts );
         }
 
         /// <summary>

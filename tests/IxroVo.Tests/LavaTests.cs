@@ -1,4 +1,6 @@
 using System.Text.RegularExpressions;
+using IxroVo.Lava;
+using IxroVo.Stubs.Device;
 
 namespace IxroVo.Tests
 {
@@ -49,6 +51,14 @@ namespace IxroVo.Tests
             Assert.Contains( "Hello Anna", screen );
             Assert.Equal( 3, ( int ) stored["UsageLimit"] );
             Assert.Equal( 12, ( int ) stored["PageId"] );
+        }
+
+        [Fact]
+        public void DateFilterLeavesAMissingValueEmpty()
+        {
+            var text = DeviceDispatcher.Current.Invoke( () => "Date: {{ Missing | Date:'yyyy-MM-dd' }}.".ResolveMergeFields( LavaHelper.GetCommonMergeFields() ) );
+
+            Assert.Equal( "Date: .", text );
         }
     }
 }
