@@ -3,15 +3,22 @@ using System.Net;
 namespace IxroVo.RestServices
 {
 	/// <summary>
-	/// Adds the response payload to the base result; Data may be default when the call failed.
+	/// An immutable outcome of an API call; IsError is always the inverse of IsSuccess.
 	/// </summary>
-	public class ActionResult<T> : ActionResult
+	public class ActionResult
 	{
-		public T Data { get; }
+		public HttpStatusCode StatusCode { get; }
+		public bool IsSuccess { get; }
+		public bool IsError => !IsSuccess;
+		public int ErrorCode { get; }
+		public string ErrorMessage { get; }
 
-		public ActionResult( HttpStatusCode statusCode, bool isSuccess, T data, int errorCode, string errorMessage ) : base( statusCode, isSuccess, errorCode, errorMessage )
+		public ActionResult( HttpStatusCode statusCode, bool isSuccess, int errorCode, string errorMessage )
 		{
-			Data = data;
+			StatusCode = statusCode;
+			IsSuccess = isSuccess;
+			ErrorCode = errorCode;
+			ErrorMessage = errorMessage;
 		}
 	}
 }
