@@ -9,7 +9,7 @@ namespace IxroVo
 {
     public partial class DefaultTemplates : ResourceDictionary
     {
-        private sealed partial class eb
+        private sealed partial class CodeSentScreenTemplate
         {
             /// <summary>
             /// Builds the verification-code screen as a fresh view tree on every call. Bindings are
@@ -124,7 +124,7 @@ namespace IxroVo
             }
         }
 
-        private sealed class ec
+        private sealed class NameScreenTemplate
         {
             internal object[] parentValues;
             internal DefaultTemplates root;

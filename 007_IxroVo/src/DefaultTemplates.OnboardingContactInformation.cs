@@ -22,7 +22,7 @@ public partial class DefaultTemplates : global::Microsoft.Maui.Controls.Resource
     /// "Onboarding.ContactInformation", so the binding context must expose that object or the
     /// header, fields and buttons all bind to nothing.
     /// </summary>
-    private global::Microsoft.Maui.Controls.DataTemplate __Create() {
+    private global::Microsoft.Maui.Controls.DataTemplate CreateContactInformationTemplate() {
         global::Microsoft.Maui.Controls.DataTemplate __template = new global::Microsoft.Maui.Controls.DataTemplate(
             () => {
                 var keyboardResponsiveView = new global::IxroVo.UI.Views.KeyboardResponsiveView();

@@ -12,7 +12,7 @@ namespace IxroVo
     [XamlFilePath("DefaultTemplates.xaml")]
     public partial class DefaultTemplates : ResourceDictionary
     {
-        private sealed partial class ef
+        private sealed partial class InterestsScreenTemplate
         {
             /// <summary>
             /// Builds one instance of the interests screen: a star row holding the scrolling
@@ -72,7 +72,7 @@ namespace IxroVo
                 // Scopes 0 to 22 are passed through from this scope unchanged, while 23 to 61 all
                 // point at the screen's own name scope, so names resolved inside each topic area
                 // item fall back to this screen.
-                var topicAreaScope = new eg
+                var topicAreaScope = new TopicAreaItemTemplate
                 {
                     _scope0 = _scope0,
                     _scope1 = _scope1,
@@ -215,7 +215,7 @@ namespace IxroVo
                 return screenGrid;
             }
 
-            internal sealed partial class eg
+            internal sealed partial class TopicAreaItemTemplate
             {
                 /// <summary>
                 /// Ancestor objects for the item template, innermost first, as prepared by the

@@ -15,7 +15,7 @@ namespace IxroVo
         /// Loads the personal information screen DataTemplate.
         /// </summary>
         /// <returns></returns>
-        object? LoadTemplate_PersonalInformationScreen()
+        object? LoadPersonalInformationScreen()
         {
             var header = new ContentView
             {

@@ -86,14 +86,14 @@ namespace IxroVo
         }
 
         /// <summary>
-        /// The pieces name their loaders in their own ways; each template above is built by its piece.
+        /// Each template registered above is built by its own screen template class or loader method.
         /// </summary>
         private object CreateOnboardingHelloContent() => CreateOnboardingHelloTemplate();
-        private object CreateOnboardingCodeSentContent() => new eb().LoadDataTemplate();
-        private object CreateOnboardingNameContent() => new ec().LoadDataTemplate();
-        private object CreateOnboardingPersonalInformationContent() => LoadTemplate_PersonalInformationScreen();
-        private object CreateOnboardingContactInformationContent() => __Create().CreateContent();
-        private object CreateOnboardingInterestContent() => new ef { root = this, parentValues = new object[0] }.LoadDataTemplate();
+        private object CreateOnboardingCodeSentContent() => new CodeSentScreenTemplate().LoadDataTemplate();
+        private object CreateOnboardingNameContent() => new NameScreenTemplate().LoadDataTemplate();
+        private object CreateOnboardingPersonalInformationContent() => LoadPersonalInformationScreen();
+        private object CreateOnboardingContactInformationContent() => CreateContactInformationTemplate().CreateContent();
+        private object CreateOnboardingInterestContent() => new InterestsScreenTemplate { root = this, parentValues = new object[0] }.LoadDataTemplate();
         private object CreateOnboardingNotificationsContent() => new NotificationsScreenTemplate().LoadDataTemplate();
         private object CreateOnboardingCampusContent() => CreateOnboardingCampusView();
         private object CreateGroupFinderNamedLocationRowContent() => new LocationItemTemplate().LoadDataTemplate();
@@ -113,17 +113,17 @@ namespace IxroVo
             return ( ( ControlTemplate ) this["StoryDeckPage.CreateLoginView.Standard"] ).CreateContent();
         }
 
-        private sealed partial class ef
+        private sealed partial class InterestsScreenTemplate
         {
             internal object[] parentValues;
             internal DefaultTemplates root;
             internal Microsoft.Maui.Controls.Internals.NameScope _scope0, _scope1, _scope2, _scope3, _scope4, _scope5, _scope6, _scope7, _scope8, _scope9, _scope10, _scope11,
                 _scope12, _scope13, _scope14, _scope15, _scope16, _scope17, _scope18, _scope19, _scope20, _scope21, _scope22;
 
-            internal sealed partial class eg
+            internal sealed partial class TopicAreaItemTemplate
             {
                 /// <summary>
-                /// Each topic area row is the interest item of DefaultTemplates.6.
+                /// Each topic area row is built by <see cref="InterestsScreenTemplate.InterestItemTemplate"/>.
                 /// </summary>
                 internal object LoadDataTemplate() => new InterestsScreenTemplate.InterestItemTemplate().LoadDataTemplate();
             }

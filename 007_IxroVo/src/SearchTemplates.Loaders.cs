@@ -139,7 +139,7 @@ public partial class SearchTemplates : ResourceDictionary
 
     /// <summary>
     /// What InitializeComponent hands each loader: the name scopes, this dictionary and the
-    /// template's parents. Each loader builds its template with the piece that holds it.
+    /// template's parents. Each loader builds its template with the SearchTemplates method that holds it.
     /// </summary>
     private class TemplateLoader
     {
@@ -182,15 +182,15 @@ public partial class SearchTemplates : ResourceDictionary
 
     private sealed class GroupSearchResultItemWithDividerLoader : TemplateLoader
     {
-        internal object LoadDataTemplate() => new fk { _scope0 = _scope0, _scope23 = _scope23, parentValues = parentValues }.LoadDataTemplate();
+        internal object LoadDataTemplate() => new GroupResultCellWithDivider { _scope0 = _scope0, _scope23 = _scope23, parentValues = parentValues }.LoadDataTemplate();
     }
 
-    private sealed partial class fk : TemplateLoader
+    private sealed partial class GroupResultCellWithDivider : TemplateLoader
     {
     }
 
     /// <summary>
-    /// The icons of a result row are the highlight icon of SearchTemplates.5.
+    /// The icons of a result row are the highlight icon of <see cref="LoadHighlightIconTemplate"/>.
     /// </summary>
     private static object LoadDataViewIconTemplate() => LoadHighlightIconTemplate();
 }
