@@ -303,11 +303,10 @@ namespace IxroVo {
     #region RockColor
 
     public static class RockColorExtensions {
-        public static Microsoft.Maui.Graphics.Color ToXamarinColor( this IxroVo.Utilities.RockColor color ) {
+        public static Microsoft.Maui.Graphics.Color ToMauiColor( this IxroVo.Utilities.RockColor color ) {
             // R, G and B run 0 to 255 and are scaled to 0 to 1. For example R = 128 gives 0.502.
             // Alpha is already on the 0 to 1 scale and is used as it is.
-            var newThing = new Microsoft.Maui.Graphics.Color( ( float ) ( color.R / 255d ), ( float ) ( color.G / 255d ), ( float ) ( color.B / 255d ), ( float ) color.Alpha );
-            return newThing;
+            return new Microsoft.Maui.Graphics.Color( ( float ) ( color.R / 255d ), ( float ) ( color.G / 255d ), ( float ) ( color.B / 255d ), ( float ) color.Alpha );
         }
     }
 

@@ -68,18 +68,18 @@ namespace IxroVo.Authentication
             // present, the earlier one in the list is used.
             var firstNameEligibleKeys = new[] {"firstname", "first_name", "given_name"};
             var lastNameEligibleKeys = new[] {"lastname", "last_name", "family_name"};
-            var phoneNumerEligibleKeys = new[] { "phone", "phonenumber", "phone_number" };
+            var phoneNumberEligibleKeys = new[] { "phone", "phonenumber", "phone_number" };
             var dateOfBirthEligibleKeys = new[] { "birthday", "birth_date", "birthdate", "date_of_birth" };
 
             var firstName = claims.FirstOrDefault( c => firstNameEligibleKeys.Contains( c.Type ) )?.Value;
             var lastName = claims.FirstOrDefault( c => lastNameEligibleKeys.Contains( c.Type ) )?.Value;
-            var phoneNumber = claims.FirstOrDefault( c => phoneNumerEligibleKeys.Contains( c.Type ) )?.Value;
+            var phoneNumber = claims.FirstOrDefault( c => phoneNumberEligibleKeys.Contains( c.Type ) )?.Value;
             var updatedAt = claims.FirstOrDefault( c => c.Type == "updated_at" )?.Value;
             var nickName = claims.FirstOrDefault( c => c.Type == "nickname" )?.Value;
             var email = claims.FirstOrDefault( c => c.Type == "email" )?.Value;
             var photo = claims.FirstOrDefault( c => c.Type == "picture" )?.Value;
             var emailVerified = claims.FirstOrDefault( c => c.Type == "email_verified" )?.Value.AsBooleanOrNull();
-            var foriegnKey = claims.FirstOrDefault( c => c.Type == "sub" )?.Value;
+            var foreignKey = claims.FirstOrDefault( c => c.Type == "sub" )?.Value;
             // Gender is first parsed as an enum name, and only if that fails is the lowercase
             // string check below tried.
             var gender = claims.FirstOrDefault( c => c.Type == "gender" )?.Value.ConvertToEnumOrNull<Gender>();
@@ -110,7 +110,7 @@ namespace IxroVo.Authentication
                 LastName = lastName,
                 Email = email,
                 EmailVerified = emailVerified ?? true,
-                ForeignKey = foriegnKey,
+                ForeignKey = foreignKey,
                 Gender = gender ?? Gender.Unknown,
                 NickName = nickName,
                 PhoneNumber = phoneNumber,

@@ -517,9 +517,9 @@ namespace IxroVo.Cms
                         var lastSpan = _currentSpans[_currentSpans.Count - 1].Text;
                         // After a word such as "world" the prefix becomes " ¹⁷ "; after a space or
                         // newline no extra space is added.
-                        var lastChacater = lastSpan[lastSpan.Length - 1];
+                        var lastCharacter = lastSpan[lastSpan.Length - 1];
 
-                        if ( lastChacater != ' ' && lastChacater != '\n' )
+                        if ( lastCharacter != ' ' && lastCharacter != '\n' )
                         {
                             prefix = " ";
                         }

@@ -170,23 +170,23 @@ namespace IxroVo.Handlers
         private static void MapFont( PersonPickerHandler handler, Cms.PersonPicker picker )
         {
             Typeface typeface;
-            var towerPicker = handler.VirtualView;
+            var personPicker = handler.VirtualView;
             // With no family and no attributes the platform default typeface is used and the font
             // manager is not resolved.
-            if ( towerPicker.FontFamily == null && towerPicker.FontAttributes == FontAttributes.None )
+            if ( personPicker.FontFamily == null && personPicker.FontAttributes == FontAttributes.None )
             {
                 typeface = Typeface.Default;
             }
             else
             {
                 var fontManager = handler.MauiContext.Services.GetRequiredService<Microsoft.Maui.IFontManager>();
-                typeface = towerPicker.ToFont().ToTypeface( fontManager );
+                typeface = personPicker.ToFont().ToTypeface( fontManager );
             }
 
             var baseTextView = handler.GetBaseTextView();
             baseTextView.Typeface = typeface;
             // Font size is applied in scaled pixels, so it follows the user's system font scale.
-            baseTextView.SetTextSize( Android.Util.ComplexUnitType.Sp, ( float ) towerPicker.FontSize );
+            baseTextView.SetTextSize( Android.Util.ComplexUnitType.Sp, ( float ) personPicker.FontSize );
         }
 
         #endregion

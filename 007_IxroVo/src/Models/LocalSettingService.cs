@@ -21,9 +21,9 @@ namespace IxroVo.Models
         /// </summary>
         public static LocalSetting GetCurrentSettings()
         {
-            var personDataSet = IxroVoDatabase.Instance.Connection.Table<LocalSetting>().FirstOrDefault();
+            var localSetting = IxroVoDatabase.Instance.Connection.Table<LocalSetting>().FirstOrDefault();
 
-            return personDataSet;
+            return localSetting;
         }
 
         public static LocalSetting Get( int id )

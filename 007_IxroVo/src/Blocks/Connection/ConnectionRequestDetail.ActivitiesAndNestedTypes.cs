@@ -413,9 +413,9 @@ namespace IxroVo.Blocks.Connection
             /// <param name="activityTypes">The activity types.</param>
             /// <param name="connectors">The connectors.</param>
             /// <param name="connectorGuid">The Activity related connector identifier.</param>
-            public ActivityDetailView( IEnumerable<ListItemViewModel> activityTypes, IEnumerable<ConnectorItemViewModel> connectors, Guid? connectorGuid, Guid? activityTypeGuid, string requestorName, string note, string selectedActvityType, bool readOnly )
+            public ActivityDetailView( IEnumerable<ListItemViewModel> activityTypes, IEnumerable<ConnectorItemViewModel> connectors, Guid? connectorGuid, Guid? activityTypeGuid, string requestorName, string note, string selectedActivityType, bool readOnly )
             {
-                SetupContent( activityTypes, connectors, connectorGuid, activityTypeGuid, note, requestorName, selectedActvityType, readOnly );
+                SetupContent( activityTypes, connectors, connectorGuid, activityTypeGuid, note, requestorName, selectedActivityType, readOnly );
             }
 
             private void SetupContent( IEnumerable<ListItemViewModel> activityTypes, IEnumerable<ConnectorItemViewModel> connectors, Guid? selectedActivityConnectorGuid, Guid? selectedActivityTypeGuid, string note, string requesterName, string selectedActivityType, bool readOnly )
@@ -423,16 +423,16 @@ namespace IxroVo.Blocks.Connection
                 var layout = new StackLayout()
                     .AddCssClass( "edit-activity" );
 
-                var fldc = new FieldContainer
+                var fieldContainer = new FieldContainer
                 {
                     FieldLayout = FieldLayout.Individual,
                     IsEnabled = !readOnly
                 };
 
-                layout.Children.Add( fldc );
+                layout.Children.Add( fieldContainer );
 
                 // Add the requestor's name.
-                fldc.Fields.Add( new Literal { Label = "Requester", Text = requesterName } );
+                fieldContainer.Fields.Add( new Literal { Label = "Requester", Text = requesterName } );
 
                 // Add activity type
                 _activityTypePicker = new Picker
@@ -457,7 +457,7 @@ namespace IxroVo.Blocks.Connection
                     _activityTypePicker.SetSelection( selectedActivityTypeGuid.ToString() );
                 }
 
-                fldc.Fields.Add( _activityTypePicker );
+                fieldContainer.Fields.Add( _activityTypePicker );
 
                 // Add note
                 _noteEditor = new NoteEditor
@@ -473,7 +473,7 @@ namespace IxroVo.Blocks.Connection
                     _noteEditor.Text = note;
                 }
 
-                fldc.Fields.Add( _noteEditor );
+                fieldContainer.Fields.Add( _noteEditor );
 
                 // Add connector picker
                 _connectorPicker = new Picker
@@ -499,7 +499,7 @@ namespace IxroVo.Blocks.Connection
                     _connectorPicker.SelectedIndex = 0;
                 }
 
-                fldc.Fields.Add( _connectorPicker );
+                fieldContainer.Fields.Add( _connectorPicker );
 
                 // Will appear when an Activity is set to read-only, this returns the
                 // activity that we are missing and sets it as our select.

@@ -117,7 +117,7 @@ namespace IxroVo.Blocks.Events
 
                 ArrayProvider = ( a, b ) => b.Count == 0 ? a.Cast<CalendarEvent>().ToList() : ( object ) new List<object>( a ),
 
-                ValueProvider = ( a, b ) => a is long les ? ( int ) les : ( object ) a
+                ValueProvider = ( a, b ) => a is long longValue ? ( int ) longValue : ( object ) a
             };
         }
 

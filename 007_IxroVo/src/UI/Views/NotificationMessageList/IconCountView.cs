@@ -28,7 +28,7 @@ namespace IxroVo.UI.Views.NotificationMessageList
                 // and icon stay readable against it.
                 return RockColor.CalculateColorPair( new RockColor( baseColor ), IxroVo.Enums.ColorScheme.Light )
                     .BackgroundColor
-                    .ToXamarinColor();
+                    .ToMauiColor();
             } );
 
         /// <summary>
@@ -39,7 +39,7 @@ namespace IxroVo.UI.Views.NotificationMessageList
             {
                 return RockColor.CalculateColorPair( new RockColor( baseColor ), IxroVo.Enums.ColorScheme.Light )
                     .ForegroundColor
-                    .ToXamarinColor();
+                    .ToMauiColor();
             } );
 
         /// <summary>
