@@ -250,7 +250,7 @@ public class Zone : Grid
                     }
 
                     // Check if the required ABI version matches the one we have.
-                    else if ( !Version.TryParse( block.RequiredVersion, out _ ) && block.RequiredAbiVersion > 5 )
+                    else if ( !Version.TryParse( block.RequiredVersion, out _ ) && block.RequiredAbiVersion > AppConfig.AbiVersion )
                     {
                         this.Add( new NotificationBox
                         {

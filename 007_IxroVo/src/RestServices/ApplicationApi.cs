@@ -320,7 +320,7 @@ namespace IxroVo.RestServices
 		{
 			var client = new RestClient( baseUrl )
 			{
-				Timeout = 30 * 1000
+				Timeout = AppConfig.ApiTimeout
 			}
 			.UseSerializer( () => new JsonNetSerializer() );
 

@@ -89,16 +89,14 @@ namespace IxroVo.RestServices
 			// Colons become dots in the path, for example "John 3:16" becomes "John 3.16".
 			string dotBasedReference = references.Replace( ':', '.' );
 
-			var uri = new Uri( $"{BibleApiUrl}api/Bible/listen/{dotBasedReference}" );
-			return uri;
+			return new Uri( $"{BibleApiUrl}api/Bible/listen/{dotBasedReference}" );
 		}
 
 		public string GetUrlForAudio( string references )
 		{
 			string dotBasedReference = references.Replace( ':', '.' );
 
-			var url = $"{BibleApiUrl}api/Bible/listen/{dotBasedReference}";
-			return url;
+			return $"{BibleApiUrl}api/Bible/listen/{dotBasedReference}";
 		}
 	}
 }

@@ -22,8 +22,7 @@ namespace IxroVo.Utilities
             }
 
             // Invalid JSON gives null rather than an exception, judging by the helper name.
-            var dictionary = json.FromJsonOrNull<Dictionary<T, V>>();
-            return dictionary;
+            return json.FromJsonOrNull<Dictionary<T, V>>();
         }
     }
 }

@@ -64,8 +64,7 @@ namespace IxroVo.Utilities
             // attempt to get the current version data
             var getPacketTask = Task.Run( async () => 
             {
-                var packet = await ApplicationApi.GetLaunchPacket();
-                return packet;
+                return await ApplicationApi.GetLaunchPacket();
             } );
 
             try

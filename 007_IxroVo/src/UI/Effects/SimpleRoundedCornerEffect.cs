@@ -15,7 +15,7 @@ namespace IxroVo.UI.Effects
         /// The default is 0, so no effect is added until a positive radius is set.
         /// </summary>
         public static readonly BindableProperty CornerRadiusProperty =
-            BindableProperty.CreateAttached( "SimpleRoundedCornerEffect.CornerRadius", typeof( double ), typeof( SimpleRoundedCornerEffect ), (double)0.0, BindingMode.OneWay, null, OnCornerRadiusPropertyChanged );
+            BindableProperty.CreateAttached( "SimpleRoundedCornerEffect.CornerRadius", typeof( double ), typeof( SimpleRoundedCornerEffect ), 0.0, BindingMode.OneWay, null, OnCornerRadiusPropertyChanged );
 
         public static double GetCornerRadius( BindableObject bindable )
         {
