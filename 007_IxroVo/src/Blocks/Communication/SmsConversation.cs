@@ -218,7 +218,6 @@ namespace IxroVo.Blocks.Communication
         {
             Dispatcher.Dispatch( async () =>
             {
-                // Bug Fix #1238
                 // On Android, prevents the tap effect from taking a little longer than it should, when showing user profile on tap.
                 await Task.Yield();
 
@@ -484,7 +483,6 @@ namespace IxroVo.Blocks.Communication
             editor.AutoSizeMaximumHeight = 94.92;
 
             /*
-             * Bug Fix #1389
              * iOS can throw an error if the height was too small at the time
              * the KeyboardView first appears onscreen. This will most likely
              * not affect anyone because users can just type to resize, it's
