@@ -9,7 +9,6 @@ using IxroVo.Cms;
 using IxroVo.Models;
 using IxroVo.Enums;
 using IxroVo.RestServices;
-using Rock.ViewModel.NonEntities;
 using IxroVo.ViewModels;
 using IxroVo.UI.Behaviors;
 using DevicePlatform = Microsoft.Maui.Devices.DevicePlatform;
