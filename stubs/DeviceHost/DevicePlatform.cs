@@ -50,7 +50,6 @@ namespace IxroVo.DeviceHost
 
             Patch( harmony, AccessTools.Method( permission, nameof( Permissions.BasePlatformPermission.CheckStatusAsync ) ), nameof( Granted ) );
             Patch( harmony, AccessTools.Method( permission, nameof( Permissions.BasePlatformPermission.RequestAsync ) ), nameof( Granted ) );
-            Patch( harmony, AccessTools.Method( permission, nameof( Permissions.BasePlatformPermission.ShouldShowRationale ) ), nameof( NoRationale ) );
             Patch( harmony, AccessTools.Method( permission, nameof( Permissions.BasePlatformPermission.EnsureDeclared ) ), nameof( Declared ) );
             Patch( harmony, AccessTools.Method( typeof( FileBase ), "PlatformOpenReadAsync" ), nameof( OpenRead ) );
             Patch( harmony, AccessTools.Method( typeof( FileBase ), "PlatformGetContentType" ), nameof( ContentType ) );
@@ -65,13 +64,6 @@ namespace IxroVo.DeviceHost
         private static bool Granted( ref Task<PermissionStatus> __result )
         {
             __result = Task.FromResult( PermissionStatus.Granted );
-            return false;
-        }
-
-        // Nothing was refused before, so no explanation is due.
-        private static bool NoRationale( ref bool __result )
-        {
-            __result = false;
             return false;
         }
 

@@ -67,7 +67,7 @@ namespace IxroVo.Utilities
 
             // The request is made only when the permission is missing and a prompt is likely to
             // appear. Otherwise the current status is returned without showing anything.
-            if ( status != PermissionStatus.Granted && ShouldAskForPermission<TPermission>( status ) )
+            if ( status != PermissionStatus.Granted && ShouldAskForPermission( status ) )
             {
                 status = await Permissions.RequestAsync<TPermission>();
             }
@@ -91,10 +91,9 @@ namespace IxroVo.Utilities
         /// <summary>
         /// Determines if we should ask for permission.
         /// </summary>
-        /// <typeparam name="TPermission">The type of permission to verify.</typeparam>
         /// <param name="status">The permission status.</param>
         /// <returns><c>true</c> if should ask for permission; otherwise <c>false</c></returns>
-        private static bool ShouldAskForPermission<TPermission>( PermissionStatus status ) where TPermission : Permissions.BasePermission, new()
+        private static bool ShouldAskForPermission( PermissionStatus status )
         {
             // Checking the status always prompts the user if permission has
             // not been asked for yet so we can bail out early.
