@@ -18,8 +18,8 @@ namespace IxroVo.Droid
         /// </summary>
         public bool IsForeground => _activeActivityCounter > 0;
 
-        public MainApplication( nint handle, Android.Runtime.JniHandleOwnership transer )
-            : base( handle, transer )
+        public MainApplication( nint handle, Android.Runtime.JniHandleOwnership transfer )
+            : base( handle, transfer )
         {
         }
 

@@ -609,7 +609,7 @@ namespace IxroVo
 
         #endregion
 
-        #region Dipose Support
+        #region Dispose Support
 
         /// <summary>
         /// Releases unmanaged and - optionally - managed resources.

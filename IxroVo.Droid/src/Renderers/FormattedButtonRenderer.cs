@@ -101,8 +101,8 @@ namespace IxroVo.Droid.Renderers
         {
             // When FormattedText is null, plain Text is converted to a FormattedString.
             var text = FormattedButton.FormattedText ?? ( FormattedString ) FormattedButton.Text;
-            var spanable = text.ToAttributed( FormattedButton.Font, FormattedButton.TextColor, Control );
-            SetText( spanable, TextView.BufferType.Normal );
+            var spannable = text.ToAttributed( FormattedButton.Font, FormattedButton.TextColor, Control );
+            SetText( spannable, TextView.BufferType.Normal );
             // The element is told its native size may have changed, since the new text can differ
             // in width.
             FormattedButton.NativeSizeChanged();

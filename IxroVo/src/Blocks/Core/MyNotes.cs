@@ -709,11 +709,11 @@ namespace IxroVo.Blocks.Core
                     } )
                 } );
 
-                var dividor = new Divider()
+                var divider = new Divider()
                     .ColumnSpan( 2 )
                     .Row( 1 )
                     .AddCssClass( "my-12" );
-                layout.Add( dividor );
+                layout.Add( divider );
 
                 return layout;
             }

@@ -786,7 +786,7 @@ namespace IxroVo.Blocks.Core
 
         #endregion
 
-        #region UI Teplate Builders
+        #region UI Template Builders
 
         private View GetXamlView( string content )
         {

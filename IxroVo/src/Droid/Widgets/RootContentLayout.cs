@@ -65,7 +65,7 @@ namespace IxroVo.Droid.Widgets
 
         #endregion EventProps
 
-        #region Contructors
+        #region Constructors
 
         public RootContentLayout( Context context, View contentView, bool showSplash ) : base( context )
         {

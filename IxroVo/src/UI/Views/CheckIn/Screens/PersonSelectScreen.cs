@@ -324,7 +324,7 @@ namespace IxroVo.UI.Views.CheckIn.Screens
         /// </summary>
         /// <param name="attendee">The attendee.</param>
         /// <returns>The list of session selections.</returns>
-        private List<OpportunitySelectionBag> GetAttendeeSleections( AttendeeBag attendee )
+        private List<OpportunitySelectionBag> GetAttendeeSelections( AttendeeBag attendee )
         {
             if ( attendee.Person == null || attendee.Person.Id.IsNullOrWhiteSpace() )
             {
