@@ -89,7 +89,7 @@ namespace IxroVo.Commands
                 return string.Empty;
             }
 
-            var photo = await GetPhotoFromLibrayOrCaptureAsync();
+            var photo = await GetPhotoFromLibraryOrCaptureAsync();
 
             if ( photo == null )
             {
@@ -162,7 +162,7 @@ namespace IxroVo.Commands
         /// Provide action sheet to get photo from library or take a new one.
         /// </summary>
         /// <returns></returns>
-        private async Task<FileResult?> GetPhotoFromLibrayOrCaptureAsync()
+        private async Task<FileResult?> GetPhotoFromLibraryOrCaptureAsync()
         {
             /* Open action sheet to decide what kind of upload. */
             var actionSheetResult = await OriginatingPage.DisplayActionSheet( "Upload Photo", "Cancel", null, "Photo Library", "Camera" );

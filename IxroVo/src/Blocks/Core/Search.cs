@@ -283,7 +283,7 @@ namespace IxroVo.Blocks.Core
             var layout = new ContentView().AddCssClass( "results-header" );
 
             View resultsSeparatorContent = new ContentView();
-            View historicalResultsSeperatorContent = new ContentView();
+            View historicalResultsSeparatorContent = new ContentView();
 
             if ( ViewModel.ConfigurationValues.ResultsSeparatorContent.IsNotNullOrWhiteSpace() )
             {
@@ -292,7 +292,7 @@ namespace IxroVo.Blocks.Core
             
             if ( ViewModel.ConfigurationValues.HistoricalResultsSeparatorContent.IsNotNullOrWhiteSpace() )
             {
-                historicalResultsSeperatorContent = new ContentView().WrapAndLoadFromXaml( ViewModel.ConfigurationValues.HistoricalResultsSeparatorContent );
+                historicalResultsSeparatorContent = new ContentView().WrapAndLoadFromXaml( ViewModel.ConfigurationValues.HistoricalResultsSeparatorContent );
             }
             
 
@@ -301,7 +301,7 @@ namespace IxroVo.Blocks.Core
             // the field text only when HasItems changes.
             layout.SetBinding( ContentView.ContentProperty, new Binding( nameof( InternalViewModel.HasItems ) )
             {
-                Converter = new CustomValueConverter<bool, View>( ( b ) => b || _searchField.Text.IsNotNullOrWhiteSpace() ? resultsSeparatorContent : historicalResultsSeperatorContent ),
+                Converter = new CustomValueConverter<bool, View>( ( b ) => b || _searchField.Text.IsNotNullOrWhiteSpace() ? resultsSeparatorContent : historicalResultsSeparatorContent ),
                 Source = _viewModel
             } );
 

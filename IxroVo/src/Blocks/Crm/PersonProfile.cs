@@ -1302,7 +1302,7 @@ namespace IxroVo.Blocks.Crm
                 return;
             }
             
-            var photo = await GetPhotoFromLibrayOrCaptureAsync();
+            var photo = await GetPhotoFromLibraryOrCaptureAsync();
 
             // canceled
             if ( photo == null )
@@ -1346,7 +1346,7 @@ namespace IxroVo.Blocks.Crm
         /// Prompts the user to load a photo from the photo library, or camera.
         /// </summary>
         /// <returns></returns>
-        private async Task<FileResult> GetPhotoFromLibrayOrCaptureAsync()
+        private async Task<FileResult> GetPhotoFromLibraryOrCaptureAsync()
         {
             // Any other reply, including Cancel, returns null and leaves the photo unchanged.
             var result = await this.GetXamPage().DisplayActionSheet( "Upload Photo", "Cancel", null, "Photo Library", "Camera" );

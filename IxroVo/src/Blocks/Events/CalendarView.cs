@@ -37,7 +37,7 @@ namespace IxroVo.Blocks.Events
     [BlockTypeGuid( "14B447B3-6117-4142-92E7-E3F289106140" )]
     public class CalendarView : BlockBase<Configuration, BlockViewModel<Configuration>>
     {
-        #region XMAL Views
+        #region XAML Views
 
         /// <summary>
         /// Gets or sets the calendar.

@@ -67,17 +67,17 @@ namespace IxroVo.UI.Shells
         {
             base.OnParentSet();
 
-            var plaformUtils = PlatformUtils.Current;
+            var platformUtils = PlatformUtils.Current;
 
             if ( Parent != null )
             {
                 // The handler is attached only while the shell is in the tree. Detaching removes
                 // it, so a removed shell stops receiving dark mode updates.
-                plaformUtils.DarkModeChanged += PlatformUtils_DarkModeChanged;
+                platformUtils.DarkModeChanged += PlatformUtils_DarkModeChanged;
             }
             else
             {
-                plaformUtils.DarkModeChanged -= PlatformUtils_DarkModeChanged;
+                platformUtils.DarkModeChanged -= PlatformUtils_DarkModeChanged;
             }
         }
 
