@@ -102,14 +102,14 @@ namespace IxroVo.Authentication
                 }
             }
 
-            // The email is treated as verified when no email_verified claim exists, and the update
+            // The email is treated as unverified when no email_verified claim exists, and the update
             // time falls back to the current time when updated_at is absent or unparsable.
             var userInfo = new ExternalAuthenticationUserInfoBag
             {
                 FirstName = firstName,
                 LastName = lastName,
                 Email = email,
-                EmailVerified = emailVerified ?? true,
+                EmailVerified = emailVerified ?? false,
                 ForeignKey = foreignKey,
                 Gender = gender ?? Gender.Unknown,
                 NickName = nickName,
