@@ -127,7 +127,11 @@ namespace IxroVo.Handlers
             // handlers reach here too and get the default background.
             if ( handler is not RockPickerHandler pickerHandler )
             {
-                ViewHandler.MapBackground( handler, picker );
+                if ( handler is IPickerHandler defaultHandler )
+                {
+                    PickerHandler.MapBackground( defaultHandler, picker );
+                }
+
                 return;
             }
 
