@@ -22,9 +22,9 @@ namespace IxroVo.Droid.Renderers
         protected override View GetCellCore(Cell item, View convertView, ViewGroup parent, Context context)
         {
             cellCore = base.GetCellCore(item, convertView, parent, context);
-            // A new or recycled view starts unselected, and its current background is kept so it
-            // can be restored later.
-            selected = false;
+            // A new or recycled view takes its selection flag from the list's selected item, and its
+            // current background is kept so it can be restored later.
+            selected = item.Parent is ListView listView && listView.SelectedItem != null && Equals(listView.SelectedItem, item.BindingContext);
             unselectedBackground = cellCore.Background;
             return cellCore;
         }
