@@ -572,7 +572,7 @@ namespace IxroVo.Blocks
 
             // A successful call with no Person is treated as a failed login, so the person in app
             // state is never set to null.
-            if ( loginResponse.IsSuccess && loginResponse.Data.Person != null )
+            if ( loginResponse.IsSuccess && loginResponse.Data?.Person != null )
             {
                 await UpdatePersonAndNavigateAsync( loginResponse.Data.Person );
             }

@@ -255,6 +255,9 @@ namespace IxroVo.Handlers
         {
             // Reads the dialog's current date; _dialog must still be set when Done is pressed.
             DatePicker.SelectedDate = _dialog.DatePicker.DateTime;
+            ((IElementController)DatePicker).SetValueFromRenderer(Microsoft.Maui.Controls.VisualElement.IsFocusedProperty, false);
+            PlatformView.ClearFocus();
+            _dialog = null;
         }
 
         void OnClearClick(object sender, Android.Content.DialogClickEventArgs e)

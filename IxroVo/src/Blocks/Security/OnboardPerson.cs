@@ -955,7 +955,7 @@ namespace IxroVo.Blocks.Security
                 // stays marked even if the server no longer lists it.
                 if ( response.InitialValues?.Interests != null )
                 {
-                    _viewModel.Interests.TopicAreas
+                    _viewModel.Interests.TopicAreas?
                         .Where( a => response.InitialValues.Interests.Contains( a.Key ) )
                         .ToList()
                         .ForEach( a => a.IsInterested = true );

@@ -390,9 +390,9 @@ namespace IxroVo.UI.Shells
                 rockPage.PageContent.QueryStringParams = queryStringParameters;
             }
 
-            // Only Push gets a back arrow. The toolbar is configured only for Show, so Replace
+            // Only Push gets a back arrow. The toolbar is configured for Show and Push, so Replace
             // pages get neither the menu icon nor the back arrow.
-            PreparePage( rockPage, mode == NavigateMode.Push, mode == NavigateMode.Show );
+            PreparePage( rockPage, mode == NavigateMode.Push, mode == NavigateMode.Show || mode == NavigateMode.Push );
 
             // If requested, wait until PageReady is complete.
             if ( waitForReady )
