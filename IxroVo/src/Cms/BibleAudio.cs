@@ -431,14 +431,14 @@ namespace IxroVo.Cms
 
         private void CreateViewModel()
         {
-            var newviewModel = new BibleAudioViewModelWrapper( BindingContext );
+            var newViewModel = new BibleAudioViewModelWrapper( BindingContext );
             // A rebuilt wrapper keeps the current play state so the icon does not reset during a
             // context change.
-            newviewModel.BibleAudio.IsPlaying = _audioPlayer?.IsPlaying ?? false;
-            newviewModel.BibleAudio.PlayAudio = new AsyncCommand( async () => await PlayAudioAsync() );
-            newviewModel.BibleAudio.PauseAudio = new AsyncCommand( async () => await PauseAudioAsync() );
+            newViewModel.BibleAudio.IsPlaying = _audioPlayer?.IsPlaying ?? false;
+            newViewModel.BibleAudio.PlayAudio = new AsyncCommand( async () => await PlayAudioAsync() );
+            newViewModel.BibleAudio.PauseAudio = new AsyncCommand( async () => await PauseAudioAsync() );
 
-            _viewModel = newviewModel;
+            _viewModel = newViewModel;
         }
 
         public void OnAttachedToWindow()
@@ -456,6 +456,7 @@ namespace IxroVo.Cms
                 _audioPlayer.PropertyChanged -= AudioPlayer_PropertyChanged;
                 _audioPlayer.Dispose();
                 _audioPlayer = null;
+                _viewModel.BibleAudio.IsPlaying = false;
             }
         }
 
@@ -506,6 +507,7 @@ namespace IxroVo.Cms
                 _audioPlayer.PropertyChanged -= AudioPlayer_PropertyChanged;
                 _audioPlayer.Dispose();
                 _audioPlayer = null;
+                _viewModel.BibleAudio.IsPlaying = false;
             }
         }
 
