@@ -83,11 +83,11 @@ namespace IxroVo
             else
             {
                 // Create a new list of style properties.
-                var styleType1 = typeof( List<> ).MakeGenericType( styleType );
+                var listType = typeof( List<> ).MakeGenericType( styleType );
                 // The new list must be a List of the attribute type itself, not a List<object>.
                 // The registrar's dictionary is typed, so invoking Add with any other list type
                 // would fail.
-                var list = ( System.Collections.IList ) Activator.CreateInstance( styleType1 );
+                var list = ( System.Collections.IList ) Activator.CreateInstance( listType );
 
                 // Add our style property to the new list.
                 list.Add( attribute );

@@ -58,12 +58,12 @@ namespace IxroVo.Droid.Effects
         private void View_ViewAttachedToWindow( object sender, Android.Views.View.ViewAttachedToWindowEventArgs e )
         {
             var view = Control ?? Container;
-            var activity = view.RootView.FindViewById( Android.Resource.Id.Content );
-            var _window = ( activity.Context as Activity ).Window;
-            var _decorView = _window.DecorView;
+            var contentView = view.RootView.FindViewById( Android.Resource.Id.Content );
+            var window = ( contentView.Context as Activity ).Window;
+            var decorView = window.DecorView;
 
             // A new activity has a new decor view, so the detector is rebuilt for it.
-            if ( _keyboardDetector == null || !_keyboardDetector.DecorView.Equals( _decorView ) )
+            if ( _keyboardDetector == null || !_keyboardDetector.DecorView.Equals( decorView ) )
             {
                 if ( _keyboardDetector != null && _keyboardDetector.DecorView.ViewTreeObserver.IsAlive )
                 {
@@ -72,10 +72,10 @@ namespace IxroVo.Droid.Effects
 
                 // Heights are read from the RootContentLayout expected as the first child of the
                 // activity's content frame.
-                var _contentLayout = ( _decorView.FindViewById<ViewGroup>( Android.Resource.Id.Content ).GetChildAt( 0 ) as RootContentLayout );
+                var contentLayout = ( decorView.FindViewById<ViewGroup>( Android.Resource.Id.Content ).GetChildAt( 0 ) as RootContentLayout );
 
-                _keyboardDetector = new KeyboardDetector( _decorView, _contentLayout );
-                _decorView.ViewTreeObserver.AddOnPreDrawListener( _keyboardDetector );
+                _keyboardDetector = new KeyboardDetector( decorView, contentLayout );
+                decorView.ViewTreeObserver.AddOnPreDrawListener( _keyboardDetector );
             }
 
             // Runs on every attach to a window; OnDetached removes these handlers.

@@ -99,29 +99,29 @@ namespace IxroVo.Droid.Renderers
 
                 linearLayout.AddView(textView);
 
-                var textView2 = new TextView(context);
-                textView2.LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent)
+                var chevronView = new TextView(context);
+                chevronView.LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent)
                 {
                     Gravity = GravityFlags.CenterVertical,
                 };
                 // Reading MaterialChevronRight before MaterialFontFamily triggers the shared
                 // lookup, so both values are set by the time the typeface is built.
-                textView2.Text = MaterialChevronRight;
-                textView2.SetTypeface(
+                chevronView.Text = MaterialChevronRight;
+                chevronView.SetTypeface(
                                 Font.OfSize(
                                     MaterialFontFamily,
                                     ItemsView.FontSize).ToTypeface(),
                                 Android.Graphics.TypefaceStyle.Normal);
                 // Sized like the row text so the icon matches it.
-                textView2.SetTextSize(ComplexUnitType.Sp, font.ToScaledPixel());
+                chevronView.SetTextSize(ComplexUnitType.Sp, font.ToScaledPixel());
 
-                linearLayout.AddView(textView2);
+                linearLayout.AddView(chevronView);
                 
                 // With the default colour both views keep the platform text colour.
                 if (ItemsView.TextColor != Color.Default)
                 {
                     textView.SetTextColor(ItemsView.TextColor.ToAndroid());
-                    textView2.SetTextColor(ItemsView.TextColor.ToAndroid());
+                    chevronView.SetTextColor(ItemsView.TextColor.ToAndroid());
                 }
 
                 // Only the text view is stored, because binding changes just the text.

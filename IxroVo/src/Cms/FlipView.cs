@@ -259,18 +259,18 @@ namespace IxroVo.Cms
         {
             return new Easing(value =>
             {
-                double value2 = value / 2.0;
+                double curveInput = value / 2.0;
                 if (secondHalf)
-                    value2 += 0.5;
-                double num = easing.Ease(value2);
+                    curveInput += 0.5;
+                double eased = easing.Ease(curveInput);
 
                 if (secondHalf)
-                    num = (num - 0.5) * 2.0;
+                    eased = (eased - 0.5) * 2.0;
                 else
-                    num *= 2.0;
+                    eased *= 2.0;
 
                 // Curves that overshoot are clamped so each half stays within its quarter turn.
-                return Math.Max(0.0, Math.Min(1.0, num));
+                return Math.Max(0.0, Math.Min(1.0, eased));
             });
         }
 

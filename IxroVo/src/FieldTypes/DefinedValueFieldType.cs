@@ -36,7 +36,7 @@ namespace IxroVo.FieldTypes
             /// <summary>
             /// The diplay description
             /// </summary>
-            public const string DiplayDescription = "displaydescription";
+            public const string DisplayDescription = "displaydescription";
 
             /// <summary>
             /// The enhanced selection
@@ -46,7 +46,7 @@ namespace IxroVo.FieldTypes
             /// <summary>
             /// The allow adding new valid
             /// </summary>
-            public const string AllowAddingNewValid = "AllowAddingNewValues";
+            public const string AllowAddingNewValues = "AllowAddingNewValues";
 
             /// <summary>
             /// The repeat columns
@@ -166,7 +166,7 @@ namespace IxroVo.FieldTypes
             var valuesJson = configurationValues.GetValueOrDefault( ConfigurationKeys.Values, @"[]" );
             var values = valuesJson.FromJsonOrNull<List<ClientValue>>();
 
-            var showInDescription = configurationValues.GetValueOrDefault( ConfigurationKeys.DiplayDescription, "false" ).AsBoolean();
+            var showInDescription = configurationValues.GetValueOrDefault( ConfigurationKeys.DisplayDescription, "false" ).AsBoolean();
 
             if ( values == null )
             {
@@ -304,7 +304,7 @@ namespace IxroVo.FieldTypes
             var valuesJson = configurationValues.GetValueOrNull( ConfigurationKeys.Values );
             var values = valuesJson?.FromJsonOrNull<List<ClientValue>>();
 
-            var showInDescription = configurationValues.GetValueOrDefault( ConfigurationKeys.DiplayDescription, "false" ).AsBoolean();
+            var showInDescription = configurationValues.GetValueOrDefault( ConfigurationKeys.DisplayDescription, "false" ).AsBoolean();
 
             if ( values == null )
             {

@@ -342,10 +342,9 @@ namespace IxroVo.Handlers
             {
                 frameLayout = mainActivity.RootLayout;
             }
-            ViewGroup viewGroup2 = frameLayout;
-            if (viewGroup2 != null)
+            if (frameLayout != null)
             {
-                viewGroup2.AddView(base.PlatformView);
+                frameLayout.AddView(base.PlatformView);
                 // The elevation is raised by one so the player draws above sibling views in the
                 // fullscreen container; the old value is restored on exit.
                 _fullscreenElevation = base.PlatformView.Elevation;
@@ -371,15 +370,15 @@ namespace IxroVo.Handlers
             base.PlatformView.Elevation = _fullscreenElevation;
             if (base.PlatformView.Parent is ViewGroup viewGroup)
             {
-                bool flag = false;
+                bool returnToOriginalParent = false;
                 // The view goes back to its old parent only when that parent is still in a view
                 // hierarchy; otherwise it is just removed.
                 if (_originalParentView != null && _originalParentView.Parent != null)
                 {
-                    flag = true;
+                    returnToOriginalParent = true;
                 }
                 viewGroup.RemoveView(base.PlatformView);
-                if (flag)
+                if (returnToOriginalParent)
                 {
                     _originalParentView.AddView(base.PlatformView);
                     // Layout params are restored after re-adding, since AddView on the fullscreen
@@ -626,21 +625,21 @@ namespace IxroVo.Handlers
                 }
                 long positionMs = 0L;
                 bool playWhenReady = false;
-                IPlayer player2 = CurrentPlayer;
-                if (player2 != null)
+                IPlayer previousPlayer = CurrentPlayer;
+                if (previousPlayer != null)
                 {
                     // State 4 is the ended state in the player's constants; an ended player hands
                     // over position 0 and paused, so the new player starts from the beginning
                     // instead of at the end.
-                    if (player2.PlaybackState != 4)
+                    if (previousPlayer.PlaybackState != 4)
                     {
-                        positionMs = player2.CurrentPosition;
-                        playWhenReady = player2.PlayWhenReady;
+                        positionMs = previousPlayer.CurrentPosition;
+                        playWhenReady = previousPlayer.PlayWhenReady;
                     }
                     // The previous player is stopped and emptied before the new one is prepared,
                     // so local and cast playback never run at the same time.
-                    player2.Stop();
-                    player2.ClearMediaItems();
+                    previousPlayer.Stop();
+                    previousPlayer.ClearMediaItems();
                 }
                 // Only URI sources can be handed to a cast device; for any other source, or an
                 // empty URI, the switch ends here with the old player stopped and CurrentPlayer

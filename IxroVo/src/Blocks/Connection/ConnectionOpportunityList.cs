@@ -199,16 +199,8 @@ namespace IxroVo.Blocks.Connection
             // reload that returns content leaves the screen unchanged.
             if ( _contentContainer != null )
             {
-                var view = GetXamlView( content );
                 // A blank result clears the previous list.
-                if ( view != null )
-                {
-                    _contentContainer.Content = view;
-                }
-                else
-                {
-                    _contentContainer.Content = null;
-                }
+                _contentContainer.Content = GetXamlView( content );
             }
         }
 

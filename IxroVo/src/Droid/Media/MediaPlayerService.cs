@@ -383,9 +383,9 @@ namespace IxroVo.Droid.Media
 
                 // The mapped action reaches the service through OnStartCommand and starts the
                 // service if it is not running.
-                var intent2 = new Intent( context, typeof( MediaPlayerService ) );
-                intent2.SetAction( action );
-                context.StartService( intent2 );
+                var serviceIntent = new Intent( context, typeof( MediaPlayerService ) );
+                serviceIntent.SetAction( action );
+                context.StartService( serviceIntent );
             }
         }
     }
