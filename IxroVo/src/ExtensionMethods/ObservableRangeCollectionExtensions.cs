@@ -37,8 +37,11 @@ namespace IxroVo.ExtensionMethods
             for ( int j = start; j < collection.Count; j++ )
             {
                 if ( EqualityComparer<T>.Default.Equals( collection[j], item ) )
+                {
                     return j;
+                }
             }
+
             return -1;
         }
     }

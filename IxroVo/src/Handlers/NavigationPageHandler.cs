@@ -80,9 +80,14 @@ namespace IxroVo.Handlers
                 {
                     // Uses a background tint rather than replacing the background drawable.
                     if ( NavigationPage.BarBackgroundColor != null )
+                    {
                         toolbar.BackgroundTintList = ColorStateList.ValueOf( NavigationPage.BarBackgroundColor.ToAndroid() );
+                    }
+
                     if ( NavigationPage.BarTextColor != null )
+                    {
                         toolbar.SetTitleTextColor( NavigationPage.BarTextColor.ToAndroid() );
+                    }
                 }
             }
         }
