@@ -23,6 +23,8 @@ namespace IxroVo.Tests
 
         private const string ContentLibraryPage = "8392c79f-77b2-4a62-b713-77e7c6eae074";
 
+        private const string ContentBySourcePage = "6b0f2e47-1c3d-4a8e-9f52-d7a4c81e3b96";
+
         private const string DailyChallengePage = "f0435104-3f04-47c8-822c-7a0eff6b53b7";
 
         private readonly AppFixture _app;
@@ -136,6 +138,20 @@ namespace IxroVo.Tests
 
             Assert.Matches( "(?s)Learning to Pray.*Morning Prayer", screen );
             Assert.DoesNotContain( "Quiet Service", screen );
+        }
+
+        [Fact]
+        public void ContentCollectionGroupedBySourcePagesTheSelectedSource()
+        {
+            var screen = _app.Open( ContentBySourcePage );
+
+            Assert.Matches( "(?s)Learning to Pray.*Living Hope", screen );
+            Assert.Single( Regex.Matches( screen, "Learning to Pray" ) );
+            Assert.DoesNotContain( "Serving One Another", screen );
+
+            screen = _app.Tap( "(scroll to the end)" );
+
+            Assert.Matches( "(?s)Learning to Pray.*Living Hope.*Serving One Another", screen );
         }
 
         [Fact]

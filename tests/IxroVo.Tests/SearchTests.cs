@@ -35,6 +35,15 @@ namespace IxroVo.Tests
         }
 
         [Fact]
+        public void SearchRunsForTheSearchPageParameter()
+        {
+            var screen = _app.Open( SearchPage + "?search=okafor" );
+
+            Assert.Contains( "Ruth Okafor", screen );
+            Assert.Contains( "Sam Okafor", screen );
+        }
+
+        [Fact]
         public void SmartSearchFindsPeopleAndGroups()
         {
             _app.SignIn( "paul", "paul-pass" );

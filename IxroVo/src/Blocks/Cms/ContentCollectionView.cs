@@ -227,10 +227,22 @@ namespace IxroVo.Blocks.Cms
         {
             _viewModel.IsSearching = true;
 
+            // The initial search takes the search token too, so a search started while it is
+            // pending (such as grouped mode's load of the selected source) supersedes it instead
+            // of both pages being added.
+            var cancellationTokenSource = new CancellationTokenSource();
+            _searchCancellationTokenSource = cancellationTokenSource;
+
             var response = await InvokeBlockActionAsync<SearchResponseBag>( "PerformInitialSearch" );
+
+            if ( cancellationTokenSource.IsCancellationRequested )
+            {
+                return;
+            }
 
             if ( response.Data == null || !response.IsSuccess )
             {
+                _viewModel.IsSearching = false;
                 await ToastHelper.ShowToastAsync( "An error occurred while searching." );
                 return;
             }
@@ -252,8 +264,8 @@ namespace IxroVo.Blocks.Cms
         private async Task SearchAsync( bool clearResults = true, Guid? contentCollectionGuid = null )
         {
             // Cancel any search still in flight before starting another. Its response is then
-            // dropped at the post-await check in LoadSearchResultsAsync, so a superseded page
-            // can't be appended after the list is cleared.
+            // dropped at the post-await check in LoadSearchResultsAsync or PerformInitialSearchAsync,
+            // so a superseded page can't be appended after the list is cleared.
             _searchCancellationTokenSource?.Cancel();
 
             // Begin a new cancellation token session to prevent stale requests from being processed.
@@ -350,9 +362,9 @@ namespace IxroVo.Blocks.Cms
             _viewModel.IsSearching = true;
 
             // Determine the offset for the search request.
-            var offset = !contentCollectionGuid.HasValue
+            var offset = !ViewModel.ConfigurationValues.GroupResultsBySource
                 ? _viewModel.TotalResultCount
-                : _viewModel.GroupedResultItems.FirstOrDefault( g => g.SourceGuid == contentCollectionGuid )?.Count ?? 0;
+                : _viewModel.GroupedResultItems.FirstOrDefault( g => g.SourceGuid == ( contentCollectionGuid ?? _viewModel.SelectedSourceGuid ) )?.Count ?? 0;
 
             var request = new SearchRequestBag
             {
@@ -375,6 +387,7 @@ namespace IxroVo.Blocks.Cms
 
             if ( response.Data == null || !response.IsSuccess )
             {
+                _viewModel.IsSearching = false;
                 await ToastHelper.ShowToastAsync( "An error occurred while searching." );
                 return;
             }

@@ -250,6 +250,7 @@ namespace IxroVo.Blocks.Core
                 } ),
                 ClearButtonVisibility = ClearButtonVisibility.WhileEditing,
                 Placeholder = searchFieldPlaceholderText,
+                Text = RockPageView.QueryStringParams.GetValueOrNull( PageParameterKey.Search ),
                 IsTextPredictionEnabled = false,
                 Label = ViewModel.ConfigurationValues.ShowSearchLabel ? ViewModel.ConfigurationValues.SearchLabelText : string.Empty,
                 Keyboard = ViewModel.ConfigurationValues.PreferredKeyboardMode.ToKeyboard()
@@ -846,8 +847,13 @@ namespace IxroVo.Blocks.Core
             // Load new results as the user scrolls.
             _viewModel.AdditionalLoad = true;
 
-            // No token is passed here, so a load-more request cannot be cancelled by a new search.
-            await LoadSearchResultsAsync( CurrentSearchTerm, ResultCount );
+            // The current search's token is passed, so a new search or an edit drops this page
+            // instead of appending it to the new results.
+            try
+            {
+                await LoadSearchResultsAsync( CurrentSearchTerm, ResultCount, _cts.Token );
+            }
+            catch ( OperationCanceledException ) { }
 
             _viewModel.AdditionalLoad = false;
         }
