@@ -8,6 +8,8 @@ namespace IxroVo.Tests
     {
         private const string MyNotesPage = "037287a8-4908-414d-b3a3-1affb66dfad5";
 
+        private const string MyNotesListPage = "f9f0b3e2-6e3e-4ef9-9017-ba76137aa424";
+
         private const string PersonNotesPage = "5a313798-c18d-426f-81a5-f18aaca05d97";
 
         private const string TemplateNotesPage = "e1aadd23-1dbf-4944-b748-f4da4bf23a74";
@@ -114,6 +116,26 @@ namespace IxroVo.Tests
             _app.Tap( "icon: arrow-up" );
 
             Assert.Contains( "Ruth asked about the choir.", _app.Open( $"{TemplateNotesPage}?PersonGuid={Ruth}" ) );
+        }
+
+        [Fact]
+        public void MyNotesListLoadsTheNextPageAndReloadsAfterAnEmptyFilter()
+        {
+            _app.SignInAs( "paul" );
+            _app.Open( MyNotesListPage );
+
+            // Paul has 21 notes: the oldest comes with the second page.
+            Assert.Contains( "Worship rota, week 18.", _app.Run( "scroll" ) );
+
+            // Paul has no connection notes, so that filter loads none.
+            _app.Tap( "[  ]" );
+            _app.TapNear( "Connection Note", "switch" );
+            Assert.DoesNotContain( "Worship rota", _app.Tap( "[ Done ]" ) );
+
+            _app.Tap( "[  ]" );
+            _app.TapNear( "Connection Note", "switch" );
+            _app.TapNear( "Pastoral Note", "switch" );
+            Assert.Contains( "Ruth is new here; invite her to the Young Adults group.", _app.Tap( "[ Done ]" ) );
         }
     }
 }

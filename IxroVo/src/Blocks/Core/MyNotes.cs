@@ -1086,9 +1086,8 @@ namespace IxroVo.Blocks.Core
             {
                 // Convert the bags to escapable bags
                 _viewModel.Notes.AddRange( result.Data.Notes.Select( NoteItemBagBindable.CopyFromBag ) );
-                // Set after the GlobalHeader and notes are added but before the footer. With 20
-                // notes, Index is 21 because the header is counted too.
-                _viewModel.Index = _viewModel.Notes.Count;
+                // The offset of the next page: the notes loaded, without the GlobalHeader.
+                _viewModel.Index = result.Data.Notes.Count;
             }
 
             _viewModel.ViewableNoteTypes = result.Data.ViewableNoteTypes;
@@ -1102,10 +1101,10 @@ namespace IxroVo.Blocks.Core
         private async Task ReloadNotesAsync()
         {
             _viewModel.LastDateDisplayed = null;
+            _viewModel.Index = 0;
             _viewModel.HasMore = true;
             // Keeps the GlobalHeader and GlobalFooter, which hold the title, filter button and
             // bottom spinner, and the footer-relative insert in GetMyNotesAsync depends on them.
-            // In ungrouped mode Index is not reset here.
             _viewModel.Notes.RemoveAll( n => n is NoteItemBagBindable || n is NoteGroupHeader );
 
             await GetMyNotesAsync( false );
@@ -1197,10 +1196,8 @@ namespace IxroVo.Blocks.Core
             {
                 // Convert the bags to escapable bags
                 newNotes.AddRange( result.Data.Notes.Select( NoteItemBagBindable.CopyFromBag ) );
-                // Index is read before the new notes are inserted, so it counts the GlobalHeader
-                // and footer along with the notes already shown. With a header, 20 notes and a
-                // footer, the next Index is 22, not 20.
-                _viewModel.Index = _viewModel.Notes.Count;
+                // The next page starts after the notes of this one; the header and footer are not counted.
+                _viewModel.Index += newNotes.Count;
             }
 
             UpdateFirstAndLastItem( newNotes );
@@ -1215,7 +1212,7 @@ namespace IxroVo.Blocks.Core
                 }
 
                 // Get the first new item and mark it as not the first item.
-                if ( newNotes.First() is NoteItemBagBindable firstNewItem )
+                if ( newNotes.FirstOrDefault() is NoteItemBagBindable firstNewItem )
                 {
                     firstNewItem.IsFirstItem = false;
                 }
@@ -1398,12 +1395,13 @@ namespace IxroVo.Blocks.Core
         private void ListView_ItemAppearing( object sender, ItemVisibilityEventArgs e )
         {
             // Starts loading the next page once a note within five rows of the end appears. Header
-            // and footer rows never trigger it. The load runs off the UI thread and is
-            // fire-and-forget, so any failure shows only as the toast inside it.
+            // and footer rows never trigger it. The load starts on the UI thread, so LoadingMore is
+            // set before the next row appears, and is fire-and-forget, so any failure shows only
+            // as the toast inside it.
             if ( e.Item is NoteItemBagBindable && e.ItemIndex >= _viewModel.Notes.Count - 5 )
             {
                 // Load more data
-                _ = Task.Run( () => GetMyNotesAsync( true ) );
+                _ = GetMyNotesAsync( true );
             }
         }
 
