@@ -96,6 +96,19 @@ namespace IxroVo.Tests
         }
 
         [Fact]
+        public void EditingARequestOffersTheGroupsOfTheCampusChosenLast()
+        {
+            _app.Open( RequestPage + "50b34473-d89d-4966-afef-8f10d58baeae" );
+            var screen = _app.Tap( "[ Edit ]" );
+
+            Assert.DoesNotContain( "Placement Group", screen );
+
+            Assert.Contains( "Placement Group", _app.Select( "Campus", "Main Campus" ) );
+
+            _app.Tap( "[ Cancel ]" );
+        }
+
+        [Fact]
         public void ActivitiesAreAddedChangedAndDeleted()
         {
             _app.Open( RequestPage + "8d7c80e0-4678-4e0d-9dec-e84b491e78fd" );
@@ -178,6 +191,17 @@ namespace IxroVo.Tests
             Assert.Contains( "Erik Berg\n", screen );
             Assert.Contains( "Men's Breakfast\n", screen );
             Assert.Contains( "Mornings suit me.", screen );
+        }
+
+        [Fact]
+        public void AddingARequestOffersOnlyTheRolesOfTheGroupsType()
+        {
+            _app.Open( AddRequestPage + "06801afd-a0a7-468e-916b-5ab168fcd6be" );
+            _app.Select( "Type", "Small Groups" );
+            _app.Select( "Opportunity", "Join a Small Group" );
+            var screen = _app.Select( "Placement Group", "Men's Breakfast" );
+
+            Assert.DoesNotContain( "Usher", screen );
         }
 
         [Fact]

@@ -240,7 +240,7 @@ public static class ConnectionActions
                 {
                     var role = Connections.Item( r["Guid"], r["Name"] );
 
-                    role["GroupTypeId"] = group["GroupTypeId"]?.DeepClone();
+                    role["GroupTypeId"] = r["GroupTypeName"]?.DeepClone() ?? group["GroupTypeId"]?.DeepClone();
                     role["Statuses"] = new JsonArray( Connections.Array( r.AsObject(), "Statuses" )
                         .Select( s => Connections.Item( Array.IndexOf( Connections.MemberStatuses, ( string ) s ).ToString(), s ) ).ToArray() );
 

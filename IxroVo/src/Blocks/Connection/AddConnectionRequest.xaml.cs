@@ -752,12 +752,9 @@ namespace IxroVo.Blocks.Connection
 
                     var roles = selectedPlacementGroup.Roles;
 
-                    // Roles are narrowed to the group's own group type only when a campus is
-                    // selected; with no campus, every role from the bag is offered.
-                    if ( SelectedCampusId.IsNotNullOrWhiteSpace() )
-                    {
-                        roles = roles.Where( r => r.GroupTypeId == selectedPlacementGroup.GroupTypeId ).ToList();
-                    }
+                    // Roles are narrowed to the group's own group type, whether or not a campus is
+                    // selected.
+                    roles = roles.Where( r => r.GroupTypeId == selectedPlacementGroup.GroupTypeId ).ToList();
 
                     return roles;
                 }
@@ -842,7 +839,7 @@ namespace IxroVo.Blocks.Connection
 
                     // The role picker appears only when there is a real choice; with a single role
                     // the user is never asked.
-                    return selectedGroup.Roles.Count > 1;
+                    return PlacementGroupMemberRoles.Count > 1;
                 }
             }
 

@@ -367,6 +367,7 @@ namespace IxroVo.Blocks.Connection
                     return;
                 }
 
+                _placementGroupView.IsVisible = true;
                 groups.Insert( 0, new PickerItem() );
 
                 _placementGroupView.ItemsSource = groups;
