@@ -35,6 +35,29 @@ namespace IxroVo.Tests
         }
 
         [Fact]
+        public void CheckInAsksTheAbilityLevelWhenALaterTimeIsChosen()
+        {
+            _app.SignInAs( "anna" );
+            _app.Open( CheckInPage );
+            _app.Tap( "Maja Berg" );
+            _app.Tap( "[ Check-in 2 people ]" );
+            _app.Tap( "Sunday 11:00 AM" );
+
+            // Only the later of the two times is chosen; Noah, after Lena, is still asked his ability level.
+            Assert.Contains( "Select the ability level for Noah", _app.Tap( "[ Next ]" ) );
+            Assert.Contains( "Noah Berg: Nursery: Walkers, Toddler Room, Sunday 11:00 AM", _app.Tap( "[ Walker ]" ) );
+        }
+
+        [Fact]
+        public void SelfCheckInChoosesTheSignedInPerson()
+        {
+            _app.SignInAs( "anna" );
+
+            // Anna is chosen without asking, so the times come first.
+            Assert.Contains( "Select your preferred check-in times", _app.Open( CheckInPage + "?SelfCheckIn=true" ) );
+        }
+
+        [Fact]
         public void CheckInOffersOnlyLocationsWithRoomLeft()
         {
             _app.SignInAs( "anna" );

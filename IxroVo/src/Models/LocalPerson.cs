@@ -87,7 +87,7 @@ namespace IxroVo.Models
         {
             get
             {
-                return PersonalizationSegmentGuidsStore.Split( new[] { ',' }, StringSplitOptions.RemoveEmptyEntries )
+                return ( PersonalizationSegmentGuidsStore ?? string.Empty ).Split( new[] { ',' }, StringSplitOptions.RemoveEmptyEntries )
                     .Select( a => a.AsGuidOrNull() )
                     .Where( a => a.HasValue )
                     .Select( a => a.Value )
@@ -104,7 +104,7 @@ namespace IxroVo.Models
         {
             get
             {
-                return SecurityGroupGuidsStore.Split( new[] { ',' }, StringSplitOptions.RemoveEmptyEntries )
+                return ( SecurityGroupGuidsStore ?? string.Empty ).Split( new[] { ',' }, StringSplitOptions.RemoveEmptyEntries )
                     .Select( a => a.AsGuidOrNull() )
                     .Where( a => a.HasValue )
                     .Select( a => a.Value )

@@ -58,6 +58,7 @@ namespace IxroVo.Utilities.CheckIn
             // Initial properties.
             Configuration = session.Configuration;
             KioskId = session.KioskId;
+            SelfCheckIn = session.SelfCheckIn;
 
             // Validate
             Screen = session.Screen;
@@ -1207,14 +1208,14 @@ namespace IxroVo.Utilities.CheckIn
         /// <returns><c>true</c> of we are currently processing the first schedule in the family check-in.</returns>
         public bool IsProcessingFirstFamilySchedule()
         {
-            if ( PossibleSchedules == null )
+            if ( SelectedSchedules == null )
             {
                 return false;
             }
 
-            // Compares against PossibleSchedules rather than SelectedSchedules, so this is true
-            // only when the current schedule is the first possible one.
-            return PossibleSchedules.FindIndex( s => s.Id == CurrentFamilyScheduleId ) == 0;
+            // Compares against SelectedSchedules, the schedules the family steps through, so this
+            // is true when the current schedule is the first one selected.
+            return SelectedSchedules.FindIndex( s => s.Id == CurrentFamilyScheduleId ) == 0;
         }
 
         /// <summary>
