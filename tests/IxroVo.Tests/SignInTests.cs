@@ -64,5 +64,17 @@ namespace IxroVo.Tests
             Assert.Null( AppState.Current.CurrentPerson );
             Assert.Null( ApplicationApi.GetLaunchPacket().Result.CurrentPerson );
         }
+
+        [Fact]
+        public void ExternalSignInTheServerRefusesKeepsThePersonAndThePage()
+        {
+            _app.SignIn( "anna", "anna-pass" );
+            Environment.SetEnvironmentVariable( "AUTH0_IDENTITY", "email=nia@example.org;given_name=Nia" );
+            _app.Open( LoginPage );
+
+            Assert.Contains( "There was an error processing your login.", _app.Tap( "[ Sign in with Auth0 ]" ) );
+            Assert.Equal( "Anna", AppState.Current.CurrentPerson?.FirstName );
+            Assert.Contains( "=== Sign In ===", _app.Tap( "window-close" ) );
+        }
     }
 }

@@ -636,9 +636,9 @@ namespace IxroVo.Blocks
             }
 
             var loginResult = await InvokeBlockActionAsync<Rock.Common.Mobile.Blocks.Login.MobileLoginResult>( "ProcessExternalLogin", requestParams );
-            // Data being null is treated as failure too, so Data.Person can be read below without
-            // a null check; Person itself may still be null.
-            if ( !loginResult.IsSuccess || loginResult.Data is null )
+            // A successful call with no Person is treated as failure too, as in the normal login,
+            // so a null return always follows the toast.
+            if ( !loginResult.IsSuccess || loginResult.Data?.Person is null )
             {
                 await ToastHelper.ShowToastAsync( "There was an error processing your login." );
                 return null;
@@ -661,7 +661,12 @@ namespace IxroVo.Blocks
             {
                 var person = await CreateOrGetPersonWithExternalLoginInfoAsync( identity );
                 // A failed server lookup returns null here after a toast has already been shown,
-                // and that null is still passed on to UpdatePersonAndNavigateAsync.
+                // so the current person is kept and the page stays.
+                if ( person == null )
+                {
+                    return;
+                }
+
                 await UpdatePersonAndNavigateAsync( person );
             }
             else if ( parameter is string errorMessage )

@@ -134,13 +134,17 @@ namespace IxroVo.Blocks.Cms
                 return;
             }
 
-            // The local flag is flipped before the server call and stays flipped even when that
-            // call reports failure.
+            // The local flag is flipped before the server call and flipped back when that call
+            // reports failure, so the error stays shown.
             challengeValue.IsComplete = !challengeValue.IsComplete;
-            await UpdateChallengeAsync( challengeItemGuid, challengeValue.IsComplete, challengeValue.Value );
+            if ( !await UpdateChallengeAsync( challengeItemGuid, challengeValue.IsComplete, challengeValue.Value ) )
+            {
+                challengeValue.IsComplete = !challengeValue.IsComplete;
+                return;
+            }
 
-            // This reads IsComplete on the same challenge object after the update; it only becomes
-            // true here if the server result changed that object.
+            // IsComplete is worked out from the item values, so ticking the last item makes it
+            // true here.
             if ( _currentChallenge.IsComplete )
             {
                 try
@@ -173,7 +177,8 @@ namespace IxroVo.Blocks.Cms
         /// <param name="challengeItemGuid">The unique identifier of the challenge item.</param>
         /// <param name="isComplete">Whether the item is complete.</param>
         /// <param name="value">The value entered for the item.</param>
-        private async Task UpdateChallengeAsync( Guid challengeItemGuid, bool isComplete, string value )
+        /// <returns><c>true</c> if the server took the update.</returns>
+        private async Task<bool> UpdateChallengeAsync( Guid challengeItemGuid, bool isComplete, string value )
         {
             var parameters = new Dictionary<string, object>
             {
@@ -196,6 +201,8 @@ namespace IxroVo.Blocks.Cms
             {
                 await MainThread.InvokeOnMainThreadAsync( () => ShowError( "Something unexpected went wrong. Please try again." ) );
             }
+
+            return response.IsSuccessful;
         }
 
         /// <summary>
