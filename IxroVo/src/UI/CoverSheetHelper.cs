@@ -564,9 +564,9 @@ public static class CoverSheetHelper
         // Reload the previous page.
         if (reloadPreviousPage)
         {
-            // Assumes at least two pages are on the stack and that the previous one is a RockPage;
-            // otherwise this cast or index throws.
-            var rockPage = (RockPage)navigationPage.Navigation.NavigationStack[navigationPage.Navigation.NavigationStack.Count - 2];
+            // Assumes at least two pages are on the stack and that the page left shown, below all
+            // the pages popped (the root is kept), is a RockPage; otherwise this cast or index throws.
+            var rockPage = (RockPage)navigationPage.Navigation.NavigationStack[navigationPage.Navigation.NavigationStack.Count - 1 - Math.Clamp(count, 1, navigationPage.Navigation.NavigationStack.Count - 1)];
 
             // Not awaited, so the pop runs while the previous page is still reloading.
             rockPage.PageContent.ReloadPage();

@@ -271,9 +271,9 @@ namespace IxroVo.UI.Shells
             if ( reloadPreviousPage )
             {
                 // Try to prepare display of the popped page.
-                var previousPage = Navigation.NavigationStack[Navigation.NavigationStack.Count - 2] as RockPage;
-                // The reload is not awaited and runs alongside the pop. The page below is assumed
-                // to be a RockPage.
+                var previousPage = Navigation.NavigationStack[Navigation.NavigationStack.Count - 1 - Math.Clamp( count, 1, Navigation.NavigationStack.Count - 1 )] as RockPage;
+                // The reload is not awaited and runs alongside the pop. The page left shown, below
+                // all the pages popped (the root is kept), is assumed to be a RockPage.
                 previousPage.PageContent.ReloadPage();
             }
 

@@ -452,7 +452,8 @@ namespace IxroVo.UI.Shells
 
             if ( reloadPreviousPage )
             {
-                ( ( ( RockPage ) navigationPage.Navigation.NavigationStack[navigationPage.Navigation.NavigationStack.Count - 2] ).PageContent ).ReloadPage();
+                // The page that ends up shown is reloaded, below all the pages popped; the root is kept.
+                ( ( ( RockPage ) navigationPage.Navigation.NavigationStack[navigationPage.Navigation.NavigationStack.Count - 1 - Math.Clamp( count, 1, navigationPage.Navigation.NavigationStack.Count - 1 )] ).PageContent ).ReloadPage();
             }
 
             await navigationPage.PopAsync( count, true );

@@ -460,9 +460,9 @@ public class TabbedShell : TabbedPage, IRockShell
         // Reload the page we are popping too if instructed to do so.
         if ( reloadPreviousPage )
         {
-            // Marks the page just below the top for reload. This happens even when count pops
-            // further than one level.
-            var previousPage = ( RockPage ) currentTabNavPage.Navigation.NavigationStack[currentTabNavPage.Navigation.NavigationStack.Count - 2];
+            // Marks the page that ends up shown for reload, below all the pages popped; the root
+            // is kept.
+            var previousPage = ( RockPage ) currentTabNavPage.Navigation.NavigationStack[currentTabNavPage.Navigation.NavigationStack.Count - 1 - Math.Clamp( count, 1, currentTabNavPage.Navigation.NavigationStack.Count - 1 )];
 
             // Not awaited, so the reload runs while the pop animates.
             previousPage.PageContent.ReloadPage();
