@@ -155,6 +155,40 @@ namespace IxroVo.Tests
             Assert.Equal( SKColors.Green, photo.GetPixel( 1, 1 ) );
         }
 
+        [Fact]
+        public void DropShadowOfFullOpacityIsOpaque()
+        {
+            _app.Open( ControlsPage );
+
+            var shadow = DeviceDispatcher.Current.Invoke( () =>
+            {
+                var views = AppState.Current.GetCurrentPage().GetVisualTreeDescendants();
+                using var image = Paint( ( SKCanvasView ) views.OfType<Cms.Image>().First( i => i.WidthRequest == 30 ).Content, 30 );
+
+                return image.GetPixel( image.Width - 2, image.Height - 2 );
+            } );
+
+            Assert.Equal( 255, shadow.Alpha );
+        }
+
+        [Fact]
+        public void ResponsiveLayoutGrowsWithItsContent()
+        {
+            _app.Open( ControlsPage );
+
+            var (before, after) = DeviceDispatcher.Current.Invoke( () =>
+            {
+                // The phone's layout view measures the layout through CrossPlatformMeasure.
+                var layout = AppState.Current.GetCurrentPage().GetVisualTreeDescendants().OfType<Cms.ResponsiveLayout>().First();
+                var height = ( ( ICrossPlatformLayout ) layout ).CrossPlatformMeasure( 300, double.PositiveInfinity ).Height;
+                layout.Children.OfType<Cms.Image>().First().HeightRequest += 50;
+
+                return (height, ( ( ICrossPlatformLayout ) layout ).CrossPlatformMeasure( 300, double.PositiveInfinity ).Height);
+            } );
+
+            Assert.Equal( before + 50, after );
+        }
+
         /// <summary>
         /// Types (or picks) the value in the field (entry, editor or picker) of the form field labelled so.
         /// </summary>

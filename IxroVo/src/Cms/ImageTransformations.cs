@@ -79,9 +79,9 @@ namespace IxroVo.Cms
 
             var dx = (float)( Distance * args.Density * Math.Sin( Angle * Math.PI / 180 ) );
             var dy = (float)( -( Distance * args.Density * Math.Cos( Angle * Math.PI / 180 ) ) );
-            // The Opacity is clamped to between 0 and 1, then inverted into alpha: 0.5 gives 128
-            // and 0.25 gives 192.
-            var color = Color.ToSKColor().WithAlpha( ( byte ) ( 255 - Math.Max( 0, (int ) Math.Min( 255, 255 * Opacity ) ) ) );
+            // The Opacity is clamped to between 0 and 1, then scaled into alpha: 0.5 gives 127
+            // and 1 gives 255.
+            var color = Color.ToSKColor().WithAlpha( ( byte ) Math.Max( 0, (int ) Math.Min( 255, 255 * Opacity ) ) );
             // Passing the existing ImageFilter as the input chains this shadow after any earlier
             // transformation instead of replacing it.
             var filter = SKImageFilter.CreateDropShadow( dx, dy, shadowSize, shadowSize, color, args.Paint.ImageFilter );

@@ -387,6 +387,10 @@ namespace IxroVo.Cms
             // Request notification when our app state property changes so we check
             // the screen size.
             AppState.Current.PropertyChanged += AppState_PropertyChanged;
+
+            // A child whose size changed (e.g. its text grew) invalidates this layout's measure,
+            // and then the cached row heights are stale at every width.
+            MeasureInvalidated += ( sender, e ) => MeasureCache.Clear();
         }
 
         /// <inheritdoc/>

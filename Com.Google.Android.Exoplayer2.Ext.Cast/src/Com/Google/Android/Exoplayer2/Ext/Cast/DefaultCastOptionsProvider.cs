@@ -12,10 +12,10 @@ namespace Com.Google.Android.Exoplayer2.Ext.Cast
 	public sealed class DefaultCastOptionsProvider : Java.Lang.Object, global::Android.Gms.Cast.Framework.IOptionsProvider
 	{
 		/// <summary>
-		/// The value is the Java constant's name, not a receiver application identifier.
+		/// The receiver application identifier of the Default Media Receiver with basic DRM support.
 		/// </summary>
 		[Register("APP_ID_DEFAULT_RECEIVER_WITH_DRM")]
-		public const string AppIdDefaultReceiverWithDrm = "CAST_RECEIVER_APP_ID";
+		public const string AppIdDefaultReceiverWithDrm = "A12D4273";
 
 		static readonly JniPeerMembers _members = new XAPeerMembers("com/google/android/exoplayer2/ext/cast/DefaultCastOptionsProvider", typeof(DefaultCastOptionsProvider));
 
