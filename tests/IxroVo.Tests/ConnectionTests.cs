@@ -1,3 +1,5 @@
+using System.Text.RegularExpressions;
+
 namespace IxroVo.Tests
 {
     /// <summary>
@@ -191,6 +193,28 @@ namespace IxroVo.Tests
             Assert.Contains( "Erik Berg\n", screen );
             Assert.Contains( "Men's Breakfast\n", screen );
             Assert.Contains( "Mornings suit me.", screen );
+        }
+
+        [Fact]
+        public void AddingARequestForARequesterPickedTwiceShowsTheFormOnce()
+        {
+            _app.Open( AddRequestPage );
+            _app.Tap( "person: Select Individual" );
+            _app.TypeInto( "Search individuals", "Ruth" );
+            _app.Tap( "icon: circle" );
+            _app.Tap( "person: Ruth Okafor" );
+            _app.TypeInto( "Search individuals", "Erik" );
+            var screen = _app.Tap( "icon: circle" );
+
+            Assert.Contains( "person: Erik Berg", screen );
+            Assert.Single( Regex.Matches( screen, @"^\s*Type$", RegexOptions.Multiline ) );
+        }
+
+        [Fact]
+        public void AddingARequestForAnUnknownRequesterShowsTheErrorOnTheForm()
+        {
+            Assert.Contains( "The requester was not found.", _app.Open( AddRequestPage + "00000000-0000-0000-0000-000000000000" ) );
+            Assert.Contains( "[ Save ]", _app.Tap( "window-close" ) );
         }
 
         [Fact]

@@ -48,6 +48,11 @@ namespace IxroVo.Tests
             _app.SignInAs( "anna" );
             _app.Open( MyNotesPage );
             _app.TapNear( "Book the hall", "fa fa-user" );
+
+            // Done without a person asks for one and keeps the sheet.
+            Assert.Contains( "Please select a person.", _app.Tap( "[ Done ]" ) );
+            _app.Tap( "window-close" );
+
             _app.Tap( "person: Select Individual" );
             _app.TypeInto( "Search individuals", "Ruth" );
             _app.Tap( "icon: circle" );

@@ -1074,6 +1074,7 @@ namespace IxroVo.Blocks.Connection
             _viewModel.SelectedCampusId = CampusId;
             _viewModel.RequesterId = RequesterId;
             _viewModel.Comments = Comments;
+            _viewModel.ConnectionTypes = new List<ConnectionTypeListItemBagBindable>();
             _viewModel.Opportunities = new ObservableCollection<ListItemBagBindable>();
             _viewModel.Statuses = new List<ListItemBagBindable>();
             _viewModel.Connectors = new List<ConnectorBagBindable>();
@@ -1475,7 +1476,7 @@ namespace IxroVo.Blocks.Connection
             IRockField field;
 
             // With no RequesterId parameter, the person is chosen here; with one, the name comes
-            // from data already loaded, so Requester must be set by then.
+            // from data already loaded, and stays empty when that load failed.
             if ( RequesterId.IsNullOrWhiteSpace() )
             {
                 var personPicker = new PersonPicker
@@ -1505,9 +1506,16 @@ namespace IxroVo.Blocks.Connection
 
                                 await GetInitialData();
 
-                                // The fields are appended to the existing container. Picking a
-                                // second person appends another full set next to the first,
-                                // because nothing is removed here.
+                                // The fields of an earlier pick are removed, with their
+                                // validation, before they are built again for this person.
+                                foreach ( var oldField in _fieldContainer.Fields.Skip( 1 ).ToList() )
+                                {
+                                    _fieldContainer.Fields.Remove( oldField );
+                                    ValidationSummary.ControlsToValidate.Remove( oldField );
+                                }
+
+                                _attributeFields.Clear();
+
                                 AddConnectionRequestFields();
                             } );
                         }
@@ -1523,7 +1531,7 @@ namespace IxroVo.Blocks.Connection
                 field = new Literal
                 {
                     Label = "Requester",
-                    Text = _viewModel.Requester.Text
+                    Text = _viewModel.Requester?.Text
                 };
 
                 ValidationSummary.ControlsToValidate.Add( field );

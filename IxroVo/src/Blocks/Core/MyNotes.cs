@@ -1864,6 +1864,12 @@ namespace IxroVo.Blocks.Core
         /// <returns></returns>
         private async Task LinkToPersonAsync( NoteItemBagBindable item, View layout )
         {
+            if ( _viewModel.PersonLinkViewModel.SelectedPerson == null )
+            {
+                await ToastHelper.ShowToastAsync( "Please select a person.", ToastHelper.ToastDuration.Short );
+                return;
+            }
+
             var payload = new Dictionary<string, object>
             {
                 ["options"] = new LinkToPersonRequestBag
